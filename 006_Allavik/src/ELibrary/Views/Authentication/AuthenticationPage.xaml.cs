@@ -1,0 +1,29 @@
+using System.Windows.Controls;
+using System.Windows;
+using Allavik.ELibrary.Services;
+using Allavik.ELibrary.Business.ErrorService;
+using System.Windows.Input;
+using Allavik.ELibrary.Business.ServiceFactory;
+
+namespace Allavik.ELibrary.Views.Authentication
+{
+    public partial class AuthenticationPage : Page
+    {
+        public AuthenticationPage()
+        {
+            this.InitializeComponent();
+        }
+        /// <summary>
+        /// Raised by the transparent grid beside the box, so clicks there toggle it too.
+        /// </summary>
+        private void RememberID(object sender, MouseButtonEventArgs e)
+        {
+            // IsChecked is bool?, so negation flips true and false but leaves null as null.
+            checkBox.IsChecked = !checkBox.IsChecked;
+        }
+        private void AutoLogIn(object sender, MouseButtonEventArgs e)
+        {
+            checkBox1.IsChecked = !checkBox1.IsChecked;
+        }
+    }
+}
