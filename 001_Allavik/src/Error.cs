@@ -175,5 +175,27 @@ namespace Allavik
 
             return new PropertyNotFoundException(propertyName);
         }
+
+        internal static Pattern.State.StateManagerReentrancyNotAllowedException StateManagerReentrancyNotAllowed()
+        {
+            return new Pattern.State.StateManagerReentrancyNotAllowedException(
+                Properties.Resources.StateManagerReentrancyNotAllowed);
+        }
+
+        internal static ArgumentException WeakEventHandlerArgumentInvalidEventName(
+            Type sourceType, string eventName)
+        {
+            return new ArgumentException(
+                string.Format(Properties.Resources.WeakEventHandlerArgumentInvalidEventName,
+                    sourceType,
+                    eventName),
+                "eventName");
+        }
+
+        internal static NotSupportedException ValueTypeNotSupported(Type valueType)
+        {
+            return new NotSupportedException(
+                string.Format(Properties.Resources.ValueTypeNotSupported, valueType));
+        }
     }
 }

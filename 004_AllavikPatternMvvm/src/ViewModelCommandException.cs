@@ -69,6 +69,26 @@ namespace Allavik.Pattern.Mvvm {
 		}
 
 		/// <summary>
+		///     명령 문맥으로 <see cref="ViewModelCommandException" /> 클래스의 새 인스턴스를 초기화합니다.
+		/// </summary>
+		/// <param name="context">
+		///     명령 문맥입니다.
+		/// </param>
+		/// <param name="parameter">
+		///     매개 변수입니다.
+		/// </param>
+		/// <param name="innerException">
+		///     내부 예외입니다.
+		/// </param>
+		internal ViewModelCommandException(CommandContext context, object parameter, Exception innerException)
+			: base(GetMessage(context, parameter), innerException) {
+			viewModelName = context.Command.ViewModel.Name;
+			commandName = context.Command.Name;
+			commandId = context.Command.Id;
+			executionId = context.ExecutionId;
+		}
+
+		/// <summary>
 		///     <see cref="ViewModelCommandException" /> 클래스의 새 인스턴스를 초기화합니다.
 		/// </summary>
 		/// <param name="message">
@@ -154,8 +174,8 @@ namespace Allavik.Pattern.Mvvm {
 		#region Property
 
 		/// <summary>
-		/// This is null unless the instance was built by deserialization from data that held a
-		/// name.
+		/// This is null unless the instance was built from a command context or by deserialization
+		/// from data that held a name.
 		/// </summary>
 		public string ViewModelName {
 			get { return viewModelName; }
@@ -166,7 +186,8 @@ namespace Allavik.Pattern.Mvvm {
 		}
 
 		/// <summary>
-		/// This is -1 unless a value was restored from serialized data.
+		/// This is -1 unless the instance was built from a command context or restored from
+		/// serialized data.
 		/// </summary>
 		public int CommandId {
 			get { return commandId; }

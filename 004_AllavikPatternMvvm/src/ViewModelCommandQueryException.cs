@@ -28,7 +28,8 @@ namespace Allavik.Pattern.Mvvm {
 		string commandName;
 
 		/// <summary>
-		/// -1 marks an identifier that was not supplied; only deserialization replaces it.
+		/// -1 marks an identifier that was not supplied; the context constructor or deserialization
+		/// replaces it.
 		/// </summary>
 		int commandId = -1;
 		long commandQueryId = -1;
@@ -66,6 +67,26 @@ namespace Allavik.Pattern.Mvvm {
 			// The argument order sets the CommandQueryError placeholders {0} to {4}: view model
 			// name, command name, command id, query id, then parameter.
 			return string.Format(Properties.Resources.CommandQueryError, context.Command.ViewModel.Name, context.Command.Name, context.Command.Id, context.CommandQueryId, parameter);
+		}
+
+		/// <summary>
+		///     명령 문맥으로 <see cref="ViewModelCommandQueryException" /> 클래스의 새 인스턴스를 초기화합니다.
+		/// </summary>
+		/// <param name="context">
+		///     명령 문맥입니다.
+		/// </param>
+		/// <param name="parameter">
+		///     매개 변수입니다.
+		/// </param>
+		/// <param name="innerException">
+		///     내부 예외입니다.
+		/// </param>
+		internal ViewModelCommandQueryException(CommandQueryContext context, object parameter, Exception innerException)
+			: base(GetMessage(context, parameter), innerException) {
+			viewModelName = context.Command.ViewModel.Name;
+			commandName = context.Command.Name;
+			commandId = context.Command.Id;
+			commandQueryId = context.CommandQueryId;
 		}
 
 		/// <summary>
@@ -155,7 +176,7 @@ namespace Allavik.Pattern.Mvvm {
 		#region Property
 
 		/// <summary>
-		/// This is null unless restored from serialized data.
+		/// This is null unless built from a query context or restored from serialized data.
 		/// </summary>
 		public string ViewModelName {
 			get { return viewModelName; }
@@ -166,7 +187,7 @@ namespace Allavik.Pattern.Mvvm {
 		}
 
 		/// <summary>
-		/// This is -1 unless restored from serialized data.
+		/// This is -1 unless built from a query context or restored from serialized data.
 		/// </summary>
 		public int CommandId {
 			get { return commandId; }

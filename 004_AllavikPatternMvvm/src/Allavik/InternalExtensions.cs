@@ -299,5 +299,26 @@ namespace Allavik {
 				return Invoke(dispatcherObject.Dispatcher, func);
 			}
 		}
+
+		/// <summary>
+		/// This method checks if calling a method on the dispatcher's thread requires dispatching,
+		/// and dispatches the call to the dispatcher if necessary.
+		/// </summary>
+		/// <param name="dispatcher">The dispatcher.</param>
+		/// <param name="action">The operation to invoke.</param>
+		public static void DispatchIfNeed(this Dispatcher dispatcher, Action action) {
+			if (dispatcher == null) {
+				throw Error.ArgumentNull("dispatcher");
+			}
+			if (action == null) {
+				throw Error.ArgumentNull("action");
+			}
+			if (dispatcher.CheckAccess()) {
+				action();
+			}
+			else {
+				Invoke(dispatcher, action);
+			}
+		}
 	}
 }

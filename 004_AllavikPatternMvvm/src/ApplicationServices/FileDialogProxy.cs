@@ -26,7 +26,7 @@ namespace Allavik.Pattern.Mvvm.ApplicationServices {
 			var dialog = this.dialog;
 			// With an owner window the dialog is modal to it; otherwise it is shown without an
 			// owner.
-			Window owerWindow = owner == null ? null : ViewModel.FindWindow(owner);
+			Window owerWindow = owner == null ? null : ViewModel.FindWindow(owner) as Window;
 			if (owerWindow != null) {
 				return owner.DispatchIfNeed<bool?>(() => dialog.ShowDialog(owerWindow));
 			}

@@ -10,7 +10,7 @@ namespace Allavik.Pattern.Mvvm.ApplicationServices {
 		public MessageBoxResult Show(ViewModel owner, string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, MessageBoxResult defaultResult) {
 			// A null owner skips the window lookup and falls back to the application's main
 			// window.
-			Window window = owner == null ? null : ViewModel.FindWindow(owner);
+			Window window = owner == null ? null : ViewModel.FindWindow(owner) as Window;
 			// The main-window fallback is skipped in design mode, where no real window is
 			// expected.
 			if(window == null && !ViewModel.IsInDesignMode)

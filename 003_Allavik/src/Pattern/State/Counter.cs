@@ -37,6 +37,14 @@ namespace Allavik.Pattern.State
 
 
         /// <summary>
+        /// 0에서 감소를 요청하면 무시하는 <see cref="Allavik.Pattern.State.Counter"/>의 인스턴스를 초기화합니다.
+        /// </summary>
+        public Counter()
+            : this(false)
+        {
+        }
+
+        /// <summary>
         /// <see cref="Allavik.Pattern.State.Counter"/>의 인스턴스를 초기화합니다.
         /// </summary>
         /// <param name="throwIfCannotDecrease">카운터 감소 메소드가 실행될 때 카운터 계산값이 음수되는 요청에 대하여 예외 발생 유무를 설정합니다.</param>
