@@ -210,7 +210,7 @@ namespace Allavik.ELibrary.Views.OmittedInstallation
             // left afterwards is what is missing.
             foreach (string prod in products)
             {
-                InstalledProductName = installer.get_ProductInfo(prod, "ProductName");
+                InstalledProductName = installer[prod, "ProductName"];
                 if (mRequiredInstallDictionary.ContainsKey(InstalledProductName))
                     mRequiredInstallDictionary.Remove(InstalledProductName);
             }
