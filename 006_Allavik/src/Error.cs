@@ -97,6 +97,16 @@ namespace Allavik
             return new ArgumentNullException(string.Format(Resources.ArgumentNull, paramName));
         }
 
+        internal static ArgumentException ArgumentZero(string paramName)
+        {
+            if (paramName == null)
+            {
+                throw ArgumentNull("paramName");
+            }
+
+            return new ArgumentException(string.Format(Resources.ArgumentZero, paramName), paramName);
+        }
+
         internal static ArgumentException ArgumentElementNull(string paramName)
         {
             if (paramName == null)

@@ -1,7 +1,6 @@
 namespace Allavik.ELibrary
 {
     using Allavik.ELibrary.Models.Service;
-    using Allavik.Presentation.HomeApplications;
 
     /// <summary>
     /// User 정보 상태.

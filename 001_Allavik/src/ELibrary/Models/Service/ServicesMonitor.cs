@@ -1,5 +1,3 @@
-using Allavik.ELibrary.Extensions;
-
 namespace Allavik.ELibrary.Models.Service
 {
     /// <summary>

@@ -7,7 +7,7 @@ namespace Allavik.ELibrary.Models.Service {
     /// 서비스 정보
     /// </summary>
     [XmlType(TypeName="eLIFServerInfo")]
-    public class ServiceDescriptor : INamed {
+    public class ServiceDescriptor : INamed, IService {
         /// <summary>
         /// 서비스 ID
         /// </summary>
@@ -54,6 +54,17 @@ namespace Allavik.ELibrary.Models.Service {
 
         string INamed.DisplayName {
             get { return ServiceName; }
+        }
+
+        string IService.Name {
+            get { return ServiceName; }
+        }
+
+        /// <summary>
+        /// A "once" library (ONCE_SERVICE_YN "Y") lends contents for a single session.
+        /// </summary>
+        bool IService.ProvidesInstanceContents {
+            get { return string.Equals(OnceServiceYN, "Y", StringComparison.OrdinalIgnoreCase); }
         }
         #endregion
 

@@ -1,0 +1,9 @@
+namespace Allavik.ELibrary.Models.Service
+{
+    /// <summary>
+    /// A book.
+    /// </summary>
+    public interface IBook : IMedia
+    {
+    }
+}
