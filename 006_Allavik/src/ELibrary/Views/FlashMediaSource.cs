@@ -17,7 +17,7 @@ namespace Allavik.ELibrary.Views
         private IMedia media;
         private IContentAccess access;
 
-        public IContent Content
+        public override IContent Content
         {
             get { return this.content; }
         }
@@ -57,7 +57,7 @@ namespace Allavik.ELibrary.Views
             }
             var user = serviceManager.CurrentUser;
             var content = rental.Content;
-            ContentIdentifier cid = content.ContentId;
+            ContentIdentifier cid = (ContentIdentifier)content.ContentId;
 
             // A null path means no local media file is available, so no rights check is attempted.
             var path = serviceManager.DownloadMediaIfNeed(content, media, progress);

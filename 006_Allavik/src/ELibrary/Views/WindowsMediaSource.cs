@@ -63,7 +63,7 @@ namespace Allavik.ELibrary.Views
 
 			// WindowsMediaId is read only from the concrete Media type; any other IMedia
 			// implementation yields null here.
-			var winmediaContentId = (media as Media == null) ? null : ((Media)media).WindowsMediaId;
+			var winmediaContentId = (media as Models.Service.Media == null) ? null : ((Models.Service.Media)media).WindowsMediaId;
 
 			if (progress.CancellationToken.IsCancellationRequested) {
 				return null;
@@ -122,7 +122,7 @@ namespace Allavik.ELibrary.Views
 		/// <summary>
 		/// 컨텐츠 정보를 가져옵니다.
 		/// </summary>
-		public IContent Content { get { return content; } }
+		public override IContent Content { get { return content; } }
 
 		/// <summary>
 		/// 미디어 정보를 가져옵니다.

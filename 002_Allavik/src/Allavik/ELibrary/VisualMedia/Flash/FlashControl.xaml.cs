@@ -178,7 +178,7 @@ namespace Allavik.ELibrary.VisualMedia.Flash
 				this.playbackTimer = null;
 				return;
 			}
-			if (this.innerPlayer == null)
+			if (this.playbackTimer == null)
 				this.InitializeAxflash();
 
 			// Kept so FreeResource can dispose them when the media closes or the control is

@@ -1,0 +1,113 @@
+namespace Allavik.ELibrary.WindowsMedia
+{
+	using System;
+	using System.Linq;
+	using TagLib;
+	using TagLib.Id3v2;
+
+	/// <summary>
+	/// The ID3v2 tag of an audio file, as far as the lyrics are concerned. A file without a tag, or
+	/// one that cannot be read, gives HasTagInfo false and no Lyrics instead of an exception.
+	/// </summary>
+	public class AudioTagInfo
+	{
+		public AudioTagInfo(string path)
+		{
+			try
+			{
+				using (var file = TagLib.File.Create(path))
+				{
+					var tag = file.GetTag(TagTypes.Id3v2, false) as TagLib.Id3v2.Tag;
+					if (tag != null)
+					{
+						this.Lyrics = new AudioLyrics(tag);
+					}
+				}
+			}
+			catch (CorruptFileException)
+			{
+			}
+			catch (UnsupportedFormatException)
+			{
+			}
+		}
+
+		/// <summary>
+		/// True when the file holds an ID3v2 tag; Lyrics is then not null.
+		/// </summary>
+		public bool HasTagInfo
+		{
+			get { return this.Lyrics != null; }
+		}
+
+		public AudioLyrics Lyrics { get; private set; }
+	}
+
+	/// <summary>
+	/// The plain lyrics (USLT) and the synchronised lyrics (SYLT, timed in milliseconds) of a tag.
+	/// Synchronised lyrics timed in MPEG frames are not used.
+	/// </summary>
+	public class AudioLyrics
+	{
+		private readonly LyricSyllable[] syllables;
+
+		internal AudioLyrics(TagLib.Id3v2.Tag tag)
+		{
+			var plain = tag.GetFrames<UnsynchronisedLyricsFrame>()
+				.Select(frame => frame.Text)
+				.FirstOrDefault(text => !string.IsNullOrEmpty(text));
+			this.UnsynchonisedLyrics = plain ?? string.Empty;
+
+			var synchronised = tag.GetFrames<SynchronisedLyricsFrame>()
+				.FirstOrDefault(frame => frame.Format == TimestampFormat.AbsoluteMilliseconds && frame.Text.Length > 0);
+			this.syllables = synchronised == null
+				? new LyricSyllable[0]
+				: synchronised.Text
+					.OrderBy(text => text.Time)
+					.Select(text => new LyricSyllable(text.Time, text.Text))
+					.ToArray();
+		}
+
+		public bool HasSynchonisedLyrics
+		{
+			get { return this.syllables.Length > 0; }
+		}
+
+		public bool HasUnsynchonisedLyrics
+		{
+			get { return this.UnsynchonisedLyrics.Length > 0; }
+		}
+
+		public string UnsynchonisedLyrics { get; private set; }
+
+		/// <summary>
+		/// The syllable shown at the last Update: the last one whose time is not after that position,
+		/// or null before the first one.
+		/// </summary>
+		public LyricSyllable CurrentSyllable { get; private set; }
+
+		/// <summary>
+		/// Moves CurrentSyllable to the playback position, given in milliseconds.
+		/// </summary>
+		public void Update(uint position)
+		{
+			this.CurrentSyllable = this.syllables.LastOrDefault(syllable => syllable.Time <= position);
+		}
+	}
+
+	/// <summary>
+	/// One entry of the synchronised lyrics: its text and its time in milliseconds.
+	/// </summary>
+	public class LyricSyllable
+	{
+		internal LyricSyllable(long time, string syllableText)
+		{
+			this.Time = time;
+			this.SyllableText = syllableText;
+		}
+
+		public long Time { get; private set; }
+
+		public string SyllableText { get; private set; }
+	}
+}
