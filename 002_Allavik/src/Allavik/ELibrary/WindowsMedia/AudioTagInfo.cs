@@ -17,8 +17,10 @@ namespace Allavik.ELibrary.WindowsMedia
 			{
 				using (var file = TagLib.File.Create(path))
 				{
+					// The library keeps an empty ID3v2 tag in memory for every MP3, so only a tag
+					// read from the file counts.
 					var tag = file.GetTag(TagTypes.Id3v2, false) as TagLib.Id3v2.Tag;
-					if (tag != null)
+					if (tag != null && (file.TagTypesOnDisk & TagTypes.Id3v2) != 0)
 					{
 						this.Lyrics = new AudioLyrics(tag);
 					}

@@ -1,0 +1,292 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading;
+using Allavik.ELibrary.Models.Service;
+using Allavik.ELibrary.Views;
+using Allavik.ELibrary.WindowsMedia;
+using Allavik.Pattern.Mvvm;
+using Allavik.Pattern.Mvvm.ApplicationServices;
+using TagLib;
+using TagLib.Id3v2;
+using Xunit;
+
+namespace Allavik.Tests
+{
+    /// <summary>
+    /// Lyrics read from the ID3 tags of MP3 files the tests write, and the media sources the player
+    /// window receives.
+    /// </summary>
+    [Collection("ApplicationServiceManager")]
+    public class MediaTests : IDisposable
+    {
+        private readonly string folder;
+
+        public MediaTests()
+        {
+            this.folder = Path.Combine(Path.GetTempPath(), "allavik-media-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(this.folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(this.folder, true);
+        }
+
+        /// <summary>
+        /// Writes an MP3 of silent MPEG-1 Layer III frames (128 kbit/s, 44.1 kHz) and then the given
+        /// ID3v2 frames, if any.
+        /// </summary>
+        private string WriteMp3(params Frame[] frames)
+        {
+            var path = Path.Combine(this.folder, Guid.NewGuid().ToString("N") + ".mp3");
+            var frame = new byte[417];
+            frame[0] = 0xFF;
+            frame[1] = 0xFB;
+            frame[2] = 0x90;
+            using (var stream = System.IO.File.Create(path))
+            {
+                for (var i = 0; i < 40; i++)
+                {
+                    stream.Write(frame, 0, frame.Length);
+                }
+            }
+
+            if (frames.Length > 0)
+            {
+                using (var file = TagLib.File.Create(path))
+                {
+                    var tag = (TagLib.Id3v2.Tag)file.GetTag(TagTypes.Id3v2, true);
+                    foreach (var f in frames)
+                    {
+                        tag.AddFrame(f);
+                    }
+                    file.Save();
+                }
+            }
+            return path;
+        }
+
+        private static SynchronisedLyricsFrame Sylt(TimestampFormat format, params SynchedText[] texts)
+        {
+            return new SynchronisedLyricsFrame("", "kor", SynchedTextType.Lyrics, StringType.UTF16)
+            {
+                Format = format,
+                Text = texts,
+            };
+        }
+
+        private static UnsynchronisedLyricsFrame Uslt(string text)
+        {
+            return new UnsynchronisedLyricsFrame("", "kor", StringType.UTF16) { Text = text };
+        }
+
+        #region AudioTagInfo
+
+        [Fact]
+        public void SynchronisedLyricsFollowThePlaybackPosition()
+        {
+            var path = this.WriteMp3(
+                Sylt(TimestampFormat.AbsoluteMilliseconds, new SynchedText(2500, "둘"), new SynchedText(1000, "하나")),
+                Uslt("하나\n둘"));
+
+            var info = new AudioTagInfo(path);
+
+            Assert.True(info.HasTagInfo);
+            Assert.True(info.Lyrics.HasSynchonisedLyrics);
+            Assert.Equal("하나\n둘", info.Lyrics.UnsynchonisedLyrics);
+            info.Lyrics.Update(999);
+            Assert.Null(info.Lyrics.CurrentSyllable);
+            info.Lyrics.Update(1000);
+            Assert.Equal("하나", info.Lyrics.CurrentSyllable.SyllableText);
+            info.Lyrics.Update(83400);
+            Assert.Equal("둘", info.Lyrics.CurrentSyllable.SyllableText);
+        }
+
+        [Fact]
+        public void PlainLyricsWithoutTimingAreNotSynchronised()
+        {
+            var path = this.WriteMp3(Uslt("가사 한 줄"));
+
+            var info = new AudioTagInfo(path);
+
+            Assert.True(info.HasTagInfo);
+            Assert.True(info.Lyrics.HasUnsynchonisedLyrics);
+            Assert.False(info.Lyrics.HasSynchonisedLyrics);
+            Assert.Equal("가사 한 줄", info.Lyrics.UnsynchonisedLyrics);
+        }
+
+        [Fact]
+        public void LyricsTimedInMpegFramesAreNotUsedForSynchronisation()
+        {
+            var path = this.WriteMp3(Sylt(TimestampFormat.AbsoluteMpegFrames, new SynchedText(10, "하나")));
+
+            var info = new AudioTagInfo(path);
+
+            Assert.True(info.HasTagInfo);
+            Assert.False(info.Lyrics.HasSynchonisedLyrics);
+            Assert.False(info.Lyrics.HasUnsynchonisedLyrics);
+        }
+
+        [Fact]
+        public void FileWithoutTagGivesNoLyrics()
+        {
+            var info = new AudioTagInfo(this.WriteMp3());
+
+            Assert.False(info.HasTagInfo);
+            Assert.Null(info.Lyrics);
+        }
+
+        [Fact]
+        public void FileThatIsNoAudioGivesNoLyrics()
+        {
+            var path = Path.Combine(this.folder, "notes.mp3");
+            System.IO.File.WriteAllText(path, "not an audio file");
+
+            var info = new AudioTagInfo(path);
+
+            Assert.False(info.HasTagInfo);
+        }
+
+        #endregion
+
+        #region Media sources
+
+        private static ContentRental CreateRental(Media media)
+        {
+            return new ContentRental
+            {
+                RentalId = 3,
+                Content = new ContentInfo
+                {
+                    ContentId = new ContentIdentifier { Barcode = "B1", SubBarcode = "S1" },
+                    Title = "노래",
+                    Media = new Media[] { media },
+                },
+            };
+        }
+
+        private static T WithServices<T>(string downloadedPath, Func<T> create)
+        {
+            ApplicationServiceManager.Register<IServiceManager>((IServiceManager)new ServiceManagerProxy(downloadedPath).GetTransparentProxy());
+            try
+            {
+                return create();
+            }
+            finally
+            {
+                ApplicationServiceManager.Register<IServiceManager>(null);
+            }
+        }
+
+        [Fact]
+        public void WindowsMediaSourcePlaysTheDownloadedFile()
+        {
+            var path = this.WriteMp3();
+            var media = new AudioMedia { MediaId = "M1", DrmProvider = "none" };
+            var rental = CreateRental(media);
+
+            var source = WithServices(path, () => WindowsMediaSource.Create(rental, media, new Progress()));
+
+            Assert.Equal(path, source.MediaUri.LocalPath);
+            Assert.Same(rental.Content, source.Content);
+        }
+
+        [Fact]
+        public void WindowsMediaSourceNeedsTheLicenceOfMsDrmMedia()
+        {
+            var path = this.WriteMp3();
+            var media = new AudioMedia { MediaId = "M1", DrmProvider = "MSDRM", WindowsMediaId = "W1" };
+
+            // The licence server of the stand-in always refuses.
+            var source = WithServices(path, () => WindowsMediaSource.Create(CreateRental(media), media, new Progress()));
+
+            Assert.Null(source);
+        }
+
+        [Fact]
+        public void WindowsMediaSourceIsNotMadeWithoutASignedInUser()
+        {
+            var media = new AudioMedia { MediaId = "M1" };
+
+            Assert.Null(WindowsMediaSource.Create(CreateRental(media), media, new Progress()));
+        }
+
+        [Fact]
+        public void FlashMediaSourceHoldsTheOpenedMovie()
+        {
+            var path = Path.Combine(this.folder, "movie.swf");
+            System.IO.File.WriteAllBytes(path, new byte[] { 0x46, 0x57, 0x53, 0x0A });
+            var media = new FlashMedia { MediaId = "M2" };
+            var rental = CreateRental(media);
+
+            var source = WithServices(path, () => FlashMediaSource.Create(rental, media, new Progress()));
+
+            Assert.Equal(new byte[] { 0x46, 0x57, 0x53, 0x0A }, source.Expend());
+            Assert.Same(rental.Content, source.Content);
+            // The access releases its handle on the UI thread through WPF, which Mono cannot load:
+            // its finalizer must not run in the test host.
+            GC.SuppressFinalize(source.Resources.Single());
+        }
+
+        #endregion
+
+        #region Fakes
+
+        private class Progress : IProgressMonitor
+        {
+            public object Header { get; set; }
+
+            public CancellationToken CancellationToken
+            {
+                get { return CancellationToken.None; }
+            }
+
+            public void Report(object value)
+            {
+            }
+        }
+
+        private class User : IIdentity
+        {
+            public string ServiceId { get { return "library"; } }
+
+            public string Name { get { return "listener"; } }
+
+            public string DisplayName { get { return "listener"; } }
+        }
+
+        /// <summary>
+        /// IServiceManager names WPF types, so a class implementing it does not load under Mono; a remoting
+        /// proxy answers the two members the sources call.
+        /// </summary>
+        private class ServiceManagerProxy : RealProxy
+        {
+            private readonly string downloadedPath;
+
+            public ServiceManagerProxy(string downloadedPath)
+                : base(typeof(IServiceManager))
+            {
+                this.downloadedPath = downloadedPath;
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                switch (call.MethodName)
+                {
+                    case "get_CurrentUser":
+                        return new ReturnMessage(new User(), null, 0, call.LogicalCallContext, call);
+                    case "DownloadMediaIfNeed":
+                        return new ReturnMessage(this.downloadedPath, null, 0, call.LogicalCallContext, call);
+                    default:
+                        return new ReturnMessage(new NotSupportedException(call.MethodName), call);
+                }
+            }
+        }
+
+        #endregion
+    }
+}
