@@ -37,7 +37,7 @@ namespace Allavik.Pattern.Mvvm {
 		Current = Sync,
 
 		/// <summary>
-		/// 완료를 기다리지 않는 명령입니다. 화면에 연결된 상태를 고치므로 UI 스레드에서 실행합니다. <see cref="Sync"/>와 같습니다.
+		/// 호출한 쪽이 결과를 기다리지 않는 명령입니다. 화면에 연결된 컬렉션을 고치는 명령이므로 UI 스레드에서 실행합니다. <see cref="Sync"/>와 같습니다.
 		/// </summary>
 		FireAndForget = Sync,
 
