@@ -60,8 +60,6 @@ namespace Allavik.ELibrary.Views.Media
 
             if (this.isFlash)
             {
-                this.mediaPlayer.Visibility = Visibility.Collapsed;
-                this.flashControl.Visibility = Visibility.Visible;
                 this.JoinCommands(
                     this.flashControl.Commands.Play,
                     this.flashControl.Commands.Pause,
@@ -73,8 +71,6 @@ namespace Allavik.ELibrary.Views.Media
             }
             else
             {
-                this.flashControl.Visibility = Visibility.Collapsed;
-                this.mediaPlayer.Visibility = Visibility.Visible;
                 this.JoinCommands(
                     this.mediaPlayer.Commands.Play,
                     this.mediaPlayer.Commands.Pause,
@@ -94,7 +90,8 @@ namespace Allavik.ELibrary.Views.Media
             this.Activate();
 
             // The source is handed over once the shown window has loaded, when the ActiveX
-            // controls exist.
+            // controls exist. Both players are visible until then, so both controls are created on
+            // the first showing.
             this.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() => this.Load(source)));
         }
 
@@ -102,10 +99,14 @@ namespace Allavik.ELibrary.Views.Media
         {
             if (this.isFlash)
             {
+                this.mediaPlayer.Visibility = Visibility.Collapsed;
+                this.flashControl.Visibility = Visibility.Visible;
                 this.flashControl.MediaSource = source;
             }
             else
             {
+                this.flashControl.Visibility = Visibility.Collapsed;
+                this.mediaPlayer.Visibility = Visibility.Visible;
                 // The lyrics are read from the downloaded file the source plays.
                 var uri = source.MediaUri;
                 this.mediaPlayer.SetAudioTag(uri.IsAbsoluteUri ? uri.LocalPath : uri.OriginalString);
@@ -152,12 +153,6 @@ namespace Allavik.ELibrary.Views.Media
             }
             e.Cancel = true;
             this.Hide();
-        }
-
-        protected override void OnClosed(EventArgs e)
-        {
-            this.CloseMedia();
-            base.OnClosed(e);
         }
 
         private void JoinCommands(
