@@ -11,7 +11,6 @@ namespace Allavik.ELibrary.Views.Bookstand
     using Allavik.ELibrary.Document.Pdf;
     using Allavik.ELibrary.ViewModels;
     using Allavik.ELibrary.ViewModels.Bookstand;
-    using Allavik.ELibrary.Views.Common.Windows;
     using Allavik.Pattern.Mvvm;
 
     #endregion
@@ -256,13 +255,13 @@ namespace Allavik.ELibrary.Views.Bookstand
                     {
                         case Key.NumPad1:
                         case Key.D1:
-                            pdfViewer.Commands.PagingMode.Execute(PagingMode.One);
+                            pdfViewer.Commands.PagingMode.Execute(PagingMode.Single);
                             e.Handled = true;
                             break;
 
                         case Key.NumPad2:
                         case Key.D2:
-                            pdfViewer.Commands.PagingMode.Execute(PagingMode.Two);
+                            pdfViewer.Commands.PagingMode.Execute(PagingMode.Double);
                             e.Handled = true;
                             break;
                         case Key.B:

@@ -11,6 +11,7 @@ namespace Allavik.ELibrary.Document.Epub
 		Memo = 1,
 		Highlight = 2,
 		Underline = 4,
-		BookMark = 8
+		BookMark = 8,
+		All = Memo | Highlight | Underline | BookMark
 	}
 }

@@ -213,7 +213,7 @@ namespace Allavik.ELibrary.Document.Epub
             // EpubSDK is bound to this reader here, before any source is set. The embedded
             // resource is opened and closed right away, so no book stays open after construction.
             EpubSDK.StartUp(epubFlowDocument);        
-            EpubSDK.Open(new System.IO.MemoryStream(Allavik.Properties.Resources.sample));
+            EpubSDK.Open(new System.IO.MemoryStream(Allavik.Properties.Resources.sample), ActualWidth, ActualHeight, false, null);
             EpubSDK.Close();
 
             DependencyPropertyDescriptor descriptor = DependencyPropertyDescriptor.FromProperty(FlowDocumentReader.PageNumberProperty, typeof(FlowDocumentReader));

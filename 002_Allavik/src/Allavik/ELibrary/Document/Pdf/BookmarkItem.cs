@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Allavik.Pattern.Mvvm;
 using Allavik.Pattern.Mvvm.ApplicationServices;
-using Allavik.Presentation;
 
 namespace Allavik.ELibrary.Document.Pdf
 {

@@ -79,7 +79,7 @@ namespace Allavik.ELibrary.Document.Pdf
 
 			// The Trim drops leading and trailing delimiters, so that the Split produces no empty
 			// edge fields.
-			var contents = EZPDFBookS20.EZPDF_GetContentsW(document.Viewer.Handle, new string(Delimiter, 1)).Trim(Delimiter);
+			var contents = EZPDFBookS20.EZPDF_GetContentsW(document.Viewer.Handle, new string(Delimiter, 1))?.Trim(Delimiter);
 
 			if (String.IsNullOrWhiteSpace(contents))
 				yield break;
