@@ -254,8 +254,6 @@ namespace Allavik.Tests
             public string ServiceId { get { return "library"; } }
 
             public string Name { get { return "listener"; } }
-
-            public string DisplayName { get { return "listener"; } }
         }
 
         /// <summary>
