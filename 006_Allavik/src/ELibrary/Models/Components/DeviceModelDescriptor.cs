@@ -22,5 +22,11 @@ namespace Allavik.ELibrary.Models.Components
 
         [DataMember]
         public SupportedMediaTypes SupportedMediaTypes { get; set; }
+
+        [DataMember]
+        public string ContentPath { get; set; }
+
+        [DataMember]
+        public string ImageUrl { get; set; }
     }
 }
