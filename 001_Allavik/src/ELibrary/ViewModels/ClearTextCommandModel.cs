@@ -2,7 +2,6 @@ namespace Allavik.ELibrary.ViewModels
 {
     using System.Windows;
     using Allavik.Pattern.Mvvm;
-    using Allavik.Presentation.Controls;
 
     /// <summary>
     /// 텍스트를 비우는 명령을 표현합니다.

@@ -9,7 +9,6 @@ using Allavik.Pattern.Mvvm;
 using Allavik.ELibrary.Models;
 using Allavik.ELibrary.Models.Service;
 using Allavik.ELibrary.Models.Components;
-using Allavik.ELibrary.Services;
 using System.Reflection;
 using System.Linq.Expressions;
 using System.ComponentModel;
@@ -63,8 +62,8 @@ namespace Allavik.ELibrary.ViewModels
 			this.coverImageSource = null;
 			// Both the rental and its content are bound, so Model<IContentRental>() and
 			// Model<IContent>() resolve to each.
-			this.Bind(rental, applyModel: true);
-			this.Bind(rental.Content, applyModel: true);
+			this.Bind(rental);
+			this.Bind(rental.Content);
 		}
 		#endregion // Constructors
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Input;
 using EM = System.Windows.Forms;
-using Allavik.ELibrary.Models.Platform;
 using Allavik.ELibrary.Models.Service;
 using Allavik.ELibrary.ViewModels.Authentication;
 using Allavik.ELibrary.ViewModels.Bookshelf;

@@ -231,7 +231,7 @@ namespace Allavik.ELibrary.ViewModels.Authentication
                 if (loginResult != null &&loginResult == LoginResult.InvalidUserNameOrPassword)
                 {
                     var msgBox = ApplicationServiceManager.Get<IMessageBox>();
-                    msgBox.Show(this, loginResult.Message, "전자도서관", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Question);
+                    msgBox.Show(this, loginResult.Message, "전자도서관", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Question, System.Windows.MessageBoxResult.OK);
                     return;
                 }                
 

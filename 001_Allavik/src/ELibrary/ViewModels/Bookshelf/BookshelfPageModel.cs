@@ -12,8 +12,6 @@ namespace Allavik.ELibrary.ViewModels.Bookshelf
     using Allavik.Pattern.Mvvm;
     using Allavik.Pattern.Mvvm.ApplicationServices;
     using Allavik.Pattern.Mvvm.DragDrop;
-    using Page = Allavik.Presentation.Pages.Page;
-    using Allavik.Infrastructure;
     using Allavik.Pattern.Mvvm.Popup;
     /// <summary>
     /// 책장 페이지에 대한 클래스입니다.
@@ -146,6 +144,7 @@ namespace Allavik.ELibrary.ViewModels.Bookshelf
 
             // The view is given this page, so it is created only after the filter tree exists.
             this.contentItemsView = new ContentItemsView(this);
+            this.contentItemsView.NotFoundText += this.contentItemsView_NotFoundText;
             var sortDescriptions = new SortDescriptionViewModel[]
             {
                 new SortDescriptionViewModel("Rent", ListSortDirection.Descending) { Label = ViewModelStrings.Bookshelf_RentDateDescriptionLabel },
@@ -487,7 +486,7 @@ namespace Allavik.ELibrary.ViewModels.Bookshelf
                     return string.Empty;
                 }
 
-                return string.Format("({0}GB/ {1}GB)", (this.deviceManager.Device.FullDiskSize - this.deviceManager.Device.FreeDiskSize) / 100.0, (this.deviceManager.Device.FullDiskSize / 100.0));
+                return string.Format("({0}GB/ {1}GB)", (this.deviceManager.Device.FullDiskSize - this.deviceManager.Device.FreeDiskSize) / 1024.0, (this.deviceManager.Device.FullDiskSize / 1024.0));
             }
         }
         

@@ -3,7 +3,6 @@ using Allavik.Pattern.Mvvm;
 using Allavik.ELibrary.Models;
 using Allavik.ELibrary.Models.Service;
 using Allavik.ELibrary.Models.Components;
-using Allavik.ELibrary.Services;
 using System.Linq.Expressions;
 using System.ComponentModel;
 using Allavik.Pattern.Mvvm.ApplicationServices;

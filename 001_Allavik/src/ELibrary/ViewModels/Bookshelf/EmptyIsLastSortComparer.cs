@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
-using Allavik.ELibrary.Extensions;
 using Allavik.Pattern.Mvvm;
 
 namespace Allavik.ELibrary.ViewModels.Bookshelf

@@ -7,7 +7,6 @@ namespace Allavik.ELibrary.ViewModels.Bookstand
     using System.Windows.Input;
     using System.Windows.Threading;
     using System.Windows.Controls;
-    using Allavik.ELibrary.ComponentInterface;
     using Allavik.ELibrary.Models;
     using Allavik.ELibrary.Models.Service;
     using Allavik.Pattern.Mvvm;

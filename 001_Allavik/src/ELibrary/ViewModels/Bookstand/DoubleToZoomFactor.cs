@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Markup;
 using Allavik.ELibrary.Models.Service;
-using Allavik.Infrastructure;
 using Allavik.Pattern.Mvvm;
 using Allavik.Pattern.Mvvm.ApplicationServices;
 

@@ -6,13 +6,7 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using System.Windows;
 using Allavik.ELibrary.Models.Components;
-using Allavik.ELibrary.Utilities;
 using Allavik.ELibrary.Models.Service;
-using Allavik.ELibrary.ViewModels.Components;
-using Allavik.Infrastructure.Logging;
-using Allavik.ELibrary.ViewModels.Common;
-using Allavik.Contracts.Commerce;
-using Allavik.Contracts.MultiMedia;
 using Allavik.Pattern.Mvvm;
 using System.Collections.ObjectModel;
 using Allavik.Pattern.Mvvm.ApplicationServices;
@@ -320,13 +314,13 @@ namespace Allavik.ELibrary.ViewModels.Transfer
             {
                 if (item.MediaType == "PDF")
                 {
-                    // Single requires exactly one PdfBook among the rental's media, and throws
+                    // Single requires exactly one IPdfBook among the rental's media, and throws
                     // when there is none or more than one.
-                    media = item.Source.Rental.Content.Media.Where(m => m is PdfBook).Single();
+                    media = item.Source.Rental.Content.Media.Where(m => m is IPdfBook).Single();
                 }
                 else if (item.MediaType == "ePUB")
                 {
-                    media = item.Source.Rental.Content.Media.Where(m => m is EpubBook).Single();
+                    media = item.Source.Rental.Content.Media.Where(m => m is IEpubBook).Single();
                 }
                 transSize += media.Size;
             }
@@ -532,7 +526,7 @@ namespace Allavik.ELibrary.ViewModels.Transfer
             get
             {
                 if (deviceManager == null || deviceManager.Device == null) return string.Empty;
-                return string.Format("({0}GB/ {1}GB)", (deviceManager.Device.FullDiskSize - deviceManager.Device.FreeDiskSize) / 100.00, deviceManager.Device.FullDiskSize / 100.00);
+                return string.Format("({0}GB/ {1}GB)", (deviceManager.Device.FullDiskSize - deviceManager.Device.FreeDiskSize) / 1024.00, deviceManager.Device.FullDiskSize / 1024.00);
             }
         }
 
@@ -772,12 +766,12 @@ namespace Allavik.ELibrary.ViewModels.Transfer
             if (task.MediaType == "PDF")
             {
 
-                // This requires exactly one PdfBook in the content. Single throws otherwise.
-                media = content.Media<PdfBook>().Single();
+                // This requires exactly one IPdfBook in the content. Single throws otherwise.
+                media = content.Media<IPdfBook>().Single();
             }
             else if (task.MediaType == "ePUB")
             {
-                media = content.Media<EpubBook>().Single();
+                media = content.Media<IEpubBook>().Single();
             }
 
             if (media != null)
@@ -800,9 +794,9 @@ namespace Allavik.ELibrary.ViewModels.Transfer
                 {
                     // The bookstand's open document is cleared only when both the content and the
                     // exact media being sent match it.
-                    if (vm.DocumentSource != null && vm.DocumentSource.Content.ContentId == content.ContentId)
+                    if (vm.DocumentSource != null && Equals(vm.PdfDocumentSource != null ? vm.PdfDocumentSource.Content.ContentId : vm.EpubDocumentSource.Content.ContentId, content.ContentId))
                     {
-                        if (vm.DocumentSource.Media.MediaId == media.MediaId)
+                        if (Equals(vm.PdfDocumentSource != null ? vm.PdfDocumentSource.Media.MediaId : vm.EpubDocumentSource.Media.MediaId, media.MediaId))
                         {
                             vm.DocumentSource = null;
                         }

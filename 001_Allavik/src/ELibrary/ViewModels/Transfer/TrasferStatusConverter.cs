@@ -21,7 +21,7 @@ namespace Allavik.ELibrary.ViewModels.Transfer
 
             switch (trasferStatus)
             {
-                case TrasferStatus.Pending:
+                case TrasferStatus.Waiting:
                     return "대기";
                 case TrasferStatus.Progress:
                     return "진행";

@@ -1,9 +1,6 @@
 using System.Windows.Controls;
 using System.Windows;
-using Allavik.ELibrary.Services;
-using Allavik.ELibrary.Business.ErrorService;
 using System.Windows.Input;
-using Allavik.ELibrary.Business.ServiceFactory;
 
 namespace Allavik.ELibrary.Views.Authentication
 {

@@ -77,6 +77,20 @@ namespace Allavik.ELibrary.Views.MemoBox
         }
 
         /// <summary>
+        /// Shows the page set from outside: the window of page buttons moves when the page is not
+        /// in it. Nothing happens before the buttons are built or for a null value.
+        /// </summary>
+        static void SelectedPageNoChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            MemoIndicator self = d as MemoIndicator;
+            if (self == null || !(e.NewValue is int) || self.blockList.Count == 0) return;
+
+            int page = (int)e.NewValue;
+            if (page < self.firstIndex || page > self.lastIndex) self.ApplyIndicator(page);
+            self.SelectIndicator(page - 1);
+        }
+
+        /// <summary>
         /// Rebuilds every page button. IndicatorCount and SelectedPageNo must be non-null because
         /// .Value throws on null.
         /// </summary>
