@@ -44,7 +44,7 @@ namespace Allavik.ELibrary.Views
         /// 문서와 연관된 콘텐츠 정보를 가져옵니다.
         /// </summary>
         /// <value>문서와 연관된 콘텐츠 정보입니다.</value>
-        public IContent Content
+        public override IContent Content
         {
             get { return this.content; }
         }

@@ -34,6 +34,24 @@ namespace Allavik.ELibrary.Document.Epub
         private static readonly HashSet<string> usedNames = new HashSet<string>();
 
         /// <summary>
+        /// HTML 문자열을 XAML로 바꿉니다.
+        /// </summary>
+        /// <param name="htmlString">바꿀 HTML입니다.</param>
+        /// <param name="asFlowDocument">true면 FlowDocument를, false면 Section을 만듭니다.</param>
+        public static string ConvertHtmlToXaml(string htmlString, bool asFlowDocument)
+        {
+            var context = new Context
+            {
+                Directory = string.Empty,
+                FileName = string.Empty,
+                FileSystem = new Dictionary<string, MemoryStream>(),
+                HrefToName = new Dictionary<string, string>(),
+                UsedNames = new HashSet<string>(),
+            };
+            return Convert(htmlString, asFlowDocument, false, context);
+        }
+
+        /// <summary>
         /// ePub의 XHTML 파일 하나를 XAML로 바꿉니다.
         /// </summary>
         /// <param name="fullPath">파일의 전체 경로(<paramref name="fileSystem"/>의 키)입니다.</param>
@@ -75,8 +93,13 @@ namespace Allavik.ELibrary.Document.Epub
                 HrefToName = hrefToName ?? new Dictionary<string, string>(),
                 TempRoot = uniqueTempRoot,
                 ReplaceFont = replaceFont,
+                UsedNames = usedNames,
             };
+            return Convert(html, asFlowDocument, isAppend, context);
+        }
 
+        private static string Convert(string html, bool asFlowDocument, bool isAppend, Context context)
+        {
             XmlElement root = ParseHtml(html);
             XmlElement body = root.GetElementsByTagName("body").OfType<XmlElement>().FirstOrDefault() ?? root;
 
@@ -87,7 +110,7 @@ namespace Allavik.ELibrary.Document.Epub
                 string name;
                 if (!asFlowDocument && context.HrefToName.TryGetValue(context.FileName, out name))
                 {
-                    WriteName(writer, name);
+                    WriteName(writer, name, context);
                 }
                 if (!asFlowDocument && isAppend)
                 {
@@ -278,6 +301,7 @@ namespace Allavik.ELibrary.Document.Epub
             public string TempRoot;
             public bool ReplaceFont;
             public bool Preformatted;
+            public HashSet<string> UsedNames;
         }
 
         private static bool IsBlock(XmlNode node)
@@ -612,7 +636,7 @@ namespace Allavik.ELibrary.Document.Epub
                 {
                     name = FileNameToObjName(id);
                 }
-                WriteName(writer, name);
+                WriteName(writer, name, context);
             }
 
             foreach (var declaration in element.GetAttribute("style").Split(';'))
@@ -658,10 +682,10 @@ namespace Allavik.ELibrary.Document.Epub
             }
         }
 
-        private static void WriteName(XmlWriter writer, string name)
+        private static void WriteName(XmlWriter writer, string name, Context context)
         {
             // A name already used in this document would make the whole document fail to load.
-            if (usedNames.Add(name))
+            if (context.UsedNames.Add(name))
             {
                 writer.WriteAttributeString("Name", name);
             }
@@ -678,8 +702,17 @@ namespace Allavik.ELibrary.Document.Epub
             {
                 src = image.GetAttribute("href");
             }
-            string key = System.Web.HttpUtility.UrlDecode(Path.GetFullPath(Path.Combine(context.Directory, src)).Replace("\\", "/"));
             MemoryStream stream;
+            string key;
+            try
+            {
+                key = System.Web.HttpUtility.UrlDecode(Path.GetFullPath(Path.Combine(context.Directory, src)).Replace("\\", "/"));
+            }
+            catch (Exception e) when (e is ArgumentException || e is NotSupportedException)
+            {
+                // Not a file of the book (for example a web address).
+                return;
+            }
             if (src.Length == 0 || !context.FileSystem.TryGetValue(key, out stream))
             {
                 return;
