@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interactivity;
 using System.Windows.Media;
-using Allavik.ErrorHandling;
 using Allavik.Windows.Interactivity;
 using Allavik.Windows.Interop;
 
@@ -346,7 +345,7 @@ namespace Allavik.Windows
       // twice. An instance assigned before this runs is kept and is not subscribed here.
       if (WindowCommands == null)
       {
-        WindowCommands = new BorderlessWindowCommands();
+        WindowCommands = GetPart<BorderlessWindowCommands>(PART_WindowCommands) ?? new BorderlessWindowCommands();
         WindowCommands.ClosingWindow += OnClosingWindow;
       }
 

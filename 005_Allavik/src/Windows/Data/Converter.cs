@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Windows.Data;
 using System.Windows.Media;
-using Allavik.ErrorHandling;
 
 namespace Allavik.Windows.Data
 {
