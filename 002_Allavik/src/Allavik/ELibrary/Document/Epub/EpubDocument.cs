@@ -48,6 +48,7 @@ namespace Allavik.ELibrary.Document.Epub
 
             EpubSDK.RenderFinishEvent += OnRenderFinish;
             EpubSDK.RefreshEvent += OnRefresh;
+            FlowDocument.SizeChanged += OnReaderSizeChanged;
 
             stopWatch.Restart();
             var result = EpubSDK.Open(new MemoryStream(source.Expend()), FlowDocument.ActualWidth, FlowDocument.ActualHeight, false, ((dynamic)source).BookmarkFileName);
@@ -96,6 +97,18 @@ namespace Allavik.ELibrary.Document.Epub
             bookmarkManager.SetBookmarkProperty();
         }
 
+        /// <summary>
+        /// The book may be opened before the reader is laid out; its one column follows the
+        /// reader's width, as EpubSDK sets it when the page mode changes.
+        /// </summary>
+        private void OnReaderSizeChanged(object sender, System.Windows.SizeChangedEventArgs e)
+        {
+            if (FlowDocument.Document != null)
+            {
+                FlowDocument.Document.ColumnWidth = FlowDocument.ActualWidth;
+            }
+        }
+
         private void OnRefresh()
         {
             bookmarkManager.SetBookmarkProperty();
@@ -111,6 +124,7 @@ namespace Allavik.ELibrary.Document.Epub
 
             EpubSDK.RenderFinishEvent -= OnRenderFinish;
             EpubSDK.RefreshEvent -= OnRefresh;
+            FlowDocument.SizeChanged -= OnReaderSizeChanged;
             // Close saves the bookmarks and annotations to the .fan file.
             EpubSDK.Close();
             commandSet.Dispose();
