@@ -99,6 +99,8 @@ namespace Allavik.ELibrary.Service.StandIn
         public int VendorId;
         public int ProductId;
         public string MediaTypes;
+        public string ContentPath;
+        public string ImageUrl;
     }
 
     /// <summary>
@@ -201,6 +203,9 @@ namespace Allavik.ELibrary.Service.StandIn
                     VendorId = Convert.ToInt32((string)e.Attribute("vendorId"), 16),
                     ProductId = Convert.ToInt32((string)e.Attribute("productId"), 16),
                     MediaTypes = (string)e.Attribute("mediaTypes"),
+                    ContentPath = (string)e.Attribute("contentPath"),
+                    // The stand-in runs on the program's machine (127.0.0.1), so the image is a file of the data folder.
+                    ImageUrl = e.Attribute("image") == null ? null : new Uri(Path.GetFullPath(Path.Combine(folder, (string)e.Attribute("image")))).AbsoluteUri,
                 });
             }
         }

@@ -216,6 +216,8 @@ namespace Allavik.ELibrary.Service.StandIn
                         VendorId = d.VendorId,
                         ProductID = d.ProductId,
                         SupportedMediaTypes = (SupportedMediaTypes)Enum.Parse(typeof(SupportedMediaTypes), d.MediaTypes),
+                        ContentPath = d.ContentPath,
+                        ImageUrl = d.ImageUrl,
                     })
                     .ToArray();
             }
