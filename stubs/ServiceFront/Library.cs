@@ -72,6 +72,7 @@ namespace Allavik.ELibrary.Service.StandIn
         public string UserId;
         public int? LoanId;
         public string MediaId;
+        public bool Issued;
         public string MachineHash;
     }
 

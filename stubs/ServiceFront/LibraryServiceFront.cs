@@ -92,7 +92,7 @@ namespace Allavik.ELibrary.Service.StandIn
                 if (machineHash != session.MachineHash)
                     throw Fault<PcKeyNotMatched>("The machine hash is not the session's.");
 
-                var ticket = new TicketRecord { Token = Guid.NewGuid().ToString("N"), UserId = session.User.Id, MachineHash = machineHash };
+                var ticket = new TicketRecord { Token = Guid.NewGuid().ToString("N"), UserId = session.User.Id, Issued = true, MachineHash = machineHash };
                 this.library.Tickets.Add(ticket.Token, ticket);
                 return ticket.Token;
             }
@@ -102,20 +102,21 @@ namespace Allavik.ELibrary.Service.StandIn
         {
             lock (this.library)
             {
-                if (string.IsNullOrEmpty(authenticationToken) || string.IsNullOrEmpty(machineHash))
-                    throw Fault<InvalidRequest>("A token and a machine hash are required.");
+                if (string.IsNullOrEmpty(authenticationToken))
+                    throw Fault<InvalidRequest>("A token is required.");
 
                 TicketRecord ticket;
                 if (!this.library.Tickets.TryGetValue(authenticationToken, out ticket))
                     throw Fault<TicketNotFound>("Unknown or used ticket.");
-                if (ticket.MachineHash != null && ticket.MachineHash != machineHash)
+                if (ticket.Issued && ticket.MachineHash != machineHash)
                     throw Fault<InvalidRequest>("The token was issued to another machine.");
 
-                // A launcher ticket (not bound to a machine) is good for one login.
-                if (ticket.MachineHash == null)
+                // A launcher ticket is spent by a login that takes effect; one refused for the machine hash is kept
+                // for the login that takes the account over.
+                var user = this.library.Users[ticket.UserId];
+                if (!ticket.Issued && (user.MachineHash == null || user.MachineHash == machineHash || overwriteMachineHash))
                     this.library.Tickets.Remove(ticket.Token);
 
-                var user = this.library.Users[ticket.UserId];
                 this.StartSession(user, machineHash, overwriteMachineHash);
 
                 // The ticket's loan (if it is still running) is opened at once; dates in the service's time zone.
