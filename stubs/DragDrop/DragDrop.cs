@@ -1,4 +1,4 @@
-// Stand-in for gong-wpf-dragdrop's attached DragDrop behaviour: marks drag sources and drop targets and calls IDragSource / IDropTarget.
+// Stand-in for gong-wpf-dragdrop's attached DragDrop behaviour: marks drag sources and drop targets and calls IDragSource (DefaultDragHandler) / IDropTarget.
 namespace Allavik.Pattern.Mvvm.DragDrop
 {
     using System;
@@ -33,9 +33,6 @@ namespace Allavik.Pattern.Mvvm.DragDrop
             DependencyProperty.RegisterAttached("IsDropTarget", typeof(bool), typeof(DragDrop),
             new UIPropertyMetadata(false, IsDropTargetChanged));
 
-        public static readonly DependencyProperty DragHandlerProperty =
-            DependencyProperty.RegisterAttached("DragHandler", typeof(IDragSource), typeof(DragDrop));
-
         public static readonly DependencyProperty DropHandlerProperty =
             DependencyProperty.RegisterAttached("DropHandler", typeof(IDropTarget), typeof(DragDrop));
 
@@ -57,19 +54,6 @@ namespace Allavik.Pattern.Mvvm.DragDrop
         public static void SetIsDropTarget(UIElement target, bool value)
         {
             target.SetValue(IsDropTargetProperty, value);
-        }
-
-        /// <summary>
-        /// Gets the drag handler of the source; <see cref="DefaultDragHandler"/> is used when none is set.
-        /// </summary>
-        public static IDragSource GetDragHandler(UIElement target)
-        {
-            return (IDragSource)target.GetValue(DragHandlerProperty);
-        }
-
-        public static void SetDragHandler(UIElement target, IDragSource value)
-        {
-            target.SetValue(DragHandlerProperty, value);
         }
 
         /// <summary>
@@ -175,8 +159,7 @@ namespace Allavik.Pattern.Mvvm.DragDrop
             dragInfo = null;
             clickSupressItem = null;
 
-            var dragHandler = GetDragHandler(info.VisualSource) ?? DefaultDragHandler;
-            dragHandler.StartDrag(info);
+            DefaultDragHandler.StartDrag(info);
 
             if (info.Effects == DragDropEffects.None || info.Data == null)
             {

@@ -31,7 +31,6 @@ namespace Allavik.Pattern.Mvvm.DragDrop
                 var container = ItemsControl.ContainerFromElement(itemsControl, e.OriginalSource as DependencyObject) as FrameworkElement;
                 if (container != null)
                 {
-                    this.VisualSourceItem = container;
                     this.SourceItem = itemsControl.ItemContainerGenerator.ItemFromContainer(container);
 
                     // Several selected items are dragged together when the pressed item is one of them.
@@ -83,11 +82,6 @@ namespace Allavik.Pattern.Mvvm.DragDrop
         /// Gets the element marked as drag source.
         /// </summary>
         public UIElement VisualSource { get; private set; }
-
-        /// <summary>
-        /// Gets the item container under the mouse when the drag started, or null.
-        /// </summary>
-        public UIElement VisualSourceItem { get; private set; }
 
         /// <summary>
         /// Gets the mouse position relative to <see cref="VisualSource"/> when the drag started.
