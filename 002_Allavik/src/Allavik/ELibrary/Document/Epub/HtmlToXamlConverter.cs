@@ -203,6 +203,8 @@ namespace Allavik.ELibrary.Document.Epub
                         bool empty = ReadAttributes(lexer, element);
                         if (element != root)
                         {
+                            CloseImplied(open, name);
+                            current = open[open.Count - 1];
                             current.AppendChild(element);
                             if (!empty && !VoidElements.Contains(name))
                             {
@@ -226,6 +228,45 @@ namespace Allavik.ELibrary.Document.Epub
                 }
             }
             return root;
+        }
+
+        /// <summary>
+        /// Closes what HTML closes without an end tag: a paragraph before a block, a list item
+        /// before the next item of its list, a cell or row before the next one of its table.
+        /// </summary>
+        private static void CloseImplied(List<XmlElement> open, string name)
+        {
+            string[] closes = null;
+            string[] stops = null;
+            if (name == "li")
+            {
+                closes = new[] { "li" };
+                stops = new[] { "ul", "ol" };
+            }
+            else if (name == "td" || name == "th")
+            {
+                closes = new[] { "td", "th" };
+                stops = new[] { "tr", "table" };
+            }
+            else if (name == "tr")
+            {
+                closes = new[] { "tr" };
+                stops = new[] { "table" };
+            }
+
+            if (closes != null)
+            {
+                int index = open.FindLastIndex(e => closes.Contains(e.Name) || stops.Contains(e.Name));
+                if (index > 0 && closes.Contains(open[index].Name))
+                {
+                    open.RemoveRange(index, open.Count - index);
+                }
+            }
+            if (open.Count > 1 && open[open.Count - 1].Name == "p" && (ParagraphElements.Contains(name) || SectionElements.Contains(name)
+                || name == "ul" || name == "ol" || name == "li" || name == "table" || name == "hr"))
+            {
+                open.RemoveAt(open.Count - 1);
+            }
         }
 
         private static bool ReadAttributes(HtmlLexicalAnalyzer lexer, XmlElement element)
@@ -397,7 +438,7 @@ namespace Allavik.ELibrary.Document.Epub
                 }
                 writer.WriteEndElement();
             }
-            else if (name == "li")
+            else if (name == "li" && element.ParentNode != null && (element.ParentNode.Name == "ul" || element.ParentNode.Name == "ol"))
             {
                 writer.WriteStartElement("ListItem", XamlNamespace);
                 WriteCommonAttributes(writer, element, context);
@@ -600,21 +641,22 @@ namespace Allavik.ELibrary.Document.Epub
         {
             string href = anchor.GetAttribute("href");
             string target;
-            if (href.Length > 0 && context.HrefToName.TryGetValue(System.Web.HttpUtility.UrlDecode(href), out target))
-            {
-                writer.WriteStartElement("Hyperlink", XamlNamespace);
-                writer.WriteAttributeString("NavigateUri", "#" + target);
-                return;
-            }
-
             Uri uri;
             if (Uri.TryCreate(href, UriKind.Absolute, out uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
             {
                 writer.WriteStartElement("Hyperlink", XamlNamespace);
                 writer.WriteAttributeString("NavigateUri", uri.AbsoluteUri);
-                return;
             }
-            writer.WriteStartElement("Span", XamlNamespace);
+            else if (href.Length > 0 && context.HrefToName.TryGetValue(System.Web.HttpUtility.UrlDecode(href), out target))
+            {
+                // A link inside the book goes to the element that carries the target's name.
+                writer.WriteStartElement("Hyperlink", XamlNamespace);
+                writer.WriteAttributeString("NavigateUri", "#" + target);
+            }
+            else
+            {
+                writer.WriteStartElement("Span", XamlNamespace);
+            }
         }
 
         /// <summary>
