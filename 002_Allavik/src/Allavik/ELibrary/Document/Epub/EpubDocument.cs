@@ -54,6 +54,8 @@ namespace Allavik.ELibrary.Document.Epub
             var result = EpubSDK.Open(new MemoryStream(source.Expend()), FlowDocument.ActualWidth, FlowDocument.ActualHeight, false, ((dynamic)source).BookmarkFileName);
             if (result != RenderResult.RenderOK)
             {
+                // Nothing of the failed book is kept: events, reader state and the rights access go.
+                Dispose();
                 throw Error.InvalidOperation(result.ToString());
             }
         }
