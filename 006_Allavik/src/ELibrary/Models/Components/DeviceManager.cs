@@ -168,7 +168,7 @@ namespace Allavik.ELibrary.Models.Components
         private static IDeviceModelDescriptor FindDeviceModel(int vendorId, int productId)
         {
             var serviceManager = ApplicationServiceManager.Get<IServiceManager>();
-            if (serviceManager == null || serviceManager.CurrentUser == null)
+            if (serviceManager == null)
             {
                 return null;
             }
