@@ -7,22 +7,15 @@ namespace Allavik
     /// </summary>
     public class ApplicationExceptionEventArgs : EventArgs
     {
-        private readonly object source;
         private readonly object thrown;
 
+        /// <param name="source">The object that reported the exception (app domain, dispatcher, view model, ...).</param>
+        /// <param name="thrownObject">What was thrown.</param>
+        /// <param name="handled">Whether the reporter already counts it as handled.</param>
         public ApplicationExceptionEventArgs(object source, object thrownObject, bool handled)
         {
-            this.source = source;
             this.thrown = thrownObject;
             this.Handled = handled;
-        }
-
-        /// <summary>
-        /// The object that reported the exception (app domain, dispatcher, view model, ...).
-        /// </summary>
-        public object Source
-        {
-            get { return source; }
         }
 
         /// <summary>
