@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Documents;
@@ -26,7 +27,8 @@ namespace Allavik.ELibrary.Document.Epub
                 return null;
             }
 
-            var find = findEngineType.GetMethod("Find", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            var find = findEngineType.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                .First(m => m.Name == "Find" && m.GetParameters().Length == 5);
             var result = find.Invoke(null, new object[] { start, end, text, Enum.ToObject(findFlagsType, (int)flags), culture });
             if (result == null || result is TextRange)
             {
