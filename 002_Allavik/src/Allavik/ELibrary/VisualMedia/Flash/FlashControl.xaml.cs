@@ -174,6 +174,7 @@ namespace Allavik.ELibrary.VisualMedia.Flash
 			{
 				FreeResource();
 				this.innerPlayer.Stop();
+				this.PlayState = FlashPlayState.Stopped;
 				this.playbackTimer.Stop();
 				this.playbackTimer = null;
 				return;
