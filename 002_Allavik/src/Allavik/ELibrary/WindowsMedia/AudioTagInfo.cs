@@ -11,6 +11,13 @@ namespace Allavik.ELibrary.WindowsMedia
 	/// </summary>
 	public class AudioTagInfo
 	{
+		static AudioTagInfo()
+		{
+			// Korean tags often keep the system code page in frames marked as Latin-1; they are
+			// read with the system's default encoding.
+			ByteVector.UseBrokenLatin1Behavior = true;
+		}
+
 		public AudioTagInfo(string path)
 		{
 			try
