@@ -459,6 +459,11 @@ namespace Allavik.ELibrary.ViewModels.MemoBox
         private INotification source;
 
         /// <summary>
+        /// Document 객체
+        /// </summary>
+        private object doc;
+
+        /// <summary>
         /// Initializes a new instance of the MemoContent class
         /// </summary>
         /// <param name="index">쪽지번호</param>
@@ -589,10 +594,25 @@ namespace Allavik.ELibrary.ViewModels.MemoBox
         /// <summary>
         /// Document 객체
         /// </summary>
+        /// <remarks>
+        /// 처음 읽힐 때 만든다.
+        /// </remarks>
         public object Doc
         {
-            get;
-            set;
+            get
+            {
+                if (this.doc == null)
+                {
+                    this.CreateDoc();
+                }
+
+                return this.doc;
+            }
+
+            set
+            {
+                this.doc = value;
+            }
         }
 
         /// <summary>

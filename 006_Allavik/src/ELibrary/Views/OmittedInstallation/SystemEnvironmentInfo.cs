@@ -349,7 +349,6 @@ namespace Allavik.ELibrary.Models.Components
                     // Any nonzero code from the device API is reported as a failed upload.
                     if (res != 0)
                     {
-                        access.Detach();
                         progress.Report(ELibrary.DownloadProgress.Failed("단말기에 Upload 할 수 없습니다."));
                         return null;
                     }

@@ -373,9 +373,8 @@ namespace Allavik.ELibrary.Document.Pdf
 
         public void SaveBookMark(string contentId, string path)
         {
-            // With no bookmarks nothing is written, so rows already saved for this content stay in
-            // the file.
-            if (this.items.Count < 1)
+            // With no bookmarks and no file nothing is written; an existing file loses this content's rows.
+            if (this.items.Count < 1 && !File.Exists(path))
                 return;
 
             DataTable dt = null;
