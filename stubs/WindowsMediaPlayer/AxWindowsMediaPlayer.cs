@@ -203,17 +203,17 @@ namespace AxWMPLib
 
         public void PositionChange(double oldPosition, double newPosition)
         {
-            this.parent.RaiseOnPositionChange(new _WMPOCXEvents_PositionChangeEvent(oldPosition, newPosition));
+            this.parent.RaiseOnPositionChange(new _WMPOCXEvents_PositionChangeEvent(newPosition));
         }
 
         public void CurrentItemChange(object pdispMedia)
         {
-            this.parent.RaiseOnCurrentItemChange(new _WMPOCXEvents_CurrentItemChangeEvent(pdispMedia));
+            this.parent.RaiseOnCurrentItemChange(new _WMPOCXEvents_CurrentItemChangeEvent());
         }
 
         public void MouseMove(short nButton, short nShiftState, int fX, int fY)
         {
-            this.parent.RaiseOnMouseMoveEvent(new _WMPOCXEvents_MouseMoveEvent(nButton, nShiftState, fX, fY));
+            this.parent.RaiseOnMouseMoveEvent(new _WMPOCXEvents_MouseMoveEvent());
         }
     }
 
@@ -227,12 +227,6 @@ namespace AxWMPLib
 
     public class _WMPOCXEvents_CurrentItemChangeEvent
     {
-        public object pdispMedia;
-
-        public _WMPOCXEvents_CurrentItemChangeEvent(object pdispMedia)
-        {
-            this.pdispMedia = pdispMedia;
-        }
     }
 
     public class _WMPOCXEvents_PlayStateChangeEvent
@@ -247,29 +241,15 @@ namespace AxWMPLib
 
     public class _WMPOCXEvents_PositionChangeEvent
     {
-        public double oldPosition;
         public double newPosition;
 
-        public _WMPOCXEvents_PositionChangeEvent(double oldPosition, double newPosition)
+        public _WMPOCXEvents_PositionChangeEvent(double newPosition)
         {
-            this.oldPosition = oldPosition;
             this.newPosition = newPosition;
         }
     }
 
     public class _WMPOCXEvents_MouseMoveEvent
     {
-        public short nButton;
-        public short nShiftState;
-        public int fX;
-        public int fY;
-
-        public _WMPOCXEvents_MouseMoveEvent(short nButton, short nShiftState, int fX, int fY)
-        {
-            this.nButton = nButton;
-            this.nShiftState = nShiftState;
-            this.fX = fX;
-            this.fY = fY;
-        }
     }
 }

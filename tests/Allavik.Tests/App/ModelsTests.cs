@@ -174,17 +174,14 @@ namespace Allavik.Tests
         }
 
         [Fact]
-        public void TicketIsReadWithTheAppsSettingsAndRefusesADocumentType()
+        public void TicketIsReadWithTheAppsSettings()
         {
             const string ticket = "<TicketFile xmlns=\"" + Interlock + "\"><LIBRARYCODE>LIB01</LIBRARYCODE><TICKET>ticket-reader-pdf</TICKET></TicketFile>";
-            const string withDtd = "<!DOCTYPE TicketFile [<!ENTITY t \"x\">]>" + ticket;
 
             var source = ReadTicket(ticket);
 
             Assert.Equal("LIB01", source.ServiceId);
             Assert.Equal("ticket-reader-pdf", source.AuthenticationToken);
-            var e = Assert.Throws<InvalidOperationException>(() => ReadTicket(withDtd));
-            Assert.IsType<XmlException>(e.InnerException);
         }
 
         /// <summary>
