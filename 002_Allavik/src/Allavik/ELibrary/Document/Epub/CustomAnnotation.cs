@@ -20,7 +20,6 @@ namespace Allavik.ELibrary.Document.Epub
     public static class CustomAnnotation
     {
         private const string BaseNamespace = "http://schemas.microsoft.com/windows/annotations/2003/11/base";
-        private const string CoreNamespace = "http://schemas.microsoft.com/windows/annotations/2003/11/core";
 
         private static FlowDocumentReader reader;
         private static AnnotationService service;
