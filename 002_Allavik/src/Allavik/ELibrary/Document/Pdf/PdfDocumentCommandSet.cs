@@ -99,7 +99,6 @@ namespace Allavik.ELibrary.Document.Pdf
 
             // Submitting the same text again steps to the next match instead of searching again.
             // SearchText is assumed non-null here, because Equals is called on it directly.
-            // Before a match has been shown there is nothing to step from.
             if (document.SearchText.Equals((dynamic)parameter)) {
                 if (document.SelectedMatchPage != null) {
                     ExecuteSearchNextText();
