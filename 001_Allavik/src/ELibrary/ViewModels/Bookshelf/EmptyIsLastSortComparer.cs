@@ -33,8 +33,10 @@ namespace Allavik.ELibrary.ViewModels.Bookshelf
 
             // GetModelPropertyValue never returns null. Empty means the value is missing on the
             // model and on every inner model.
-            string valueX = GetModelPropertyValue(val1,_Desc.PropertyName).ToString();
-            string valueY = GetModelPropertyValue(val2, _Desc.PropertyName).ToString();
+            object objectX = GetModelPropertyValue(val1, _Desc.PropertyName);
+            object objectY = GetModelPropertyValue(val2, _Desc.PropertyName);
+            string valueX = objectX.ToString();
+            string valueY = objectY.ToString();
 
             // Missing values sort last in both directions, because these checks run before the
             // direction is applied.
@@ -42,29 +44,29 @@ namespace Allavik.ELibrary.ViewModels.Bookshelf
             if (string.IsNullOrEmpty(valueY)) return -1;
 
 
-            // This uses a culture-sensitive string comparison, so numbers sort as text. For
-            // example, "10" comes before "9".
+            // Values of one comparable type (dates, numbers) are compared as values, others as text.
+            int result = objectX.GetType() == objectY.GetType() && objectX is IComparable ? ((IComparable)objectX).CompareTo(objectY) : valueX.CompareTo(valueY);
             if (_Desc.Direction == ListSortDirection.Ascending)
-                return valueX.CompareTo(valueY);
+                return result;
             else
-                return valueY.CompareTo(valueX);
+                return -result;
         }
 
         /// <summary>
         /// The model's own property wins. Otherwise the first non-null value among model.Models()
         /// is used, in that order.
         /// </summary>
-        public string GetModelPropertyValue(ContentItemModel model,string name)
+        public object GetModelPropertyValue(ContentItemModel model,string name)
         {
             object val = GetPropertyValue(model, name);
             if (val != null)
-                return val.ToString();
+                return val;
 
             foreach(var item in model.Models())
             {
                 val = GetPropertyValue(item, name);
                 if (val != null)
-                    return val.ToString();
+                    return val;
             }
 
             return string.Empty;
