@@ -284,6 +284,9 @@ namespace Allavik.ELibrary
 				this.notifyIcon = null;
 			}
 
+			// Closing the book saves its bookmarks, as signing out does.
+			this.model.BookstandPage.DocumentSource = null;
+
 			base.OnClosed(e);
 		}
 
