@@ -256,7 +256,8 @@ namespace Allavik.Tests
                 + "<p><img src=\"images/a%20b.png\" width=\"50\"/></p>"
                 + "<ol><li>one</li><li>two</li></ol>"
                 + "<table><tr><th>h</th><td colspan=\"2\">c</td></tr><tr><td>1</td><td>2</td><td>3</td></tr></table>"
-                + "<p><a name=\"mark\">here</a></p>",
+                + "<p><a name=\"mark\">here</a></p>"
+                + "<p style=\"text-align:center\"><b><h2 style=\"text-align:center\">t</h2></b></p>",
                 files, false, names);
 
             XmlNamespaceManager ns;
@@ -290,6 +291,8 @@ namespace Allavik.Tests
             Assert.Equal(3, table.SelectNodes("x:TableRowGroup/x:TableRow[2]/x:TableCell", ns).Count);
 
             Assert.NotNull(section.SelectSingleNode("x:Paragraph/x:Span[@Name='mark']", ns));
+            Assert.Equal("Center", ((XmlElement)section.SelectSingleNode("x:Paragraph[last()]", ns)).GetAttribute("TextAlignment"));
+            Assert.Null(section.SelectSingleNode("//*[local-name()!='Paragraph'][@TextAlignment]", ns));
         }
 
         [Fact]

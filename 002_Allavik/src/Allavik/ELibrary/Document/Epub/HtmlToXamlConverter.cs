@@ -610,7 +610,7 @@ namespace Allavik.ELibrary.Document.Epub
                     fixedAttributes["FontFamily"] = "Courier New";
                     break;
             }
-            WriteCommonAttributes(writer, element, context, fixedAttributes);
+            WriteCommonAttributes(writer, element, context, fixedAttributes, false);
 
             foreach (XmlNode child in element.ChildNodes)
             {
@@ -661,9 +661,9 @@ namespace Allavik.ELibrary.Document.Epub
 
         /// <summary>
         /// Writes the element's name (from id, or from a named anchor) and the style properties the
-        /// converter understands.
+        /// converter understands. Only a written Block takes a text alignment.
         /// </summary>
-        private static void WriteCommonAttributes(XmlWriter writer, XmlElement element, Context context, Dictionary<string, string> attributes = null)
+        private static void WriteCommonAttributes(XmlWriter writer, XmlElement element, Context context, Dictionary<string, string> attributes = null, bool writtenAsBlock = true)
         {
             attributes = attributes ?? new Dictionary<string, string>();
             string id = element.GetAttribute("id");
@@ -701,7 +701,7 @@ namespace Allavik.ELibrary.Document.Epub
                     attribute = "FontStyle";
                     value = "Italic";
                 }
-                else if (property == "text-align" && IsBlock(element) && (value == "left" || value == "right" || value == "center" || value == "justify"))
+                else if (property == "text-align" && writtenAsBlock && (value == "left" || value == "right" || value == "center" || value == "justify"))
                 {
                     attribute = "TextAlignment";
                     value = char.ToUpperInvariant(value[0]) + value.Substring(1);
