@@ -235,6 +235,7 @@ namespace Allavik.ELibrary.VisualMedia.Flash
 					var frame = SecondstoFrames(((TimeSpan)e.NewValue).TotalSeconds);
 					this.innerPlayer.GotoFrame(frame);
 					this.innerPlayer.Play();
+					this.PlayState = FlashPlayState.Playing;
 				}
 				// Runs on both seeks and tick updates, so the play state becomes Paused once the
 				// movie stops playing by itself.

@@ -217,8 +217,8 @@ namespace Allavik.ELibrary.VisualMedia.Flash
             // past the end lands on the duration. For example, at 10 s of a 60 s clip an offset of
             // -15 gives 0 and an offset of +70 gives 60.
             this.player.CurrentPosition = TimeSpan.FromSeconds(Math.Max(0, Math.Min(durationInSeconds, currentPositionInSeconds + offset)));
-            // Playback always resumes after a seek, even from Stopped or Paused, yet PlayState is
-            // not updated here.
+            // Playback always resumes after a seek, even from Stopped or Paused; the control sets
+            // PlayState to Playing when the position changes.
             this.player.InnerPlayer.Play();
         }
     }
