@@ -68,6 +68,8 @@ namespace Allavik.ELibrary.Views.Media
                 this.volumeSlider.MaxValue = FlashControl.MaximumVolume;
                 this.volumeSlider.Value = this.flashControl.Volume;
                 this.flashControl.Mute = this.muteButton.IsChecked == true;
+                // A movie has no lyrics: an audio file's last lyric would hide its subtitle.
+                this.mediaPlayer.ShowLyric = false;
             }
             else
             {
