@@ -9,10 +9,5 @@ namespace Allavik.ELibrary
             : base(message)
         {
         }
-
-        public FasooADKExceptionException(string message, Exception innerException)
-            : base(message, innerException)
-        {
-        }
     }
 }

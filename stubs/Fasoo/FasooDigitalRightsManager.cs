@@ -23,13 +23,13 @@ namespace Allavik.ELibrary.DigitalRights.Fasoo
             {
                 return new FasooContentAccess(File.ReadAllBytes(path));
             }
-            catch (IOException e)
+            catch (IOException)
             {
-                throw new FasooADKExceptionException(string.Format("콘텐츠 파일을 열 수 없습니다. ({0})", path), e);
+                throw new FasooADKExceptionException(string.Format("콘텐츠 파일을 열 수 없습니다. ({0})", path));
             }
-            catch (UnauthorizedAccessException e)
+            catch (UnauthorizedAccessException)
             {
-                throw new FasooADKExceptionException(string.Format("콘텐츠 파일을 열 수 없습니다. ({0})", path), e);
+                throw new FasooADKExceptionException(string.Format("콘텐츠 파일을 열 수 없습니다. ({0})", path));
             }
         }
 
