@@ -384,7 +384,7 @@ namespace Allavik.ELibrary.Service.StandIn
                     return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(cipher, 0, cipher.Length));
                 }
             }
-            catch (Exception e) when (e is FormatException || e is CryptographicException || e is ArgumentNullException)
+            catch (Exception e) when (e is FormatException || e is CryptographicException || e is ArgumentException)
             {
                 return null;
             }

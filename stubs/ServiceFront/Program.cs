@@ -22,6 +22,7 @@ namespace Allavik.ELibrary.Service.StandIn
             {
                 TransferMode = TransferMode.Streamed,
                 MaxReceivedMessageSize = 64 * 1024 * 1024,
+                HostNameComparisonMode = HostNameComparisonMode.Exact,
             };
 
             var host = new ServiceHost(new LibraryServiceFront(new Library(folder)), address);
