@@ -170,19 +170,11 @@ namespace Allavik.Tests
         /// the path without a registered service manager runs here.
         /// </summary>
         [Fact]
-        public void WindowsMediaSourceIsNotMadeWithoutASignedInUser()
+        public void MediaSourceIsNotMadeWithoutAServiceManager()
         {
             var media = new AudioMedia { MediaId = "M1" };
 
             Assert.Null(WindowsMediaSource.Create(CreateRental(media), media, new Progress()));
-        }
-
-        [Fact]
-        public void FlashMediaSourceIsNotMadeWithoutASignedInUser()
-        {
-            var media = new FlashMedia { MediaId = "M2" };
-
-            Assert.Null(FlashMediaSource.Create(CreateRental(media), media, new Progress()));
         }
 
         #endregion

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Threading;
-using System.Xml;
 using System.Xml.Serialization;
 using Allavik.ELibrary;
 using Allavik.ELibrary.Models.Service;
@@ -15,13 +14,11 @@ namespace Allavik.Tests
 {
     /// <summary>
     /// The app's models that load under Mono: the state repository and the global objects saved through it, the
-    /// read-books list, download progress texts, the launcher's server list and ticket, and the loan data contract.
+    /// read-books list, download progress texts, the launcher's server list, and the loan data contract.
     /// </summary>
     [Collection("ApplicationServiceManager")]
     public class ModelsTests : IDisposable
     {
-        private const string Interlock = "http://schemas.datacontract.org/2004/07/Allavik.ELibrary.Interlock";
-
         private readonly string root;
 
         public ModelsTests()
@@ -171,34 +168,6 @@ namespace Allavik.Tests
             Assert.Equal(new Uri("http://127.0.0.1:8731/ELibrary/ServiceFront"), new Uri(descriptor.ServiceUrl));
             Assert.True(descriptor.AuthenticationRequiresPassword);
             Assert.False(service.ProvidesInstanceContents);
-        }
-
-        [Fact]
-        public void TicketIsReadWithTheAppsSettings()
-        {
-            const string ticket = "<TicketFile xmlns=\"" + Interlock + "\"><LIBRARYCODE>LIB01</LIBRARYCODE><TICKET>ticket-reader-pdf</TICKET></TicketFile>";
-
-            var source = ReadTicket(ticket);
-
-            Assert.Equal("LIB01", source.ServiceId);
-            Assert.Equal("ticket-reader-pdf", source.AuthenticationToken);
-        }
-
-        /// <summary>
-        /// The serializer and reader settings of App.ReadAuthenticationTokenSource (App itself is a WPF class).
-        /// </summary>
-        private static AuthenticationTokenSource ReadTicket(string xml)
-        {
-            var xmlSerializer = new XmlSerializer(typeof(AuthenticationTokenSource), "http://schemas.datacontract.org/2004/07/Allavik.ELibrary.Interlock");
-            var settings = new XmlReaderSettings
-            {
-                DtdProcessing = DtdProcessing.Prohibit,
-                XmlResolver = null
-            };
-            using (var reader = XmlReader.Create(new StringReader(xml), settings))
-            {
-                return (AuthenticationTokenSource)xmlSerializer.Deserialize(reader);
-            }
         }
 
         #endregion

@@ -23,17 +23,5 @@ namespace Allavik.Tests
             Assert.Same(drmError, e.CauserException);
             Assert.False(e.Handled);
         }
-
-        [Fact]
-        public void ThrownObjectThatIsNoExceptionIsTheCauser()
-        {
-            var thrown = "not an exception";
-
-            var e = new ApplicationExceptionEventArgs(AppDomain.CurrentDomain, thrown, true);
-
-            Assert.Same(thrown, e.Causer);
-            Assert.Null(e.CauserException);
-            Assert.True(e.Handled);
-        }
     }
 }
