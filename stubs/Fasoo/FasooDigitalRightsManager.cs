@@ -23,11 +23,7 @@ namespace Allavik.ELibrary.DigitalRights.Fasoo
             {
                 return new FasooContentAccess(File.ReadAllBytes(path));
             }
-            catch (IOException)
-            {
-                throw new FasooADKExceptionException(string.Format("콘텐츠 파일을 열 수 없습니다. ({0})", path));
-            }
-            catch (UnauthorizedAccessException)
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
                 throw new FasooADKExceptionException(string.Format("콘텐츠 파일을 열 수 없습니다. ({0})", path));
             }
