@@ -57,7 +57,7 @@ namespace Allavik.Windows.Data
 
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-      if (!(value is Color) && targetType != typeof(int)) {
+      if (!(value is Color) || targetType != typeof(int)) {
         return null;
       }
 
@@ -66,7 +66,7 @@ namespace Allavik.Windows.Data
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
     {
-      if (!(value is int) && targetType != typeof(Color)) {
+      if (!(value is int) || targetType != typeof(Color)) {
         return null;
       }
 
