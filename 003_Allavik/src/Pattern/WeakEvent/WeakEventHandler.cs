@@ -163,10 +163,11 @@ namespace Allavik.Pattern.WeakEvent
                 return;
             
             // 핸들러를 소유한 객체가 정상이라면
-            if (this.target.IsAlive)
+            object owner = this.target.Target;
+            if (owner != null)
             {
                 // 핸들러 호출
-                this.handler.Invoke(this.target.Target, new object[] {sender, eventArgs});
+                this.handler.Invoke(owner, new object[] {sender, eventArgs});
                 // Returning here skips disposal. Only after the owner has been collected does the
                 // next raise fall through and remove the subscription.
                 return;
