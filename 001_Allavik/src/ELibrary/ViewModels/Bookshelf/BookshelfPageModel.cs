@@ -404,10 +404,10 @@ namespace Allavik.ELibrary.ViewModels.Bookshelf
         [Execute(CommandName = TransferCommandName)]
         private void ExecuteTransfer(object parameter, CommandContext context)
         {
-            // Takes every selected item without a per-item CanExecute check and relies on
-            // CanTransfer having allowed the command.
+            // Takes the selected items whose own transfer command can run.
             IEnumerable<ContentEntry> entries = from e in this.contentItemsView.Cast<ContentItemModel>()
                                                 where e.IsSelected
+                                                && e.CanExecute(TransferCommandName)
                                                 select new ContentEntry(e.Model<IContentRental>(), e.CoverImageSource);
 
             ApplicationServiceManager.Get<IContentTransfer>().Transfer(entries.ToArray());
