@@ -83,8 +83,13 @@ namespace Allavik.Pattern.Mvvm.Popup
             }
 
             CreateWindow(args.Context);
-            // ShowDialog blocks here until the window is closed.
+            // ShowDialog blocks here until the window is closed; then the caller's callback runs.
             WrapperWindow.ShowDialog();
+
+            if (args.Callback != null)
+            {
+                args.Callback(args.Context);
+            }
         }
 
         private void CreateWindow(PopupNotification noti)
