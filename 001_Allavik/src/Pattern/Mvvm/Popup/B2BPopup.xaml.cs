@@ -87,7 +87,9 @@ namespace Allavik.Pattern.Mvvm.Popup
 
         private void OnHeaderMouseDown(object sender, MouseButtonEventArgs e)
         {
-            DragMove();
+            // DragMove throws unless the left button is down.
+            if (e.LeftButton == MouseButtonState.Pressed)
+                DragMove();
         }
 
         private void OnConfirm(object sender, EventArgs e)
