@@ -618,9 +618,9 @@ namespace Allavik.ELibrary.ViewModels.Transfer
             }
 
             IsTransfering = true;
-            // Progress items are counted too, so a title left in Progress by an earlier run still
-            // counts as a step.
-            mainStepCount = trasferContents.Where(x => (x.Status == TrasferStatus.Cancel || x.Status == TrasferStatus.Waiting || x.Status == TrasferStatus.Progress)).Count();
+            // Each run counts its steps from the start, over the titles it queues (Waiting or Cancel).
+            NextStep = 1;
+            mainStepCount = trasferContents.Where(x => (x.Status == TrasferStatus.Cancel || x.Status == TrasferStatus.Waiting)).Count();
             MainProgressDesc = string.Format("({0}/{1})", 1, MainStepCount);
 
             SelectedContent = trasferContents.Where(x => (x.Status == TrasferStatus.Cancel || x.Status == TrasferStatus.Waiting)).FirstOrDefault();
@@ -832,9 +832,8 @@ namespace Allavik.ELibrary.ViewModels.Transfer
                                                         messageInfo.Caption,
                                                         MessageBoxButton.OK, messageInfo.BoxImage,
                                                         MessageBoxResult.OK);
-            // This reads selectedContent, so a message must only be queued once a title has been
-            // selected.
-            if (selectedContent.Status == TrasferStatus.Cancel)
+            // With no title selected (an empty list), only the message is shown.
+            if (selectedContent != null && selectedContent.Status == TrasferStatus.Cancel)
             {
                 if (result == MessageBoxResult.Yes)
                 {
