@@ -72,7 +72,10 @@ namespace Allavik.ELibrary.ViewModels.MemoBox
                 throw Error.InvalidOperation();
             }
 
-            ((INotifyPropertyChanged)serviceAgency).PropertyChanged += OnServicePropertyChanged;
+            if (serviceAgency != null)
+            {
+                ((INotifyPropertyChanged)serviceAgency).PropertyChanged += OnServicePropertyChanged;
+            }
         }
 
         /// <summary>
@@ -264,9 +267,12 @@ namespace Allavik.ELibrary.ViewModels.MemoBox
         {
             if (e.PropertyName == "CurrentUser")
             {
-                // A user change drops the list so the next MemoList read reloads it. No change is
-                // raised here.
+                // A user change drops the list and goes back to the first page; raising MemoList
+                // makes the view read it again, which reloads the list.
                 this.memoList = null;
+                this.selectedPageNo = 1;
+                OnPropertyChanged(() => MemoList);
+                OnPropertyChanged(() => SelectedPageNo);
             }
         }
 
@@ -322,6 +328,7 @@ namespace Allavik.ELibrary.ViewModels.MemoBox
 
             OnPropertyChanged(() => MemoTitle);
             OnPropertyChanged(() => MemoDescription);
+            OnPropertyChanged(() => PageCount);
         }
 
         /// <summary>
@@ -496,7 +503,9 @@ namespace Allavik.ELibrary.ViewModels.MemoBox
             set
             {
                 _Index = value;
+                this.Title = "쪽지 " + value.ToString();
                 OnPropertyChanged("Index");
+                OnPropertyChanged("Title");
             }
         }
 
