@@ -86,7 +86,10 @@ namespace Allavik.ELibrary
         {
             // This checks only the in-memory set, not the file itself. GetImage can still return
             // null if the file is gone.
-            return localCoverImageSet.Contains(agentId + contentId);
+            lock (this)
+            {
+                return localCoverImageSet.Contains(agentId + contentId);
+            }
 
         }
 

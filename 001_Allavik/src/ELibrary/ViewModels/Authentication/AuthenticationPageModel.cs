@@ -165,7 +165,11 @@ namespace Allavik.ELibrary.ViewModels.Authentication
                 fullpath = System.IO.Path.Combine(exePath, "LaunchInfo", "ServerList.xml");
                 FileStream fs = new FileStream(fullpath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 var serializer = new XmlSerializer(typeof(ServicesSource), "http://schemas.datacontract.org/2004/07/Allavik.ELibrary.Interlock");
-                var ServSource = (ServicesSource)serializer.Deserialize(fs);
+                ServicesSource ServSource;
+                using (fs)
+                {
+                    ServSource = (ServicesSource)serializer.Deserialize(fs);
+                }
 
                 var sd = ServSource.Services.Where(e => e.ServiceName == this.SelectedService.Name).FirstOrDefault();
 
