@@ -34,9 +34,10 @@ namespace Allavik.Pattern.Mvvm.ApplicationServices {
 
 		/// <summary>
 		/// Requests are held weakly so that a request the caller drops without disposing can still
-		/// be collected; its finalizer then reports back to this owner.
+		/// be collected; its finalizer then reports back to this owner. The references track
+		/// resurrection, so that finalizer still finds its own entry.
 		/// </summary>
-		List<WeakReference> requests;
+		readonly List<WeakReference> requests;
 		bool isBusy;
 		IEnumerable contents;
 
@@ -84,7 +85,7 @@ namespace Allavik.Pattern.Mvvm.ApplicationServices {
 			// consistent list even when requests come from several threads.
 			lock(requests) {
 				result = new BusyRequest(this, content);
-				requests.Add(new WeakReference(result));
+				requests.Add(new WeakReference(result, true));
 				Update();
 			}
 
@@ -101,17 +102,17 @@ namespace Allavik.Pattern.Mvvm.ApplicationServices {
 				if(index < 0) return;
 
 				requests.RemoveAt(index);
-				// Collected entries are pruned only when a removal happens, by building a new list
-				// instead of removing in place.
-				if(requests.Any(r => !r.IsAlive)) requests = new List<WeakReference>(requests.Where(r => r.IsAlive));
+				// Collected entries are pruned only when a removal happens, in place, so the list
+				// that is locked on stays the same.
+				requests.RemoveAll(r => !r.IsAlive);
 				Update();
 			}
 		}
 
 		void Update() {
-            // Dead references are skipped before casting, so a collected target is never read as
-            // null.
-            List<BusyRequest> targetRequests = new List<BusyRequest>(requests.Where(r => r.IsAlive).Select(r => (BusyRequest)r.Target));
+            // Each target is read once and a collected one (null) is skipped, so a collection
+            // between a check and the read cannot give a null request.
+            List<BusyRequest> targetRequests = new List<BusyRequest>(requests.Select(r => (BusyRequest)r.Target).Where(r => r != null));
 			HashSet<object> contentLookup = new HashSet<object>();
 			List<object> contentList = new List<object>();
 			foreach(BusyRequest request in targetRequests) {
