@@ -17,10 +17,10 @@ namespace Allavik.Pattern.Mvvm.ApplicationServices {
 				window = Application.Current.DispatchIfNeed(() => Application.Current.MainWindow);
 
 			// The box is shown on the owner window's dispatcher so it is modal to that window;
-			// without a window it is shown unowned. defaultResult is not passed to MessageBox
-			// here.
-			return (window != null) ? window.DispatchIfNeed(() => MessageBox.Show(window, messageBoxText, caption, button, icon))
-									: MessageBox.Show(messageBoxText, caption, button, icon);
+			// without a window it is shown unowned. Either way defaultResult picks the default
+			// button.
+			return (window != null) ? window.DispatchIfNeed(() => MessageBox.Show(window, messageBoxText, caption, button, icon, defaultResult))
+									: MessageBox.Show(messageBoxText, caption, button, icon, defaultResult);
 		}
 
 		#endregion
