@@ -31,9 +31,8 @@ namespace Allavik.Pattern.Mvvm.ApplicationServices {
 				return owner.DispatchIfNeed<bool?>(() => dialog.ShowDialog(owerWindow));
 			}
 			else {
-				// When there is no owner, owner is null here and the extension method throws on
-				// its null check.
-				return owner.DispatchIfNeed<bool?>(() => dialog.ShowDialog());
+				// Without an owner the dialog is shown on the calling thread, where it was built.
+				return owner == null ? dialog.ShowDialog() : owner.DispatchIfNeed<bool?>(() => dialog.ShowDialog());
 			}
 		}
 
