@@ -62,7 +62,11 @@ namespace Allavik.Pattern.Mvvm
                 if (!isInDesignMode.HasValue)
                 {
                     var app = Application.Current;
-                    isInDesignMode = (app == null) || app.DispatchIfNeed(() => (app.MainWindow == null) || DesignerProperties.GetIsInDesignMode(app.MainWindow));
+                    // Only the main window's answer is kept; before that window exists true is
+                    // returned without caching it, so a read during start-up does not last.
+                    var mainWindow = (app == null) ? null : app.DispatchIfNeed(() => app.MainWindow);
+                    if (mainWindow == null) { return true; }
+                    isInDesignMode = app.DispatchIfNeed(() => DesignerProperties.GetIsInDesignMode(mainWindow));
                 }
                 return isInDesignMode.Value;
             }
