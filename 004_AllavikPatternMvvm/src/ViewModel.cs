@@ -171,9 +171,12 @@ namespace Allavik.Pattern.Mvvm
                 var overridenMethodCollection = new List<MethodInfo>();
                 foreach (var method in tmpMethodCollection)
                 {
-                    if (!method.IsVirtual || (method == method.GetBaseDefinition()))
+                    // A virtual method is taken once, as its base definition, because a public one
+                    // is fetched only as seen from the view model type.
+                    var definition = method.IsVirtual ? method.GetBaseDefinition() : method;
+                    if (!overridenMethodCollection.Contains(definition))
                     {
-                        overridenMethodCollection.Add(method);
+                        overridenMethodCollection.Add(definition);
                     }
                 }
 
