@@ -448,7 +448,9 @@ namespace Allavik.Pattern.Mvvm
         [EditorBrowsable(EditorBrowsableState.Never)]
         public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {
-            return this.Properties;
+            // A property is kept when it carries every given attribute, or that attribute's default.
+            if (attributes == null || attributes.Length == 0) { return this.Properties; }
+            return new PropertyDescriptorCollection(this.Properties.Generic().Where(p => p.Attributes.Contains(attributes)).ToArray(), true);
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
