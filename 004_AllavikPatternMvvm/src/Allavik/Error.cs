@@ -76,9 +76,8 @@ namespace Allavik {
 			// name, so the recursion stops after one level.
 			if(paramName == null) throw ArgumentNull("paramName");
 
-			// Only the formatted text is passed to ArgumentNullException, so its ParamName
-			// property is left unset.
-			return new ArgumentNullException(string.Format(Properties.Resources.ArgumentNull, paramName));
+			// The name goes to ParamName and the formatted text to the message.
+			return new ArgumentNullException(paramName, string.Format(Properties.Resources.ArgumentNull, paramName));
 		}
 
 		internal static ArgumentException ArgumentElementNull(string paramName) {

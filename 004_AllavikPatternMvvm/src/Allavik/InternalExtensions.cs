@@ -80,8 +80,18 @@ namespace Allavik {
 		/// <param name="collection">The collection to test.</param>
 		/// <returns>true if the collection is null or empty; otherwise, false.</returns>
 		public static bool IsNullOrEmpty(this IEnumerable collection) {
-			// Only the first element is probed, so a lazy sequence is not enumerated fully.
-			return collection == null || !collection.GetEnumerator().MoveNext();
+			// Only the first element is probed, so a lazy sequence is not enumerated fully; the
+			// enumerator is then disposed, so the sequence's cleanup runs.
+			if (collection == null) {
+				return true;
+			}
+			IEnumerator enumerator = collection.GetEnumerator();
+			try {
+				return !enumerator.MoveNext();
+			}
+			finally {
+				(enumerator as IDisposable)?.Dispose();
+			}
 		}
 
 		/// <summary>

@@ -77,6 +77,7 @@ namespace Allavik.Pattern.Mvvm.Test {
 			dialog.CheckFileExists = this.CheckFileExists;
 			dialog.CheckPathExists = this.CheckPathExists;
 			dialog.CreatePrompt = this.CreatePrompt;
+			dialog.OverwritePrompt = this.OverwritePrompt;
 			dialog.DefaultExt = DefaultExt;
 			dialog.DereferenceLinks = DereferenceLinks;
 			dialog.FileName = FileName;

@@ -51,9 +51,9 @@ namespace Allavik.Pattern.Mvvm.Test {
 		/// </summary>
 		/// <param name="disposing">if set to <c>true</c> [disposing].</param>
 		protected virtual void Dispose(bool disposing) {
-			// Restores the saved service only while this instance is still the registered one, so
-			// a later replacement is not overwritten.
-			if ((object)ApplicationServiceManager.Get<T>() == this && innerService != null) {
+			// Restores the saved service, or none when there was none, only while this instance is
+			// still the registered one, so a later replacement is not overwritten.
+			if ((object)ApplicationServiceManager.Get<T>() == this) {
 				ApplicationServiceManager.Register<T>(innerService);
 				innerService = null;
 			}
