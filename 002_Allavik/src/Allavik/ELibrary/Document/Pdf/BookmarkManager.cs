@@ -243,9 +243,10 @@ namespace Allavik.ELibrary.Document.Pdf
                 if (isDeleteToPdf)
                 {
                     // The native list is indexed by position, so entries for the page are found by
-                    // comparing each entry's page number.
+                    // comparing each entry's page number. It is walked from the end, because a
+                    // deletion shifts the later entries down by one.
                     var count = EZPDFBookS20.EZPDF_CountBookmark(document.Handle);
-                    for (var index = 0; index < count; index++)
+                    for (var index = count - 1; index >= 0; index--)
                     {
                         if (pageNumber == EZPDFBookS20.EZPDF_GetBookmarkPage(document.Handle, index))
                         {
@@ -273,8 +274,9 @@ namespace Allavik.ELibrary.Document.Pdf
             // An unbookmarked page deletes nothing, but Reset is still raised.
             if (items.ContainsKey(pageNumber))
             {
+                // Walked from the end, because a deletion shifts the later entries down by one.
                 var count = EZPDFBookS20.EZPDF_CountBookmark(document.Handle);
-                for (var index = 0; index < count; index++)
+                for (var index = count - 1; index >= 0; index--)
                 {
                     if (pageNumber == EZPDFBookS20.EZPDF_GetBookmarkPage(document.Handle, index))
                     {
