@@ -243,7 +243,7 @@ namespace Allavik.ELibrary.Document.Pdf
 		[DllImport(DllName, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 		public static extern IntPtr EZPDF_GetSelectedTextW(int pEzPDF);
 
-		[DllImport(DllName, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+		[DllImport(DllName, CharSet = CharSet.Unicode, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 		public static extern int EZPDF_SetSecDataW(int pEzPDF, string szKey, string szData);
 
 		[DllImport(DllName, SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
