@@ -224,9 +224,10 @@ namespace Allavik.ELibrary.Document.Pdf
 
         void TimerClock_Tick(object sender, EventArgs e)
         {
-            // The timer is single-shot: it stops before reading the zoom, so the value is
-            // refreshed once per ResetZoom call.
-            ZoomTimer.Stop();
+            // The timer is single-shot: the timer that ticked stops before reading the zoom, so
+            // the value is refreshed once per ResetZoom call, even when a later call has replaced
+            // ZoomTimer.
+            ((DispatcherTimer)sender).Stop();
 
             this.ZoomFactor = EZPDFBookS20.EZPDF_GetZoom(this.handle);
         }     
