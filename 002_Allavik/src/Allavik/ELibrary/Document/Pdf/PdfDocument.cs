@@ -82,6 +82,8 @@ namespace Allavik.ELibrary.Document.Pdf
         private PdfDocumentTextSearchResult searchResult;
         private IDisposable[] resources;
         private WeakEventHandler<EventArgs> nativeEventHandler;
+        private DependencyPropertyDescriptor[] thumbnailSizeProperties;
+        private EventHandler thumbnailSizeChanged;
 
         private int pageMatchIndex;
         private PageTextMatch selectedMatchPage;
@@ -122,14 +124,15 @@ namespace Allavik.ELibrary.Document.Pdf
             // Native notifications arrive by name through the viewer's InternalEvent.
             nativeEventHandler = new WeakEventHandler<EventArgs>(viewer, "InternalEvent", OnNativeEvent);
 
-            var properties = new[] { PdfViewer.ThumbnailWidthProperty, PdfViewer.ThumbnailHeightProperty }
-                .Select(p => DependencyPropertyDescriptor.FromProperty(p, typeof(PdfViewer)));
+            thumbnailSizeProperties = new[] { PdfViewer.ThumbnailWidthProperty, PdfViewer.ThumbnailHeightProperty }
+                .Select(p => DependencyPropertyDescriptor.FromProperty(p, typeof(PdfViewer))).ToArray();
+            // A thumbnail size change drops the cached previews so they are rebuilt at the new
+            // size. Dispose removes the handler, so the viewer no longer keeps this document.
+            thumbnailSizeChanged = (s, e) => pagePreviews.Reset();
 
-            foreach (var property in properties)
+            foreach (var property in thumbnailSizeProperties)
             {
-                // A thumbnail size change drops the cached previews so they are rebuilt at the new
-                // size.
-                property.AddValueChanged(this.viewer, (s, e) => pagePreviews.Reset());
+                property.AddValueChanged(this.viewer, thumbnailSizeChanged);
             }
         }
 
@@ -233,6 +236,10 @@ namespace Allavik.ELibrary.Document.Pdf
         {
             if (disposing)
             {
+                foreach (var property in thumbnailSizeProperties)
+                {
+                    property.RemoveValueChanged(viewer, thumbnailSizeChanged);
+                }
                 EZPDFBookS20.EZPDF_Close(viewer.Handle);
                 var exceptions = new List<Exception>();
                 foreach (var resource in resources)
