@@ -104,7 +104,10 @@ namespace Allavik.ELibrary.VisualMedia.Flash
 		{
 			// Resources already released by Dispose are not released a second time.
 			if (this.isDisposed) return;
-			FreeResource();
+			// An exception thrown on the finalizer thread would end the process, so a resource
+			// that fails to dispose here is left to its own finalizer.
+			try { FreeResource(); }
+			catch (AggregateException) { }
 		}
 
 		private void InitializeAxflash()
@@ -169,7 +172,8 @@ namespace Allavik.ELibrary.VisualMedia.Flash
 			if (IsInDesignMode) return;
 
 			// A null source releases resources, stops the player and drops the timer, so setting a
-			// source again calls InitializeAxflash to create a new timer.
+			// source again calls InitializeAxflash to create a new timer; so does a player that
+			// CloseMedia has disposed.
 			if (this.MediaSource == null)
 			{
 				FreeResource();
@@ -179,11 +183,12 @@ namespace Allavik.ELibrary.VisualMedia.Flash
 				this.playbackTimer = null;
 				return;
 			}
-			if (this.playbackTimer == null)
+			if (this.playbackTimer == null || this.innerPlayer.IsDisposed)
 				this.InitializeAxflash();
 
-			// Kept so FreeResource can dispose them when the media closes or the control is
-			// disposed.
+			// The previous source's resources are released first. The new ones are kept so
+			// FreeResource can dispose them when the media closes or the control is disposed.
+			FreeResource();
 			this.resources = this.MediaSource.Resources;
 
 			this.LoadFlash(this.MediaSource);
@@ -361,6 +366,9 @@ namespace Allavik.ELibrary.VisualMedia.Flash
 		{
 			if (this.isDisposed) return;
 			FreeResource();
+			// Both are missing in the designer, and the timer after a null source.
+			if (this.playbackTimer != null) this.playbackTimer.Stop();
+			if (this.innerPlayer != null) this.innerPlayer.Dispose();
 			GC.SuppressFinalize(this);
 			// Set after SuppressFinalize; the finalizer also checks this flag.
 			this.isDisposed = true;
@@ -375,6 +383,8 @@ namespace Allavik.ELibrary.VisualMedia.Flash
 					try { resource.Dispose(); }
 					catch (Exception ex) { exceptions.Add(ex); }
 				}
+			// Dropped once released, so a later call does not dispose them again.
+			this.resources = null;
 
 			// Every resource gets a chance to dispose before the collected failures are thrown
 			// together.

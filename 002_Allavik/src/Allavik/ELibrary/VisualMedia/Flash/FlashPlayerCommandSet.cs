@@ -217,9 +217,11 @@ namespace Allavik.ELibrary.VisualMedia.Flash
             // past the end lands on the duration. For example, at 10 s of a 60 s clip an offset of
             // -15 gives 0 and an offset of +70 gives 60.
             this.player.CurrentPosition = TimeSpan.FromSeconds(Math.Max(0, Math.Min(durationInSeconds, currentPositionInSeconds + offset)));
-            // Playback always resumes after a seek, even from Stopped or Paused; the control sets
-            // PlayState to Playing when the position changes.
+            // Playback always resumes after a seek, even from Stopped or Paused, so PlayState is
+            // set to Playing here too: the control sets it only when the position changes, and a
+            // clamped seek (back from 0, on from the end) leaves the position as it was.
             this.player.InnerPlayer.Play();
+            this.player.PlayState = FlashPlayState.Playing;
         }
     }
 }
