@@ -126,6 +126,7 @@ namespace Allavik.ELibrary.WindowsMedia
 				this.innerPlayer.URL = this.MediaSource.MediaUri.ToString();
 			}
 			this.innerPlayer.settings.mute = this.Mute;
+			this.innerPlayer.settings.setMode("loop", this.Loop);
 
 			this.mediaPlayerHost.Loaded	-= OnPlayerHostLoaded;
 		}
@@ -483,11 +484,20 @@ namespace Allavik.ELibrary.WindowsMedia
 		}
 
 		/// <summary>
-		/// This has no OcxState check, so it calls the player's settings as soon as Loop changes.
+		/// The guard on OcxState skips the update before the control is created. OnPlayerHostLoaded
+		/// applies Loop then.
 		/// </summary>
 		protected virtual void OnLoopChanged(bool oldValue, bool newValue)
 		{
-			this.innerPlayer.settings.setMode("loop", newValue);
+			if (IsInDesignMode)
+			{
+				return;
+			}
+
+			if (this.innerPlayer.OcxState != null)
+			{
+				this.innerPlayer.settings.setMode("loop", newValue);
+			}
 		}
 		public static readonly DependencyProperty ShowLyricProperty = DependencyProperty.Register(
 			PropertyName.Of(() => default(MediaPlayer).ShowLyric),
