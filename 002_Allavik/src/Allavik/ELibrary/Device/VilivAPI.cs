@@ -43,6 +43,7 @@ namespace Allavik.ELibrary.Device
                         break;
                     }
                 }
+                serialKey.Close();
             }
 
             RegistryKey diskKey = valKey.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\Disk\Enum");
@@ -80,6 +81,7 @@ namespace Allavik.ELibrary.Device
                             // for in MountedDevices.
                             strParentIdPrefix = deviceInfo.serialNumber;
                         }
+                        key1.Close();
 
                         RegistryKey regKey = valKey.OpenSubKey(@"SYSTEM\MountedDevices");
                         if (regKey == null)
@@ -107,10 +109,16 @@ namespace Allavik.ELibrary.Device
                                 }
                             }
                         }
+                        regKey.Close();
 
                         break;
                     }
                 }
+            }
+
+            if (diskKey != null)
+            {
+                diskKey.Close();
             }
 
             // Any one of serial, drive or name missing counts as no device attached.
