@@ -65,9 +65,12 @@ namespace Allavik.ELibrary.Document.Pdf
                         });
                     }
                 }
-                // This stays null until the task ends, or when no entry precedes the page. The
-                // notification is raised from the worker thread.
-                this.DocumentContent = documentContent;
+                // This stays null until the task ends, or when no entry precedes the page. It is
+                // set on this item's own thread, and not once the bookmark is removed and disposed.
+                this.DispatchIfNeed(() =>
+                {
+                    if (!IsDisposed) this.DocumentContent = documentContent;
+                });
             });
         }
 
