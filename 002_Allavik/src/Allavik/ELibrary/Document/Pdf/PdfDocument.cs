@@ -230,10 +230,11 @@ namespace Allavik.ELibrary.Document.Pdf
         /// <summary>
         /// Closing the native document and disposing resources happens only on an explicit Dispose.
         /// Every resource is attempted, and their failures are combined into one aggregate. That
-        /// aggregate is thrown before the members below are disposed.
+        /// aggregate is thrown after the members below are disposed.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
+            var exceptions = new List<Exception>();
             if (disposing)
             {
                 foreach (var property in thumbnailSizeProperties)
@@ -241,7 +242,6 @@ namespace Allavik.ELibrary.Document.Pdf
                     property.RemoveValueChanged(viewer, thumbnailSizeChanged);
                 }
                 EZPDFBookS20.EZPDF_Close(viewer.Handle);
-                var exceptions = new List<Exception>();
                 foreach (var resource in resources)
                 {
                     try
@@ -253,14 +253,14 @@ namespace Allavik.ELibrary.Document.Pdf
                         exceptions.Add(e);
                     }
                 }
-                if (exceptions.Any())
-                {
-                    throw Error.Aggregate(exceptions.ToArray());
-                }
             }
             if (commands != null) commands.Dispose();
             if (bookmarkManager != null) bookmarkManager.Dispose();
             if (nativeEventHandler != null) nativeEventHandler.Dispose();
+            if (exceptions.Any())
+            {
+                throw Error.Aggregate(exceptions.ToArray());
+            }
         }
 
         public void Dispose()
@@ -269,13 +269,13 @@ namespace Allavik.ELibrary.Document.Pdf
             {
                 return;
             }
+            // Set before Dispose(true), so a dispose that throws is not run again: the native
+            // document is closed and the resources are disposed only once.
+            isDisposed = true;
+
             Dispose(true);
 
             GC.SuppressFinalize(this);
-
-            // Set only after Dispose(true) returns, so a throwing dispose leaves this false and a
-            // later call runs again.
-            isDisposed = true;
         }
 
         #endregion
