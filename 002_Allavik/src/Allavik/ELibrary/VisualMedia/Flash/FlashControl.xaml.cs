@@ -405,6 +405,8 @@ namespace Allavik.ELibrary.VisualMedia.Flash
 		{
 			this.SetValue(MediaSourceProperty, null);
 			this.innerPlayer.Dispose();
+			GC.SuppressFinalize(this);
+			this.isDisposed = true;
 		}
 		#endregion
 	}
