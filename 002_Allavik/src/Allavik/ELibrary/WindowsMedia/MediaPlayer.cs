@@ -461,6 +461,11 @@ namespace Allavik.ELibrary.WindowsMedia
 
 		protected virtual void OnMuteChanged(bool oldValue, bool newValue)
 		{
+			if (IsInDesignMode)
+			{
+				return;
+			}
+
 			if (this.innerPlayer.OcxState != null)
 			{
 				this.innerPlayer.settings.mute	= newValue;
