@@ -111,10 +111,16 @@ namespace Allavik.ELibrary {
             // life of this listener.
             if (isPassportInvalid) return;   // 비정상 패스포트
             try {
-                // The user lookup runs on the calling thread before the task starts, so the log
-                // records the user signed in when the event happened, not when the send runs.
+                // The user lookup and the event cache's lazily read call stack, time, operation
+                // stack and thread run on the calling thread before the task starts, so the log
+                // records the caller when the event happened, not the worker when the send runs.
                 string svcId = ServiceId;
                 string svcUser = UserName;
+                string callstack = eventCache.Callstack;
+                DateTime dateTime = eventCache.DateTime;
+                string[] operations = ToStringArray(eventCache.LogicalOperationStack);
+                string threadId = eventCache.ThreadId;
+                long timestamp = eventCache.Timestamp;
                 // The send runs on a background task so tracing never waits on the network; calls
                 // may reach the server out of order.
                 Task.Factory.StartNew(() => {
@@ -124,12 +130,12 @@ namespace Allavik.ELibrary {
                             // The passport field is read when the task runs, so a value set
                             // through Passport after the call is already used.
                             client.TraceData(passport, svcId, svcUser,
-                                eventCache.Callstack,
-                                eventCache.DateTime,
-                                ToStringArray(eventCache.LogicalOperationStack),
+                                callstack,
+                                dateTime,
+                                operations,
                                 eventCache.ProcessId,
-                                eventCache.ThreadId,
-                                eventCache.Timestamp,
+                                threadId,
+                                timestamp,
                                 source,
                                 eventType,
                                 id,
@@ -191,16 +197,21 @@ namespace Allavik.ELibrary {
             try {
                 string svcId = ServiceId;
                 string svcUser = UserName;
+                string callstack = eventCache.Callstack;
+                DateTime dateTime = eventCache.DateTime;
+                string[] operations = ToStringArray(eventCache.LogicalOperationStack);
+                string threadId = eventCache.ThreadId;
+                long timestamp = eventCache.Timestamp;
                 Task.Factory.StartNew(() => {
                     try {
                         using (TraceListenerClient client = new TraceListenerClient()) {
                             client.TraceEvent(passport, svcId, svcUser,
-                                eventCache.Callstack,
-                                eventCache.DateTime,
-                                ToStringArray(eventCache.LogicalOperationStack),
+                                callstack,
+                                dateTime,
+                                operations,
                                 eventCache.ProcessId,
-                                eventCache.ThreadId,
-                                eventCache.Timestamp,
+                                threadId,
+                                timestamp,
                                 source,
                                 eventType,
                                 id,
@@ -229,16 +240,21 @@ namespace Allavik.ELibrary {
             try {
                 string svcId = ServiceId;
                 string svcUser = UserName;
+                string callstack = eventCache.Callstack;
+                DateTime dateTime = eventCache.DateTime;
+                string[] operations = ToStringArray(eventCache.LogicalOperationStack);
+                string threadId = eventCache.ThreadId;
+                long timestamp = eventCache.Timestamp;
                 Task.Factory.StartNew(() => {
                     try {
                         using (TraceListenerClient client = new TraceListenerClient()) {
                             client.TraceTransfer(passport, svcId, svcUser,
-                                eventCache.Callstack,
-                                eventCache.DateTime,
-                                ToStringArray(eventCache.LogicalOperationStack),
+                                callstack,
+                                dateTime,
+                                operations,
                                 eventCache.ProcessId,
-                                eventCache.ThreadId,
-                                eventCache.Timestamp,
+                                threadId,
+                                timestamp,
                                 source,
                                 id,
                                 message,
