@@ -96,6 +96,7 @@ namespace Allavik.ELibrary.Views
             this.bookmarkFileName = bookmarkFileName;
             this.content = content;
             this.media = media;
+            this.access = access;
         }
 
         /// <summary>
@@ -170,6 +171,7 @@ namespace Allavik.ELibrary.Views
 
             if (progress.CancellationToken.IsCancellationRequested)
             {
+                contentAccess.Dispose();
                 return null;
             }
 
@@ -179,18 +181,20 @@ namespace Allavik.ELibrary.Views
                 // on its own by path.
                 if (!UnzipAndSaveContent(new MemoryStream(contentAccess.Detach()), tempPath, progress))
                 {
+                    contentAccess.Dispose();
                     return null;
                 }
 
                 MemoryStream zipStreamAndEncrypt = ZipAndEncrypt(userIdentity, rental, tempPath, progress);
                 if (zipStreamAndEncrypt == null)
                 {
+                    contentAccess.Dispose();
                     return null;
                 }
 
                 // contentAccess is handed to the new source, so it is not disposed on the success
-                // path.
-                return new EpubDocumentSource(content, media, contentAccess, zipStreamAndEncrypt.GetBuffer(), mediaPath);
+                // path. ToArray takes only the written bytes, not the stream's spare capacity.
+                return new EpubDocumentSource(content, media, contentAccess, zipStreamAndEncrypt.ToArray(), mediaPath);
             }
             catch (Exception e)
             {
@@ -265,6 +269,8 @@ namespace Allavik.ELibrary.Views
                 }
             }
 
+            // Finish writes the central directory; it leaves contentBinary open.
+            outputStream.Finish();
             return contentBinary;
         }
 
