@@ -75,8 +75,8 @@ namespace Allavik.ELibrary.Views.OmittedInstallation
             Btn_Close.Click += new RoutedEventHandler(Btn_Close_Click);
             Btn_eLibraryClose.Click += new RoutedEventHandler(Btn_eLibraryClose_Click);
             Btn_InstallLink.Click += new RoutedEventHandler(Btn_InstallLink_Click);
-            // Drag starts on mouse move over the caption strip. The strip's right margin leaves
-            // the close button clickable.
+            // Drag starts on a move with the left button pressed over the caption strip. The
+            // strip's right margin leaves the close button clickable.
             Grid_CaptionDrag.PreviewMouseMove += new MouseEventHandler(Grid_CaptionDrag_PreviewMouseMove);
             Grid_CaptionDrag.PreviewMouseUp += new MouseButtonEventHandler(Grid_CaptionDrag_PreviewMouseUp);
         }
@@ -88,7 +88,8 @@ namespace Allavik.ELibrary.Views.OmittedInstallation
 
         void Grid_CaptionDrag_PreviewMouseMove(object sender, MouseEventArgs e)
         {
-            CaptionDragWindow();
+            if (e.LeftButton == MouseButtonState.Pressed)
+                CaptionDragWindow();
         }
 
 
@@ -235,11 +236,11 @@ namespace Allavik.ELibrary.Views.OmittedInstallation
         private bool CheckWindowsMediaPlayerVersion()
         {
             // Reads the Active Setup component entry whose "Version" value holds the player
-            // version. A missing key counts as not installed.
-            RegistryKey rkey = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Active Setup\\Installed Components\\{22d6f312-b0f6-11d0-94ab-0080c74c7e95}");
+            // version. A missing key or Version value counts as not installed.
+            using (RegistryKey rkey = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Active Setup\\Installed Components\\{22d6f312-b0f6-11d0-94ab-0080c74c7e95}"))
             if (rkey != null)
             {
-                string rekeyValue = rkey.GetValue("Version").ToString();
+                string rekeyValue = Convert.ToString(rkey.GetValue("Version"));
                 if (!string.IsNullOrEmpty(rekeyValue))
                 {
                     // 버전구조 " 13.0.9600.17059 " 에서 12.0,
