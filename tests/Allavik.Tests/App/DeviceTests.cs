@@ -147,7 +147,7 @@ namespace Allavik.Tests
             var writer = new RecordingWriter();
             var progress = new RecordingProgress();
 
-            this.CreateDevice(writer).Transfer(rental, media, progress);
+            this.CreateDevice(writer).Transfer(rental, media, progress).Wait();
 
             Assert.Null(writer.TargetFileName);
             Assert.Empty(progress.Reports);

@@ -270,7 +270,7 @@ namespace Allavik.ELibrary.Models.Components
                 // content with, so nothing is reported to progress.
                 if (server == null || server.CurrentUser == null)
                 {
-                    return null;
+                    return System.Threading.Tasks.Task.CompletedTask;
                 }
 
                 var user = server.CurrentUser;
@@ -283,7 +283,7 @@ namespace Allavik.ELibrary.Models.Components
                 if (progress.CancellationToken.IsCancellationRequested)
                 {
                     progress.Report(ELibrary.DownloadProgress.Cancelled(0, 0));
-                    return null;
+                    return System.Threading.Tasks.Task.CompletedTask;
                 }
 
 
@@ -305,12 +305,14 @@ namespace Allavik.ELibrary.Models.Components
                     {
                         access.Detach();
                         progress.Report(ELibrary.DownloadProgress.Cancelled(0, 0));
-                        return null;
+                        return System.Threading.Tasks.Task.CompletedTask;
                     }
 
-                    // Target is drive, content folder, then "Title.extension". A title containing
-                    // path characters changes the target.
-                    targetFileName = System.IO.Path.Combine(System.IO.Path.Combine(this.driveName, this.DeviceContentPath), content.Title + "." + media.TypeExtension);
+                    // Target is drive, content folder, then "Title.extension". Characters a file
+                    // name cannot hold, path separators among them, become '_', so the file stays
+                    // in the content folder.
+                    targetFileName = System.IO.Path.Combine(System.IO.Path.Combine(this.driveName, this.DeviceContentPath),
+                        string.Join("_", (content.Title + "." + media.TypeExtension).Split(System.IO.Path.GetInvalidFileNameChars())));
 
                     // Removes an earlier copy before writing.
                     if (System.IO.File.Exists(targetFileName))
@@ -350,7 +352,7 @@ namespace Allavik.ELibrary.Models.Components
                     if (res != 0)
                     {
                         progress.Report(ELibrary.DownloadProgress.Failed("단말기에 Upload 할 수 없습니다."));
-                        return null;
+                        return System.Threading.Tasks.Task.CompletedTask;
                     }
 
                     progress.Report(ELibrary.DownloadProgress.Processing("Uploading Device"));
@@ -371,15 +373,15 @@ namespace Allavik.ELibrary.Models.Components
                     progress.Report(ELibrary.DownloadProgress.Failed(ex.Message));
                 }
 
-                return null;
+                return System.Threading.Tasks.Task.CompletedTask;
             }
             catch (Exception ex)
             {
                 progress.Report(ELibrary.DownloadProgress.Failed(ex.Message));
-                return null;
+                return System.Threading.Tasks.Task.CompletedTask;
             }
 
-            return null;
+            return System.Threading.Tasks.Task.CompletedTask;
         }
 
         /// <summary>
