@@ -149,6 +149,10 @@ namespace Allavik.ELibrary
 				{
 					if (window.CheckOmittedInstallation())
 					{
+						// The hidden check window is closed so it leaves the window list; it stops
+						// being the MainWindow first, since closing the MainWindow ends the application.
+						Current.MainWindow = null;
+						window.Close();
 						return true;	// [OK] 초기 구동에 필요한 요소가 충족된 상태
 					}
 
