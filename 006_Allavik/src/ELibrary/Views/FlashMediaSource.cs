@@ -80,7 +80,7 @@ namespace Allavik.ELibrary.Views
                 usage: ContentUsage.Play,
                 progress: progress
                 );
-            if (progress.CancellationToken.IsCancellationRequested) { return null; }
+            if (progress.CancellationToken.IsCancellationRequested) { contentAccess.Dispose(); return null; }
 
             FlashMediaSource result;
             try
