@@ -87,11 +87,12 @@ namespace Allavik.ELibrary.Views.Media
         {
             ElSlider station = d as ElSlider;
             // An out-of-range Value ends any drag and resets to MinValue; that reset triggers this
-            // callback again with an in-range value.
+            // callback again with an in-range value, which moves the inner slider.
             if (station.Value > station.MaxValue || station.Value < station.MinValue)
             {
                 station.IsDragStarted = false;
                 station.Value = station.MinValue;
+                return;
             }
 
             if (!station.IsDragStarted) 
@@ -177,13 +178,13 @@ namespace Allavik.ELibrary.Views.Media
         {
             double wheel = horizontalOffset / (thumbWidth / MaxValue);
 
-            // Results at or below 0 go to MinValue even when MinValue is above 0, and results
-            // above MaxValue are clamped to MaxValue.
-            if (wheel > 0 && wheel <= MaxValue)
+            // Results at or below MinValue go to MinValue, and results above MaxValue are clamped
+            // to MaxValue.
+            if (wheel > MinValue && wheel <= MaxValue)
             {
                 slider.Value = wheel;
             }
-            else if (wheel <= 0)
+            else if (wheel <= MinValue)
             {
                 slider.Value = MinValue;
                 wheel = MinValue;
