@@ -94,7 +94,7 @@ namespace Allavik
             }
 
             // The resource format receives the parameter name as {0}.
-            return new ArgumentNullException(string.Format(Resources.ArgumentNull, paramName));
+            return new ArgumentNullException(paramName, string.Format(Resources.ArgumentNull, paramName));
         }
 
         internal static ArgumentException ArgumentZero(string paramName)
@@ -140,7 +140,7 @@ namespace Allavik
                 throw ArgumentNull("name");
             }
 
-            return new ObjectDisposedException(string.Format(Resources.ObjectDisposed, name));
+            return new ObjectDisposedException(name, string.Format(Resources.ObjectDisposed, name));
         }
 
         internal static ServiceNotFoundException ServiceNotFound<T>()

@@ -23,9 +23,9 @@ namespace Allavik.ELibrary.Views.Bookshelf {
             // TimeSpan custom formats drop the sign, so it is prefixed here: -0:02:05 becomes
             // "-02:05".
             string negativeSign = ts.Ticks < 0 ? "-" : string.Empty;
-            // Hours are added only when the magnitude is strictly above one hour, so exactly
-            // 1:00:00 shows as "00:00"; 1:30:05 shows as "01:30:05".
-            string timeFmt = (Math.Abs(ts.Ticks) > TimeSpan.FromHours(1).Ticks) ? @"hh\:mm\:ss" : @"mm\:ss";
+            // Hours are added from one hour on, so exactly 1:00:00 shows as "01:00:00" and
+            // 0:59:59 as "59:59".
+            string timeFmt = (Math.Abs(ts.Ticks) >= TimeSpan.FromHours(1).Ticks) ? @"hh\:mm\:ss" : @"mm\:ss";
 
             return string.Format("{0}{1:" + timeFmt + "}", negativeSign, ts);
         }

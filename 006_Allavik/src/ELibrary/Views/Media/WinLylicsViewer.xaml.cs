@@ -44,7 +44,8 @@ namespace Allavik.ELibrary.Views.Media
         {
             // With WindowStyle None the window has no title bar to drag. Releasing the mouse
             // capture and then posting a caption hit to the window makes Windows run its own
-            // native move loop while the button is held.
+            // native move loop while the button is held. A move with no button pressed is left.
+            if (e.LeftButton != MouseButtonState.Pressed) return;
             ReleaseCapture();
             IntPtr handle = new System.Windows.Interop.WindowInteropHelper(this).Handle;
             SendMessage(handle, WMNCLBUTTONDOWN, HTCAPTION, 0);
