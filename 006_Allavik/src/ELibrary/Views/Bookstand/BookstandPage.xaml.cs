@@ -310,10 +310,10 @@ namespace Allavik.ELibrary.Views.Bookstand
                         case Key.Home:
                         case Key.End:
                             break;
-                        // PageDown, Up and Right all page forward; PageUp, Down and Left all page
+                        // PageDown, Down and Right all page forward; PageUp, Up and Left all page
                         // back.
                         case Key.Next:
-                        case Key.Up:
+                        case Key.Down:
                         case Key.Right:
                             // Arrow keys typed into a text box, such as the search box, are left
                             // to the box instead of turning the page.
@@ -324,7 +324,7 @@ namespace Allavik.ELibrary.Views.Bookstand
                             }
                             break;
                         case Key.Prior:
-                        case Key.Down:
+                        case Key.Up:
                         case Key.Left:
                             if (!(e.OriginalSource is TextBox))
                             {
