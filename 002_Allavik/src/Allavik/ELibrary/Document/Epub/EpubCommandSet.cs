@@ -254,9 +254,9 @@ namespace Allavik.ELibrary.Document.Epub
 		private void ExecuteRemoveBookMark(object parameter, CommandContext context)
 		{     
 			// The parameter is compared dynamically against each bookmark's CurrentPage.
-			// SingleOrDefault throws if more than one bookmark has that page, and returns null
-			// when none does, which ends the command quietly.
-			CustomBookMark bookmark = CustomAnnotation.bookmarkList.Where(b => b.CurrentPage == (dynamic)parameter).SingleOrDefault();
+			// A page can hold more than one bookmark once pages are recounted, so the first one
+			// is taken; null when none has that page ends the command quietly.
+			CustomBookMark bookmark = CustomAnnotation.bookmarkList.Where(b => b.CurrentPage == (dynamic)parameter).FirstOrDefault();
             if (bookmark == null)
                 return;
 
