@@ -76,6 +76,7 @@ namespace Allavik.Tests
             + "<navPoint id=\"n2\" playOrder=\"2\"><navLabel><text>Section 1.1</text></navLabel><content src=\"ch1.xhtml#s11\"/></navPoint>"
             + "</navPoint>"
             + "<navPoint id=\"n3\" playOrder=\"3\"><navLabel><text>Part 2</text></navLabel><content src=\"ch2.xhtml\"/></navPoint>"
+            + "<navPoint id=\"n4\" playOrder=\"4\"><navLabel><text>Part 2 again</text></navLabel><content src=\"ch2.xhtml\"/></navPoint>"
             + "</navMap></ncx>";
 
         /// <summary>
@@ -162,6 +163,11 @@ namespace Allavik.Tests
             Assert.Equal("feellink0000", reader.GetIndexNames()["ch1.xhtml"]);
             // A link in the text gets the name its target element will carry.
             Assert.Equal("end", reader.GetIndexNames()["ch2.xhtml#end"]);
+            // The rewritten NCX links each entry to its anchor, a second entry for the same file too.
+            var ndx = new XmlDocument();
+            ndx.LoadXml(reader.GetNdxValue());
+            Assert.Equal(new[] { "#feellink0000", "#feellink0001", "#feellink0002", "#feellink0002" },
+                ndx.GetElementsByTagName("content").Cast<XmlElement>().Select(c => c.GetAttribute("src")).ToArray());
         }
 
         [Fact]

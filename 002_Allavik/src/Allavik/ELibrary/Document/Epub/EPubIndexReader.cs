@@ -159,7 +159,7 @@ namespace Allavik.ELibrary.Document.Epub
                                     {
                                         dicids.Add(filename_, "feellink" + index.ToString("D4"));
 
-                                        navpointnode.Attributes["src"].Value = "#feelink" + index.ToString("D4");
+                                        navpointnode.Attributes["src"].Value = "#feellink" + index.ToString("D4");
 
                                         if (!dicindex.ContainsKey(navtextnode.InnerText))
                                         {
@@ -171,7 +171,7 @@ namespace Allavik.ELibrary.Document.Epub
                                     }
                                     else
                                     {
-                                        navpointnode.Attributes["src"].Value = dicids[filename_];
+                                        navpointnode.Attributes["src"].Value = "#" + dicids[filename_];
                                     }
                                 }
 
