@@ -258,7 +258,7 @@ namespace Allavik.ELibrary.Document.Epub
 
             // The stream is disposed once Open returns, so everything read from the file must be
             // copied out during Open.
-            using (System.IO.FileStream obj = new FileStream(inputfile, FileMode.Open))
+            using (System.IO.FileStream obj = new FileStream(inputfile, FileMode.Open, FileAccess.Read))
             {
                 result = Open(obj, Width, Height, replaceFont, docid);
             }
