@@ -521,7 +521,8 @@ namespace Allavik.ELibrary.Document.Epub
 
             paginator = ((IDocumentPaginatorSource)flowreader.Document).DocumentPaginator as DynamicDocumentPaginator;
 
-            
+            // The cached images belong to the closed book.
+            DicImageCache.Clear();
 
             popen = false;
 
