@@ -28,6 +28,8 @@ namespace Allavik.ELibrary.Document.Epub
         static bool popen = true;
         // 선택 글자 변경 연산 후 Refresh작업을 진행하기 위한 값
         static bool bdoaction = false;
+        // True while the user's delete command runs; other store deletions (view mode, resync) keep listannos.
+        static bool bdeleting = false;
         static TextPointer tpTextSearch = null;
         static TextPointer tpStartPoint = null;
         private const string m_bookmarkExt = ".ebf";
@@ -694,7 +696,18 @@ namespace Allavik.ELibrary.Document.Epub
         {
             {
                 if (AnnotationService.DeleteAnnotationsCommand.CanExecute(null, flowreader) == true)
-                    AnnotationService.DeleteAnnotationsCommand.Execute(null, flowreader);
+                {
+                    // The store handler drops from listannos what this command deletes.
+                    bdeleting = true;
+                    try
+                    {
+                        AnnotationService.DeleteAnnotationsCommand.Execute(null, flowreader);
+                    }
+                    finally
+                    {
+                        bdeleting = false;
+                    }
+                }
             }
 
         }
@@ -1765,6 +1778,11 @@ namespace Allavik.ELibrary.Document.Epub
                     // annotation with the same guid does not duplicate it.
                     if (clistItem == null) { CustomAnnotation.listannos.Add(cuinfo); }
                 }
+            }
+            else if (e.Action == StoreContentAction.Deleted && bdeleting)
+            {
+                // Highlights and memos the user deleted leave the list too.
+                CustomAnnotation.listannos.RemoveAll(tinfo => tinfo.Guid == e.Annotation.Id.ToString());
             }
 
             OnRefreshEvent();
