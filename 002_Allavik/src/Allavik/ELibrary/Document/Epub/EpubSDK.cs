@@ -985,8 +985,8 @@ namespace Allavik.ELibrary.Document.Epub
             if (tpTextSearch == null)
             {
                 // 현재 페이지의 첫번째 텍스트 포인터를 구합니다.
-                tpTextSearch = paginator.GetPagePosition(paginator.GetPage(flowreader.PageNumber)) as TextPointer;
-                tpStartPoint = paginator.GetPagePosition(paginator.GetPage(flowreader.PageNumber)) as TextPointer;
+                tpTextSearch = paginator.GetPagePosition(paginator.GetPage(flowreader.PageNumber - 1)) as TextPointer;
+                tpStartPoint = paginator.GetPagePosition(paginator.GetPage(flowreader.PageNumber - 1)) as TextPointer;
 
                 // 현재 포커스는 첫번째 문자였다가 텍스트를 찾으면 변경된다.
                 if (tpTextSearch != null)
