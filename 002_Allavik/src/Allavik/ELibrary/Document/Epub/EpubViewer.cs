@@ -19,6 +19,11 @@ namespace Allavik.ELibrary.Document.Epub
             {
                 if(EpubDocument != null)
                     EpubDocument.Dispose();
+
+                // The descriptor holds its handlers strongly, so the viewer is released only
+                // once this one is removed.
+                DependencyPropertyDescriptor.FromProperty(FlowDocumentReader.PageNumberProperty, typeof(FlowDocumentReader))
+                    .RemoveValueChanged(this.epubFlowDocument, OnPageNumberChanged);
             }
         }
 
