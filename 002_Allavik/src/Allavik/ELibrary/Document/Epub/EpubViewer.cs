@@ -173,11 +173,10 @@ namespace Allavik.ELibrary.Document.Epub
             // EpubDocument.
             if(document != null)
                 document.Dispose();
-            // A null source leaves the viewer with no document and page 1.
+            BookIndex = null;
+            // A null source leaves the viewer with no document, no index and page 1.
             if(newValue != null)
             {
-                BookIndex = null;
-
                 SetValue(DocumentPropertyKey, new EpubDocument(this));
             }
         }
