@@ -147,6 +147,14 @@ namespace Allavik.Tests
             Assert.False(info.HasTagInfo);
         }
 
+        [Fact]
+        public void PriceTooShortForACodeAndAValueIsNotValid()
+        {
+            var price = new Tags.ID3.ID3v2Frames.Price(new TagStream(new MemoryStream(System.Text.Encoding.ASCII.GetBytes("USD"))), 3);
+
+            Assert.False(price.IsValid);
+        }
+
         #endregion
 
         #region Media sources

@@ -70,8 +70,8 @@ namespace Tags.ID3.ID3v2Frames
 
         public static bool IsValidCurrency(string Currency)
         {
-            // A null code throws here rather than returning false.
-            if (Currency.Length != 3)
+            // A null code, as a price read from too short a text has, is not valid.
+            if (Currency == null || Currency.Length != 3)
                 return false;
 
             foreach (char c in Currency)
@@ -83,7 +83,10 @@ namespace Tags.ID3.ID3v2Frames
 
         public static bool IsValidValue(string Value)
         {
-            // An empty string passes, and several dots are accepted, e.g. "1..2".
+            // An empty string passes, and several dots are accepted, e.g. "1..2". Null does not.
+            if (Value == null)
+                return false;
+
             foreach (char c in Value)
                 if (!char.IsDigit(c) && c != '.')
                     return false;
