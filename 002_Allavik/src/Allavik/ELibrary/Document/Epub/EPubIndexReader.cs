@@ -337,7 +337,7 @@ namespace Allavik.ELibrary.Document.Epub
             }
             catch (Exception)
             {
-                success = true;
+                success = false;
             }
 
             return success;
