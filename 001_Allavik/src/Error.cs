@@ -99,7 +99,7 @@ namespace Allavik
                 throw ArgumentNull("paramName");
             }
 
-            return new ArgumentNullException(
+            return new ArgumentNullException(paramName,
                 string.Format(Properties.Resources.ArgumentNull, paramName));
         }
 
@@ -142,7 +142,7 @@ namespace Allavik
                 throw ArgumentNull("name");
             }
 
-            return new ObjectDisposedException(
+            return new ObjectDisposedException(name,
                 string.Format(Properties.Resources.ObjectDisposed, name));
         }
 

@@ -104,9 +104,8 @@ namespace Allavik {
 		internal static ObjectDisposedException ObjectDisposed(string name) {
 			if(name == null) throw ArgumentNull("name");
 
-			// The text is passed as the object name, not as the message, so it appears in the
-			// ObjectDisposedException name slot.
-			return new ObjectDisposedException(string.Format(Properties.Resources.ObjectDisposed, name));
+			// The name goes to ObjectName and the formatted text to the message.
+			return new ObjectDisposedException(name, string.Format(Properties.Resources.ObjectDisposed, name));
 		}
 
 		#endregion
