@@ -184,7 +184,11 @@ namespace Allavik.ELibrary.VisualMedia.Flash
 				return;
 			}
 			if (this.playbackTimer == null || this.innerPlayer.IsDisposed)
+			{
+				// The player a null source left is released before a new one takes its place.
+				this.innerPlayer.Dispose();
 				this.InitializeAxflash();
+			}
 
 			// The previous source's resources are released first. The new ones are kept so
 			// FreeResource can dispose them when the media closes or the control is disposed.
