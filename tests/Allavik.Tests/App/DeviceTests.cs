@@ -138,7 +138,7 @@ namespace Allavik.Tests
         }
 
         [Fact]
-        public void TransferWithoutAServiceWritesAndReportsNothing()
+        public async System.Threading.Tasks.Task TransferWithoutAServiceWritesAndReportsNothing()
         {
             // A class implementing IServiceManager names WPF types and cannot load under Mono, so only the
             // path without a service runs here.
@@ -147,7 +147,7 @@ namespace Allavik.Tests
             var writer = new RecordingWriter();
             var progress = new RecordingProgress();
 
-            this.CreateDevice(writer).Transfer(rental, media, progress).Wait();
+            await this.CreateDevice(writer).Transfer(rental, media, progress);
 
             Assert.Null(writer.TargetFileName);
             Assert.Empty(progress.Reports);

@@ -89,7 +89,9 @@ namespace Allavik.Pattern.Mvvm.Popup
         {
             // DragMove throws unless the left button is down.
             if (e.LeftButton == MouseButtonState.Pressed)
+            {
                 DragMove();
+            }
         }
 
         private void OnConfirm(object sender, EventArgs e)
