@@ -20,7 +20,7 @@ namespace Allavik.Windows
     /// <summary>
     /// Read once per window; it is compared against TotalMilliseconds in TitleBarMouseUp.
     /// </summary>
-    readonly int doubleclick =
+    readonly int doubleClickTime =
       UnsafeNativeMethods.GetDoubleClickTime();
 
     /// <summary>
@@ -54,11 +54,7 @@ namespace Allavik.Windows
       DependencyProperty.Register("TitlebarHeight", typeof(int),
       typeof(BorderlessWindow), new PropertyMetadata(30));
 
-    /// <summary>
-    /// Registered as "SaveWindowPosition", and bindings and styles must use that name, not the
-    /// field name.
-    /// </summary>
-    public static readonly DependencyProperty SavePositionProperty =
+    public static readonly DependencyProperty SaveWindowPositionProperty =
       DependencyProperty.Register("SaveWindowPosition", typeof(bool),
       typeof(BorderlessWindow), new PropertyMetadata(false));
 
@@ -99,7 +95,7 @@ namespace Allavik.Windows
     bool showFullScreenButton;
     bool showTitleBar;
     /// <summary>
-    /// Read only when SetBordelessResize adds the behavior, so a change after that has no effect
+    /// Read only when SetBorderlessResize adds the behavior, so a change after that has no effect
     /// until the behavior is added again.
     /// </summary>
     private bool _IsShowBorder = false;
@@ -131,7 +127,7 @@ namespace Allavik.Windows
         SetValue(UseBorderlessResizeProperty, value);
         // Setting from XAML, styles or bindings goes through SetValue and skips this setter.
         // OnApplyTemplate therefore re-syncs the behaviors as well.
-        SetBordelessResize();
+        SetBorderlessResize();
       }
     }
 
@@ -179,8 +175,8 @@ namespace Allavik.Windows
 
     public bool SaveWindowPosition
     {
-      get { return (bool)GetValue(SavePositionProperty); }
-      set { SetValue(SavePositionProperty, value); }
+      get { return (bool)GetValue(SaveWindowPositionProperty); }
+      set { SetValue(SaveWindowPositionProperty, value); }
     }
 
     public bool IsShowBorder
@@ -223,29 +219,29 @@ namespace Allavik.Windows
       {
         // Lock-free subscribe: retries until no other thread swapped the delegate between the read
         // and the CompareExchange. The other three accessors follow the same pattern.
-        ClosingWindowEventHandler handler2;
-        ClosingWindowEventHandler handler = closingWindow;
+        ClosingWindowEventHandler expected;
+        ClosingWindowEventHandler current = closingWindow;
         do
         {
-          handler2 = handler;
-          ClosingWindowEventHandler value2 =
-              (ClosingWindowEventHandler)Delegate.Combine(handler2, value);
-          handler = System.Threading.Interlocked.CompareExchange<ClosingWindowEventHandler>(
-              ref closingWindow, value2, handler2);
-        } while (handler != handler2);
+          expected = current;
+          ClosingWindowEventHandler combined =
+              (ClosingWindowEventHandler)Delegate.Combine(expected, value);
+          current = System.Threading.Interlocked.CompareExchange<ClosingWindowEventHandler>(
+              ref closingWindow, combined, expected);
+        } while (current != expected);
       }
       remove
       {
-        ClosingWindowEventHandler handler2;
-        ClosingWindowEventHandler handler = closingWindow;
+        ClosingWindowEventHandler expected;
+        ClosingWindowEventHandler current = closingWindow;
         do
         {
-          handler2 = handler;
-          ClosingWindowEventHandler value2 =
-              (ClosingWindowEventHandler)Delegate.Remove(handler2, value);
-          handler = System.Threading.Interlocked.CompareExchange<ClosingWindowEventHandler>(
-              ref closingWindow, value2, handler2);
-        } while (handler != handler2);
+          expected = current;
+          ClosingWindowEventHandler remaining =
+              (ClosingWindowEventHandler)Delegate.Remove(expected, value);
+          current = System.Threading.Interlocked.CompareExchange<ClosingWindowEventHandler>(
+              ref closingWindow, remaining, expected);
+        } while (current != expected);
       }
     }
 
@@ -253,29 +249,29 @@ namespace Allavik.Windows
     {
       add
       {
-        FullScreenEventHandler handler2;
-        FullScreenEventHandler handler = fullScreenWindow;
+        FullScreenEventHandler expected;
+        FullScreenEventHandler current = fullScreenWindow;
         do
         {
-          handler2 = handler;
-          FullScreenEventHandler value2 =
-              (FullScreenEventHandler)Delegate.Combine(handler2, value);
-          handler = System.Threading.Interlocked.CompareExchange<FullScreenEventHandler>(
-              ref fullScreenWindow, value2, handler2);
-        } while (handler != handler2);
+          expected = current;
+          FullScreenEventHandler combined =
+              (FullScreenEventHandler)Delegate.Combine(expected, value);
+          current = System.Threading.Interlocked.CompareExchange<FullScreenEventHandler>(
+              ref fullScreenWindow, combined, expected);
+        } while (current != expected);
       }
       remove
       {
-        FullScreenEventHandler handler2;
-        FullScreenEventHandler handler = fullScreenWindow;
+        FullScreenEventHandler expected;
+        FullScreenEventHandler current = fullScreenWindow;
         do
         {
-          handler2 = handler;
-          FullScreenEventHandler value2 =
-              (FullScreenEventHandler)Delegate.Remove(handler2, value);
-          handler = System.Threading.Interlocked.CompareExchange<FullScreenEventHandler>(
-              ref fullScreenWindow, value2, handler2);
-        } while (handler != handler2);
+          expected = current;
+          FullScreenEventHandler remaining =
+              (FullScreenEventHandler)Delegate.Remove(expected, value);
+          current = System.Threading.Interlocked.CompareExchange<FullScreenEventHandler>(
+              ref fullScreenWindow, remaining, expected);
+        } while (current != expected);
       }
     }
     #endregion
@@ -370,7 +366,7 @@ namespace Allavik.Windows
       showFullScreenButton = ShowFullScreenButton;
       showTitleBar = ShowTitleBar;
 
-      SetBordelessResize();
+      SetBorderlessResize();
     }
 
 
@@ -460,13 +456,13 @@ namespace Allavik.Windows
 
       // Uses the Win32 cursor position in screen pixels, converted to window coordinates.
       // PointFromScreen needs the window to have a presentation source.
-      Point clickLocation = GetCorrectPosition(this);
+      Point clickLocation = GetCursorPosition(this);
 
       if (clickLocation.X <= TitlebarHeight &&
           clickLocation.Y <= TitlebarHeight)
       {
         if ((DateTime.Now - lastMouseClick).TotalMilliseconds <=
-            doubleclick)
+            doubleClickTime)
         {
           return;
         }
@@ -476,7 +472,7 @@ namespace Allavik.Windows
       }
     }
 
-    private static Point GetCorrectPosition(Visual relativeTo)
+    private static Point GetCursorPosition(Visual relativeTo)
     {
       UnsafeNativeMethods.Win32Point w32Mouse;
       UnsafeNativeMethods.GetCursorPos(out w32Mouse);
@@ -563,10 +559,10 @@ namespace Allavik.Windows
     #region Internals
 
     /// <summary>
-    /// Adds one BorderlessWindowBehavior only when none of that exact type is present; isContains
+    /// Adds one BorderlessWindowBehavior only when none of that exact type is present; isMissing
     /// stays true only in that case. Subclasses of the behavior are not matched.
     /// </summary>
-    private void SetBordelessResize()
+    private void SetBorderlessResize()
     {
       BehaviorCollection collection = Interaction.GetBehaviors(this);
 
@@ -577,18 +573,18 @@ namespace Allavik.Windows
 
       if (UseBorderlessResize)
       {
-        bool isContains = true;
+        bool isMissing = true;
 
         foreach (var item in collection)
         {
           if (item.GetType() == typeof(BorderlessWindowBehavior))
           {
-            isContains = false;
+            isMissing = false;
             break;
           }
         }
 
-        if (isContains)
+        if (isMissing)
         {
           collection.Add(new BorderlessWindowBehavior(_IsShowBorder));
         }

@@ -367,10 +367,10 @@ namespace Allavik.Windows.Controls
             // Main percent, e.g. 2 of 5 main steps gives 40. Nothing caps currentMainStep, so
             // calling NextStep past MainProgressStepCount * SubProgressStepCount pushes this value
             // past 100.
-            MainProgressBar.Value = ((double)currentMainStep / (double)MainProgressStepCount.Value) * 100;
+            MainProgressBar.Value = (double)currentMainStep / MainProgressStepCount.Value * 100;
             // Sub percent, e.g. 3 of 4 sub steps gives 75; it never shows 100 because the
             // remainder returns to 0 at the end of a cycle.
-            SubProgressBar.Value = ((double)currentSubStep / (double)SubProgressStepCount.Value) * 100;
+            SubProgressBar.Value = (double)currentSubStep / SubProgressStepCount.Value * 100;
         }
 
         public void NextProgressStep()

@@ -16,8 +16,8 @@ namespace Allavik.Windows.Data
 
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-      bool flag1 = Unboxing<bool?>.UnboxAs(parameter) ?? true;
-      return value == null == flag1;
+      bool expectNull = Unboxing<bool?>.UnboxAs(parameter) ?? true;
+      return value == null == expectNull;
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
