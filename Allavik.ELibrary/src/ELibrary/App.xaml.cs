@@ -293,8 +293,8 @@ namespace Allavik.ELibrary
 		/// </summary>
 		private void TryLogin()
 		{
-			var service = ApplicationServiceManager.Get<IServiceManager>();
-			var window = (MainWindowModel)MainWindow.DataContext;
+			var serviceManager = ApplicationServiceManager.Get<IServiceManager>();
+			var mainWindowModel = (MainWindowModel)MainWindow.DataContext;
 
 			{
 				var authenticationTokenSource = ReadAuthenticationTokenSource();
@@ -307,23 +307,23 @@ namespace Allavik.ELibrary
 
 					if (state != null && state.ServiceId != null)
 					{
-						var selectedService = service.Services.FirstOrDefault(s => s.ServiceId == state.ServiceId);
+						var selectedService = serviceManager.Services.FirstOrDefault(s => s.ServiceId == state.ServiceId);
 
 						if (selectedService != null)
 						{
-							window.AuthenticationPage.SelectedService = selectedService;
+							mainWindowModel.AuthenticationPage.SelectedService = selectedService;
 
 							if (state.UserName != null)
 							{
-								window.AuthenticationPage.UserName = state.UserName;
-								window.AuthenticationPage.RememberMyName = true;
+								mainWindowModel.AuthenticationPage.UserName = state.UserName;
+								mainWindowModel.AuthenticationPage.RememberMyName = true;
 							}
 
 							if (state.AuthenticationToken != null)
 							{
-								window.AuthenticationPage.RememberMe = true;
+								mainWindowModel.AuthenticationPage.RememberMe = true;
 
-								TryLoginWithAuthenticationTokenSource(window
+								TryLoginWithAuthenticationTokenSource(mainWindowModel
 									, new AuthenticationTokenSource()
 									{
 										ServiceId = selectedService.ServiceId,
@@ -336,7 +336,7 @@ namespace Allavik.ELibrary
 				}
 				else
 				{
-					TryLoginWithAuthenticationTokenSource(window, authenticationTokenSource, true);
+					TryLoginWithAuthenticationTokenSource(mainWindowModel, authenticationTokenSource, true);
 				}
 			}
 		}
@@ -363,23 +363,23 @@ namespace Allavik.ELibrary
 			// window forward and log in again from a fresh ticket file.
 			if (msg.message == 4784)
 			{
-				var service = ApplicationServiceManager.Get<IServiceManager>();
+				var serviceManager = ApplicationServiceManager.Get<IServiceManager>();
 
-				if (service == null) throw Error.InvalidOperation();
+				if (serviceManager == null) throw Error.InvalidOperation();
 
-				service.UpdateServices();
+				serviceManager.UpdateServices();
 
 				// Activation is deferred, so the login below runs before the window is brought
 				// forward.
 				this.BeginActivateMainWindow();
 
-				var window = (MainWindowModel)this.MainWindow.DataContext;
+				var mainWindowModel = (MainWindowModel)this.MainWindow.DataContext;
 				var authenticationTokenSource = ReadAuthenticationTokenSource();
 
 				// 로그인 하지 않고 로그인을 시작할 때 IdentityManager.CurrentUser의 변경을 통지
 				// 하지 않는다. 이는 현재 정보를 기초로 한 컨텐츠 표시 갱신을 일으키지 않아 같은 
 				// 컨텐츠라도 표시 내용이 갱신되지 않아 실행에 문제가 있는 부분을 수정.
-				TryLoginWithAuthenticationTokenSource(window, authenticationTokenSource, true);
+				TryLoginWithAuthenticationTokenSource(mainWindowModel, authenticationTokenSource, true);
 			}
 		}
 
@@ -542,20 +542,20 @@ namespace Allavik.ELibrary
 		/// Does nothing unless the token source, its service id, token and the service manager are
 		/// all present and the service id is known.
 		/// </summary>
-		private static void TryLoginWithAuthenticationTokenSource(MainWindowModel window, AuthenticationTokenSource authenticationTokenSource, bool forgetIfDifferentUser = false)
+		private static void TryLoginWithAuthenticationTokenSource(MainWindowModel mainWindowModel, AuthenticationTokenSource authenticationTokenSource, bool forgetIfDifferentUser = false)
 		{
 			if (authenticationTokenSource == null) return;
 			if (authenticationTokenSource.ServiceId == null) return;
 			if (authenticationTokenSource.AuthenticationToken == null) return;
 
-			var services = ApplicationServiceManager.Get<IServiceManager>();
+			var serviceManager = ApplicationServiceManager.Get<IServiceManager>();
 
-			if (services == null)
+			if (serviceManager == null)
 			{
 				return;
 			}
 
-			var service = services.Services.FirstOrDefault(
+			var service = serviceManager.Services.FirstOrDefault(
 				s => s.ServiceId == authenticationTokenSource.ServiceId);
 
 			if (service != null)
@@ -563,12 +563,12 @@ namespace Allavik.ELibrary
 				// The previous state is read before Login so the forget check compares against the
 				// account remembered before this login.
 				var state = AuthenticationState.Get();
-				var loginResult = services.Login(service, authenticationTokenSource.AuthenticationToken);
+				var loginResult = serviceManager.Login(service, authenticationTokenSource.AuthenticationToken);
 
 				if (loginResult.IsSuccessful)
 				{
-					var serviceId = services.CurrentUser.ServiceId;
-					var userName = services.CurrentUser.Name;
+					var serviceId = serviceManager.CurrentUser.ServiceId;
+					var userName = serviceManager.CurrentUser.Name;
 
 					#region 실행 컨텐츠 실행
 
@@ -601,9 +601,7 @@ namespace Allavik.ELibrary
 							}
 							catch (Exception ex)
 							{
-								var exception = ex;
-
-								window.DispatchIfNeed(() => { throw Error.Aggregate(exception); });
+								mainWindowModel.DispatchIfNeed(() => { throw Error.Aggregate(ex); });
 							}
 						});
 					}
@@ -622,8 +620,8 @@ namespace Allavik.ELibrary
 							if (serviceId != state.ServiceId || userName != state.UserName)
 							{
 								AuthenticationState.Set(new AuthenticationState());
-								window.AuthenticationPage.RememberMyName = false;
-								window.AuthenticationPage.RememberMe = false;
+								mainWindowModel.AuthenticationPage.RememberMyName = false;
+								mainWindowModel.AuthenticationPage.RememberMe = false;
 								isForgotten = true;
 							}
 						}
@@ -638,16 +636,16 @@ namespace Allavik.ELibrary
 							newState = new AuthenticationState()
 							{
 								ServiceId = service.ServiceId,
-								UserName = window.AuthenticationPage.RememberMyName
-									? services.CurrentUser.Name
+								UserName = mainWindowModel.AuthenticationPage.RememberMyName
+									? serviceManager.CurrentUser.Name
 									: null
 							};
 
-							if (window.AuthenticationPage.RememberMe)
+							if (mainWindowModel.AuthenticationPage.RememberMe)
 							{
 								// A fresh token is issued and stored only when RememberMe is set;
 								// otherwise the saved state has no token.
-								newState.AuthenticationToken = services.IssueAuthenticationToken();
+								newState.AuthenticationToken = serviceManager.IssueAuthenticationToken();
 							}
 						}
 
@@ -657,7 +655,7 @@ namespace Allavik.ELibrary
 					#endregion
 
 					// 컨텐츠의 구입 여부를 새로 고침 합니다.
-					services.RefreshContentRentals();
+					serviceManager.RefreshContentRentals();
 				}
 			}
 		}

@@ -82,8 +82,8 @@ namespace Allavik.ELibrary.Views
         }
 
         /// <summary>
-        /// Only used by Create, which passes mediaPath as bookmarkFileName, so the bookmark name is
-        /// built from the rental and barcodes rather than the download file.
+        /// Only used by Create, which builds bookmarkFileName from the rental and barcodes rather than
+        /// from the download file.
         /// </summary>
         private EpubDocumentSource(
             IContent content,
@@ -142,7 +142,7 @@ namespace Allavik.ELibrary.Views
 
             // Example: rental 42, barcode "B1", sub-barcode "S2" give "42B1S2" in the download
             // folder; this name is later passed as the bookmark file name.
-            string mediaPath = Path.Combine(
+            string bookmarkFileName = Path.Combine(
                 Path.GetDirectoryName(contentPath),
                 string.Format("{0}{1}{2}", rental.RentalId.ToString(), contentId.Barcode, contentId.SubBarcode));
             // The unpack folder is one fixed "temp" name next to the download, shared by every
@@ -194,7 +194,7 @@ namespace Allavik.ELibrary.Views
 
                 // contentAccess is handed to the new source, so it is not disposed on the success
                 // path. ToArray takes only the written bytes, not the stream's spare capacity.
-                return new EpubDocumentSource(content, media, contentAccess, zipStreamAndEncrypt.ToArray(), mediaPath);
+                return new EpubDocumentSource(content, media, contentAccess, zipStreamAndEncrypt.ToArray(), bookmarkFileName);
             }
             catch (Exception e)
             {
@@ -368,16 +368,16 @@ namespace Allavik.ELibrary.Views
             {
                 foreach (string dirPath in dirList)
                 {
-                    string[] getFileList = GetFileList(dirPath);
+                    string[] subFolderFiles = GetFileList(dirPath);
 
-                    if (getFileList.Length > 0)
+                    if (subFolderFiles.Length > 0)
                     {
                         // The array is grown by copying into a new one for each non-empty
                         // subfolder.
                         int oldLen = fileList.Length;
-                        string[] newList = new string[oldLen + getFileList.Length];
+                        string[] newList = new string[oldLen + subFolderFiles.Length];
                         fileList.CopyTo(newList, 0);
-                        getFileList.CopyTo(newList, fileList.Length);
+                        subFolderFiles.CopyTo(newList, fileList.Length);
                         fileList = newList;
                     }
                 }

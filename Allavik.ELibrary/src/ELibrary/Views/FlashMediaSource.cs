@@ -57,7 +57,7 @@ namespace Allavik.ELibrary.Views
             }
             var user = serviceManager.CurrentUser;
             var content = rental.Content;
-            ContentIdentifier cid = (ContentIdentifier)content.ContentId;
+            ContentIdentifier contentId = (ContentIdentifier)content.ContentId;
 
             // A null path means no local media file is available, so no rights check is attempted.
             var path = serviceManager.DownloadMediaIfNeed(content, media, progress);
@@ -73,8 +73,8 @@ namespace Allavik.ELibrary.Views
             contentAccess = FasooDigitalRightsManager.GetContentAccess(
                 serviceId: user.ServiceId,
                 userId: user.Name,
-                barcode: cid.Barcode,
-                subBarcode: cid.SubBarcode,
+                barcode: contentId.Barcode,
+                subBarcode: contentId.SubBarcode,
                 orderId: rental.RentalId.ToString(),
                 path: path,
                 usage: ContentUsage.Play,

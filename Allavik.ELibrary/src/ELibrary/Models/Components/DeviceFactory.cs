@@ -9,10 +9,10 @@ namespace Allavik.ELibrary.Models.Components
         /// 포트에 연결된 USB 장치의 정보를 가져옵니다.
         /// </summary>
         /// <param name="parent">상위 허브 정보</param>
-        /// <param name="portCount">포트번호</param>
+        /// <param name="port">포트번호</param>
         /// <param name="devicePath">USB 장치 경로</param>
         /// <returns>허브 또는 장치 정보</returns>
-        public static DeviceInfo BuildDevice(DeviceInfo parent, int portCount, string devicePath)
+        public static DeviceInfo BuildDevice(DeviceInfo parent, int port, string devicePath)
         {
             var deviceHandle = IntPtr.Zero;
             DeviceInfo deviceInfo = null;
@@ -40,7 +40,7 @@ namespace Allavik.ELibrary.Models.Components
                 var conInfo = new UsbApi.USB_NODE_CONNECTION_INFORMATION_EX();
                 // The buffer is both input and output: the driver reads ConnectionIndex to pick
                 // the port and writes the result over it.
-                conInfo.ConnectionIndex = portCount;
+                conInfo.ConnectionIndex = port;
                 Marshal.StructureToPtr(conInfo, lpOutBuffer, true);
 
                 if (UsbApi.DeviceIoControl(deviceHandle,
@@ -94,7 +94,7 @@ namespace Allavik.ELibrary.Models.Components
                     }
                     else // if the connected device is not a Hub
                     {
-                        deviceInfo = new UsbDevice(parent, conInfo.DeviceDescriptor, portCount, devicePath);
+                        deviceInfo = new UsbDevice(parent, conInfo.DeviceDescriptor, port, devicePath);
                         deviceInfo.NodeConnectionInfo = conInfo;
                     }
                 }
@@ -102,7 +102,7 @@ namespace Allavik.ELibrary.Models.Components
                 {
                     // An empty or unread port still yields a UsbDevice with no descriptor, keeping
                     // the port number and the connection info.
-                    deviceInfo = new UsbDevice(parent, null, portCount);
+                    deviceInfo = new UsbDevice(parent, null, port);
                     deviceInfo.NodeConnectionInfo = conInfo;
                 }
 

@@ -69,7 +69,7 @@ namespace Allavik.ELibrary.Models.Components
         /// <summary>
         /// 연결된 단말기가 받을 수 있는 미디어 형식
         /// </summary>
-        public SupportedMediaTypes GetDiviceMediaTypes()
+        public SupportedMediaTypes GetDeviceMediaTypes()
         {
             var current = this.device;
             if (current == null)

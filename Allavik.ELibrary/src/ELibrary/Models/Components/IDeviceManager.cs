@@ -15,7 +15,7 @@ namespace Allavik.ELibrary.Models.Components
         /// <summary>
         /// Media types accepted by the current device.
         /// </summary>
-        SupportedMediaTypes GetDiviceMediaTypes();        
+        SupportedMediaTypes GetDeviceMediaTypes();        
       
     }
 }

@@ -46,13 +46,13 @@ namespace Allavik.ELibrary.Models.Service
         /// Does nothing when no object of type T is stored. Otherwise the params are handed to the
         /// state repository as they are.
         /// </summary>
-        public void SaveToRepository<T>(string[] param) where T : class
+        public void SaveToRepository<T>(string[] paths) where T : class
         {
             var obj = this.Get<T>();
             if (null == obj) { return; }
 
             var stateRepository = ApplicationServiceManager.Get<IStateRepository>();
-            stateRepository.Set<T>(obj, param);
+            stateRepository.Set<T>(obj, paths);
         }
     }
 }

@@ -19,6 +19,6 @@ namespace Allavik.ELibrary.Models.Service
         /// <summary>
         /// Persists the object stored for T under the given path segments.
         /// </summary>
-        void SaveToRepository<T>(string[] param) where T : class;
+        void SaveToRepository<T>(string[] paths) where T : class;
     }
 }

@@ -87,6 +87,6 @@ namespace Allavik.ELibrary.Models.Service
         /// <summary>
         /// Returns the rental identified by id and barcodes.
         /// </summary>
-        void ReturnContent(int rentalId, string barcode, string subBaecode);
+        void ReturnContent(int rentalId, string barcode, string subBarcode);
     }
 }

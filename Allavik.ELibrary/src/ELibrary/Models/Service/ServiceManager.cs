@@ -422,9 +422,9 @@ namespace Allavik.ELibrary.Models.Service
         /// <summary>
         /// Returns the loan and reloads the loans.
         /// </summary>
-        public void ReturnContent(int rentalId, string barcode, string subBaecode)
+        public void ReturnContent(int rentalId, string barcode, string subBarcode)
         {
-            this.RequireClient().DoReturnContents(rentalId, barcode, subBaecode);
+            this.RequireClient().DoReturnContents(rentalId, barcode, subBarcode);
             this.RefreshContentRentals();
         }
 

@@ -349,7 +349,7 @@ namespace Allavik.ELibrary.ViewModels.Transfer
             trasferContents.Clear();
             var startIndex = 1;
 
-            var supports = deviceManager.GetDiviceMediaTypes();
+            var supports = deviceManager.GetDeviceMediaTypes();
 
             foreach (var entry in contents)
             {

@@ -16,11 +16,11 @@ namespace Allavik.ELibrary.Views.Authentication
         private void RememberID(object sender, MouseButtonEventArgs e)
         {
             // IsChecked is bool?, so negation flips true and false but leaves null as null.
-            checkBox.IsChecked = !checkBox.IsChecked;
+            rememberMyNameCheckBox.IsChecked = !rememberMyNameCheckBox.IsChecked;
         }
         private void AutoLogIn(object sender, MouseButtonEventArgs e)
         {
-            checkBox1.IsChecked = !checkBox1.IsChecked;
+            rememberMeCheckBox.IsChecked = !rememberMeCheckBox.IsChecked;
         }
     }
 }

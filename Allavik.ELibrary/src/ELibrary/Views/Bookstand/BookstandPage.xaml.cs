@@ -219,7 +219,7 @@ namespace Allavik.ELibrary.Views.Bookstand
 
         private void OnPreviewKeyDown(object sender, KeyEventArgs e)
         {
-            int modKey;
+            ModifierKeys modKey;
 
             // Shortcuts depend on the document type. The PDF branch also needs the viewer that
             // OnPageLoaded found.
@@ -227,10 +227,10 @@ namespace Allavik.ELibrary.Views.Bookstand
             {
                 // Only an exact Shift+Alt matches; extra modifiers such as Ctrl fall through to no
                 // branch.
-                modKey = (int)ModifierKeys.Shift;
-                modKey |= (int)ModifierKeys.Alt;
+                modKey = ModifierKeys.Shift;
+                modKey |= ModifierKeys.Alt;
 
-                if ((int)Keyboard.Modifiers == modKey)
+                if (Keyboard.Modifiers == modKey)
                 {
                     // The clipboard is cleared on every Shift+Alt or Ctrl key press in this view,
                     // whether or not the key is handled.
@@ -299,7 +299,7 @@ namespace Allavik.ELibrary.Views.Bookstand
                             break;
                     }
                 }
-                else if ((int)Keyboard.Modifiers == 0)
+                else if (Keyboard.Modifiers == ModifierKeys.None)
                 {
                     switch (e.Key)
                     {
@@ -337,10 +337,10 @@ namespace Allavik.ELibrary.Views.Bookstand
             }
             else if (((BookstandPageModel)DataContext).DocumentSource is IEpubDocumentSource)
             {
-                modKey = (int)ModifierKeys.Shift;
-                modKey |= (int)ModifierKeys.Alt;
+                modKey = ModifierKeys.Shift;
+                modKey |= ModifierKeys.Alt;
 
-                if ((int)Keyboard.Modifiers == modKey)
+                if (Keyboard.Modifiers == modKey)
                 {
 
                 }
@@ -355,19 +355,19 @@ namespace Allavik.ELibrary.Views.Bookstand
                     {
                         case Key.NumPad1:
                         case Key.D1:
-                            epubCommand.Execute("OnePage", null);
+                            epubCommand.Execute(EpubCommandSet.OnePageCommandName, null);
                             e.Handled = true;
                             break;
 
                         case Key.NumPad2:
                         case Key.D2:
-                            epubCommand.Execute("TwoPage", null);
+                            epubCommand.Execute(EpubCommandSet.TwoPageCommandName, null);
                             e.Handled = true;
                             break;
                         case Key.B:
                             // The bookmark toggle takes the current flow page number as its
                             // argument.
-                            epubCommand.Execute("ToggleBookMark", epubViewer.EpubDocument.FlowDocument.PageNumber);
+                            epubCommand.Execute(EpubCommandSet.ToggleBookMarkCommandName, epubViewer.EpubDocument.FlowDocument.PageNumber);
                             e.Handled = true;
                             break;
                         case Key.F1:
@@ -376,7 +376,7 @@ namespace Allavik.ELibrary.Views.Bookstand
                             break;
                     }
                 }
-                else if ((int)Keyboard.Modifiers == 0)
+                else if (Keyboard.Modifiers == ModifierKeys.None)
                 {
                     // In an EPUB, full screen and Escape go through the main window model rather
                     // than the viewer.
@@ -395,7 +395,7 @@ namespace Allavik.ELibrary.Views.Bookstand
                             break;
 
                         case Key.F11:
-                            mainModel.Execute("FullScreen", null);
+                            mainModel.Execute(MainWindowModel.FullScreenCommandName, null);
                             e.Handled = true;
                             break;
 
@@ -414,7 +414,7 @@ namespace Allavik.ELibrary.Views.Bookstand
                                     // Focus moves to the zero-size focusable TextBlock, out of the
                                     // search box, before the next match is shown.
                                     tempTextBlock.Focus();
-                                    epubViewer.EpubDocument.EpubCommandSet.Execute("FineNext", text);
+                                    epubViewer.EpubDocument.EpubCommandSet.Execute(EpubCommandSet.FineNextCommandName, text);
                                 }
                                 e.Handled = true;
                             }

@@ -25,11 +25,10 @@ namespace Allavik.ELibrary.Views.ElibraryInfomation
         {
             get
             {
-                Microsoft.Win32.RegistryKey rg = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\AllaVik\eLibrary\1.0\InstallInfo");
+                Microsoft.Win32.RegistryKey installInfoKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\AllaVik\eLibrary\1.0\InstallInfo");
                 // Throws if the InstallInfo key or its Version value is absent: OpenSubKey then
                 // returns null, and so does GetValue. The registry is read again on every get.
-                string rs = rg.GetValue("Version").ToString();
-                return rs;
+                return installInfoKey.GetValue("Version").ToString();
             }
         }
     }

@@ -55,10 +55,10 @@ namespace Allavik.ELibrary.Views.Media
 
         private static void OnMaxValuePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ElSlider station = d as ElSlider;
+            ElSlider control = d as ElSlider;
             // Maximum and Minimum are mirrored onto the inner slider whenever the dependency
             // property changes.
-            station.slider.Maximum = double.Parse(e.NewValue.ToString());
+            control.slider.Maximum = double.Parse(e.NewValue.ToString());
         }
 
         public double MinValue
@@ -74,8 +74,8 @@ namespace Allavik.ELibrary.Views.Media
         }
         private static void OnMinValuePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ElSlider station = d as ElSlider;
-            station.slider.Minimum = double.Parse(e.NewValue.ToString());
+            ElSlider control = d as ElSlider;
+            control.slider.Minimum = double.Parse(e.NewValue.ToString());
         }
 
         public double Value
@@ -85,18 +85,18 @@ namespace Allavik.ELibrary.Views.Media
         }
         private static void OnValuePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ElSlider station = d as ElSlider;
+            ElSlider control = d as ElSlider;
             // An out-of-range Value ends any drag and resets to MinValue; that reset triggers this
             // callback again with an in-range value, which moves the inner slider.
-            if (station.Value > station.MaxValue || station.Value < station.MinValue)
+            if (control.Value > control.MaxValue || control.Value < control.MinValue)
             {
-                station.IsDragStarted = false;
-                station.Value = station.MinValue;
+                control.IsDragStarted = false;
+                control.Value = control.MinValue;
                 return;
             }
 
-            if (!station.IsDragStarted) 
-                station.slider.Value = double.Parse(e.NewValue.ToString());
+            if (!control.IsDragStarted) 
+                control.slider.Value = double.Parse(e.NewValue.ToString());
         }
 
         public bool IsDragStarted
@@ -112,8 +112,8 @@ namespace Allavik.ELibrary.Views.Media
         }
         private static void OnSliderStylePropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ElSlider station = d as ElSlider;
-            station.slider.Style = e.NewValue as Style;
+            ElSlider control = d as ElSlider;
+            control.slider.Style = e.NewValue as Style;
         }
 
         #endregion DependencyProperty
@@ -151,22 +151,22 @@ namespace Allavik.ELibrary.Views.Media
         {
             // DragInternal already moves the inner slider, so setting Value here only reports the
             // clamped position.
-            var wheel = DragInternal(thumb.ActualWidth, mHorizontalOffset + e.HorizontalChange);
+            var value = DragInternal(thumb.ActualWidth, mHorizontalOffset + e.HorizontalChange);
             
             // Value 를 Drag 중 변경하여 Slider의 값을 변경할 수 있으나, 
             // 이럴 경우 MinValue, MaxValue 경계선 처리에 걸림에 따라 
             // IsDragStarted 상태가 풀리고, 다음번 DragDelta에서 MinValue 값으로 이동되어 
             // Drag 또는 Move를 중지하면 MinValue로 복귀하는 문제있음
-            Value = wheel;
+            Value = value;
         }
 
         private void thumb_DragCompleted(object sender, DragCompletedEventArgs e)
         {
-            var wheel = DragInternal(thumb.ActualWidth, mHorizontalOffset + e.HorizontalChange);
-            Value = wheel;
+            var value = DragInternal(thumb.ActualWidth, mHorizontalOffset + e.HorizontalChange);
+            Value = value;
             IsDragStarted = false;
             if (DragCompletedDelegate != null)
-                DragCompletedDelegate(wheel);
+                DragCompletedDelegate(value);
         }
 
         /// <summary>
@@ -176,25 +176,25 @@ namespace Allavik.ELibrary.Views.Media
         /// </summary>
         private double DragInternal(double thumbWidth, double horizontalOffset)
         {
-            double wheel = horizontalOffset / (thumbWidth / MaxValue);
+            double value = horizontalOffset / (thumbWidth / MaxValue);
 
             // Results at or below MinValue go to MinValue, and results above MaxValue are clamped
             // to MaxValue.
-            if (wheel > MinValue && wheel <= MaxValue)
+            if (value > MinValue && value <= MaxValue)
             {
-                slider.Value = wheel;
+                slider.Value = value;
             }
-            else if (wheel <= MinValue)
+            else if (value <= MinValue)
             {
                 slider.Value = MinValue;
-                wheel = MinValue;
+                value = MinValue;
             }
             else
             {
                 slider.Value = MaxValue;
-                wheel = MaxValue;
+                value = MaxValue;
             }
-            return wheel;
+            return value;
         }
     }
 }

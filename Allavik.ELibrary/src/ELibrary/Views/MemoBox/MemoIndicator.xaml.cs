@@ -107,21 +107,21 @@ namespace Allavik.ELibrary.Views.MemoBox
         }
 
         /// <summary>
-        /// selectedIndicator is the 1-based page shown leftmost. Near the end the window is pulled
+        /// firstPage is the 1-based page shown leftmost. Near the end the window is pulled
         /// back to stay full. For example, count 12, limit 5, start 10 gives limit 14, which is
         /// clamped to 12, so pages 8 to 12 are shown.
         /// </summary>
-        private void ApplyIndicator(int selectedIndicator)
+        private void ApplyIndicator(int firstPage)
         {
-            firstIndex = selectedIndicator;
-            lastIndex = selectedIndicator + ShowLimitSize.Value - 1;
+            firstIndex = firstPage;
+            lastIndex = firstPage + ShowLimitSize.Value - 1;
 
             // Clearing also removes the four navigation buttons, so they are re-added around the
             // page buttons in order.
             MainPanel.Children.Clear();
 
             int btnCount = blockList.Count;
-            int limit = selectedIndicator + (ShowLimitSize.Value - 1);
+            int limit = firstPage + (ShowLimitSize.Value - 1);
 
             if (limit >= btnCount)
             {

@@ -128,10 +128,10 @@ namespace Allavik.ELibrary.Views.OmittedInstallation
             // Finds the launcher window by its title. When it is present, it is asked to close
             // with the private WM_DLDESTROY message. PostMessage returns without waiting, so this
             // window closes right away either way.
-            var wih = FindWindow(null, "DLauncher");
-            if (IntPtr.Zero != wih)
+            var launcherWindow = FindWindow(null, "DLauncher");
+            if (IntPtr.Zero != launcherWindow)
             {
-                PostMessage(wih, WM_DLDESTROY, 0, 0);
+                PostMessage(launcherWindow, WM_DLDESTROY, 0, 0);
             }
             this.Close();
         }
@@ -240,12 +240,12 @@ namespace Allavik.ELibrary.Views.OmittedInstallation
             using (RegistryKey rkey = Registry.LocalMachine.OpenSubKey("Software\\Microsoft\\Active Setup\\Installed Components\\{22d6f312-b0f6-11d0-94ab-0080c74c7e95}"))
             if (rkey != null)
             {
-                string rekeyValue = Convert.ToString(rkey.GetValue("Version"));
-                if (!string.IsNullOrEmpty(rekeyValue))
+                string version = Convert.ToString(rkey.GetValue("Version"));
+                if (!string.IsNullOrEmpty(version))
                 {
                     // 버전구조 " 13.0.9600.17059 " 에서 12.0,
                     // Substring 앞의 두자리 우선 가져옴
-                    string major = rekeyValue.Substring(0, 2);
+                    string major = version.Substring(0, 2);
                     // Only the first two characters are parsed. "12.0.7601" gives "12" and passes;
                     // a one-digit major such as "9.0.0" gives "9.", which fails to parse and is
                     // reported as missing.
