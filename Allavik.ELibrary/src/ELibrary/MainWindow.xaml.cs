@@ -247,7 +247,7 @@ namespace Allavik.ELibrary
 
 			if (!e.Handled && e.Key == Key.Escape && !this.model.IsFullScreen)
 			{
-				this.model.SetFastWindowState();
+				this.model.RestoreWindowState();
 				e.Handled = true;
 			}
 		}

@@ -135,8 +135,8 @@ namespace Allavik.ELibrary.ViewModels
 		#region Display
 		public int? RemainingTime {
 			get {
-				var content = this.Model<IContentRental>();
-				var expiration = content != null ? content.Expiration : null;
+				var rental = this.Model<IContentRental>();
+				var expiration = rental != null ? rental.Expiration : null;
 				if (expiration == null) {
 					return null;
 				}
@@ -166,19 +166,19 @@ namespace Allavik.ELibrary.ViewModels
 				return;
 			}
 
-			var content = this.Model<IContentRental>();
+			var rental = this.Model<IContentRental>();
 			// Only the first media of the requested type is opened.
-			var media = content.Content.Media<T>().FirstOrDefault();
+			var media = rental.Content.Media<T>().FirstOrDefault();
 			if (media == null) {
 				return;
 			}
-			var progressContext = new ProgressViewModel { Header = content.Content.Title };
+			var progressContext = new ProgressViewModel { Header = rental.Content.Title };
 			
 			var busyIndicator = ApplicationServiceManager.Get<IBusyIndicator>();
 			// A using block accepts a null resource, so without a busy indicator the media is
 			// presented with no progress display.
 			using (busyIndicator == null ? null : busyIndicator.Request(progressContext)) {
-				mediaPresenter.Present(content, media, progressContext);
+				mediaPresenter.Present(rental, media, progressContext);
 			}		
 		}
 		#endregion // Execute

@@ -3,7 +3,7 @@ using System.Reflection;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
-using EM = System.Windows.Forms;
+using Forms = System.Windows.Forms;
 using Allavik.ELibrary.Models.Service;
 using Allavik.ELibrary.ViewModels.Authentication;
 using Allavik.ELibrary.ViewModels.Bookshelf;
@@ -35,8 +35,8 @@ namespace Allavik.ELibrary.ViewModels {
 		bool eventLoopLock;
 		bool closeToTray;
 		bool closeToExit = true;
-		WindowState fastState;
-		EM.Form helpParent;
+		WindowState windowStateBeforeFullScreen;
+		Forms.Form helpParent;
 
 
 		InteractionRequest<PopupNotification> _RequestMemoBoxPopup = new InteractionRequest<PopupNotification>();
@@ -259,12 +259,12 @@ namespace Allavik.ELibrary.ViewModels {
 		[Execute ( CommandName = MainWindowModel.ApplyTopmostWindowCommandName, AsyncMode = AsyncMode.UI )]
 		void ExecuteApplyTopmostWindow ( object parameter, CommandContext context ) {
 			// A parameter that is not a bool leaves the topmost setting unchanged.
-			var flag = parameter as bool?;
-			if ( flag == null ) {
+			var isChecked = parameter as bool?;
+			if ( isChecked == null ) {
 				return;
 			}
 
-			IsWindowTopmost = flag.Value;
+			IsWindowTopmost = isChecked.Value;
 		}
 
 		public ICommand ApplyTopmostWindow { get; set; }
@@ -276,12 +276,12 @@ namespace Allavik.ELibrary.ViewModels {
 
 		[Execute ( CommandName = MainWindowModel.CloseToTrayCommandName, AsyncMode = AsyncMode.Async )]
 		void ExecuteCloseToTray ( object parameter, CommandContext context ) {
-			var flag = parameter as bool?;
-			if ( ( flag == null ) || ( eventLoopLock ) ) {
+			var isChecked = parameter as bool?;
+			if ( ( isChecked == null ) || ( eventLoopLock ) ) {
 				return;
 			}
 
-			IsCloseToExit = !flag.Value;
+			IsCloseToExit = !isChecked.Value;
 		}
 
 		public ICommand CloseToTray { get; set; }
@@ -293,12 +293,12 @@ namespace Allavik.ELibrary.ViewModels {
 
 		[Execute ( CommandName = MainWindowModel.CloseToExitCommandName, AsyncMode = AsyncMode.Async )]
 		void ExecuteCloseToExit ( object parameter, CommandContext context ) {
-			var flag = parameter as bool?;
-			if ( ( flag == null ) || ( eventLoopLock ) ) {
+			var isChecked = parameter as bool?;
+			if ( ( isChecked == null ) || ( eventLoopLock ) ) {
 				return;
 			}
 
-			IsCloseToTray = !flag.Value;
+			IsCloseToTray = !isChecked.Value;
 		}
 
 		public ICommand CloseToExit { get; set; }
@@ -342,7 +342,7 @@ namespace Allavik.ELibrary.ViewModels {
 
 		/// <summary>
 		/// IsFullScreen is true in the normal window. The FullScreen command sets it to false, and
-		/// SetFastWindowState sets it back.
+		/// RestoreWindowState sets it back.
 		/// </summary>
 		bool isFullScreen = true;
 		public bool IsFullScreen {
@@ -361,12 +361,12 @@ namespace Allavik.ELibrary.ViewModels {
 		/// Does nothing unless the FullScreen command has run. It restores the saved window state
 		/// and the 30-unit top margin.
 		/// </summary>
-		public void SetFastWindowState () {
+		public void RestoreWindowState () {
 			if ( isFullScreen == false ) {
 				var window = Application.Current.MainWindow;
 				this.MainGridMargin = new Thickness ( 0, 30, 0, 0 );
 
-				window.WindowState = fastState;
+				window.WindowState = windowStateBeforeFullScreen;
 				// The resource is bound at run time, so a BookstandPage resource without
 				// IsePubFullScreen fails only when this line runs.
 				dynamic page = window.Resources [ "BookstandPage" ];
@@ -396,9 +396,9 @@ namespace Allavik.ELibrary.ViewModels {
 				MainGridMargin = new Thickness ( 0, 0, 0, 0 );
 				dynamic page = window.Resources [ "BookstandPage" ];
 				page.IsePubFullScreen = false;
-				// The window state from before maximizing is saved so SetFastWindowState can
+				// The window state from before maximizing is saved so RestoreWindowState can
 				// restore it.
-				fastState = window.WindowState;
+				windowStateBeforeFullScreen = window.WindowState;
 				window.WindowState = WindowState.Maximized;
 			} );
 		}
@@ -412,8 +412,8 @@ namespace Allavik.ELibrary.ViewModels {
 			var path = Path.Combine ( fileBaseDir, "eLibraryB2B.chm" );
 			// One hidden form is created once and reused as the owner of every help window.
 			if ( helpParent == null )
-				helpParent = new EM.Form ();
-			EM.Help.ShowHelp ( helpParent, path );
+				helpParent = new Forms.Form ();
+			Forms.Help.ShowHelp ( helpParent, path );
 		}
 
 		public ICommand ShowHelp { get; set; }

@@ -2,18 +2,15 @@ namespace Allavik.ELibrary.Models.Service
 {
     using System;
     using System.ComponentModel;
+    using System.Runtime.Serialization;
     using Allavik.Properties;
-    using SysSerializationInfo = System.Runtime.Serialization.SerializationInfo;
-    using SysStreamingContext = System.Runtime.Serialization.StreamingContext;
-    using SysISerializable = System.Runtime.Serialization.ISerializable;
-    using SysIObjectReference = System.Runtime.Serialization.IObjectReference;
 
     /// <summary>
     /// EndPoint를 찾을 수 없음 작업 결과를 표현합니다. 이 클래스는 상속받을 수 없습니다.
     /// </summary>
     [Serializable]
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public sealed class EndpointNotFoundLoginResult : LoginResult, SysISerializable
+    public sealed class EndpointNotFoundLoginResult : LoginResult, ISerializable
     {
         /// <summary>
         /// One shared instance; the private constructor stops any other from being made.
@@ -37,7 +34,7 @@ namespace Allavik.ELibrary.Models.Service
         /// The data is written as the helper type instead, so deserializing gives back the shared
         /// instance and no new copy.
         /// </summary>
-        void SysISerializable.GetObjectData(SysSerializationInfo info, SysStreamingContext context)
+        void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
         {
             info.SetType(typeof(SerializationHelper));
         }
@@ -55,9 +52,9 @@ namespace Allavik.ELibrary.Models.Service
         /// the real object.
         /// </summary>
         [Serializable]
-        public class SerializationHelper : SysIObjectReference
+        public class SerializationHelper : IObjectReference
         {
-            object SysIObjectReference.GetRealObject(SysStreamingContext context)
+            object IObjectReference.GetRealObject(StreamingContext context)
             {
                 return instance;
             }

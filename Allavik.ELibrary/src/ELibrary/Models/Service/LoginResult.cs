@@ -107,10 +107,10 @@ namespace Allavik.ELibrary.Models.Service
         /// <param name="startupContent">
         /// 로그인 작업이 성공했을때 시작할 이북 입니다..
         /// </param>
-        /// <param name="startupMedia">
+        /// <param name="startupMediaId">
         /// 로그인 작업이 성공했을때 시작할 미디어 식별자 입니다.
         /// </param>
-        public LoginResult(string message, IContentRental startupContent, string startupMedia)
+        public LoginResult(string message, IContentRental startupContent, string startupMediaId)
         {
             if (message == null)
             {
@@ -120,7 +120,7 @@ namespace Allavik.ELibrary.Models.Service
             this.isSuccessful = true;
             this.message = message;
             this.startupContent = startupContent;
-            this.startupMediaId = startupMedia;
+            this.startupMediaId = startupMediaId;
         }
 
         /// <summary>

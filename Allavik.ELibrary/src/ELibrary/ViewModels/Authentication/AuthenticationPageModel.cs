@@ -164,30 +164,30 @@ namespace Allavik.ELibrary.ViewModels.Authentication
                 exePath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
                 fullpath = System.IO.Path.Combine(exePath, "LaunchInfo", "ServerList.xml");
                 FileStream fs = new FileStream(fullpath, FileMode.Open, FileAccess.Read, FileShare.Read);
-                var serializer = new XmlSerializer(typeof(ServicesSource), "http://schemas.datacontract.org/2004/07/Allavik.ELibrary.Interlock");
+                var serializer = new XmlSerializer(typeof(ServicesSource), ServicesSource.Namespace);
                 ServicesSource ServSource;
                 using (fs)
                 {
                     ServSource = (ServicesSource)serializer.Deserialize(fs);
                 }
 
-                var sd = ServSource.Services.Where(e => e.ServiceName == this.SelectedService.Name).FirstOrDefault();
+                var serverInfo = ServSource.Services.Where(e => e.ServiceName == this.SelectedService.Name).FirstOrDefault();
 
                 LoginResult loginResult;
 
-                if (string.IsNullOrWhiteSpace(sd.IsEncrypt))
+                if (string.IsNullOrWhiteSpace(serverInfo.IsEncrypt))
                 {
                     //처음로그인시 화면암호가져오고 화면암호 true,false로 로그인시킨후 로그인에 성공했으면 true,false 로 소스코드값 설정
                     loginResult = this.serviceAgency.Login(this.selectedService, username, password, true);
                     if (loginResult == null)
                         return;
                     if (loginResult.IsSuccessful)
-                        sd.IsEncrypt = "true";
+                        serverInfo.IsEncrypt = "true";
                     if (loginResult == LoginResult.InvalidUserNameOrPassword)
                     {
                         loginResult = this.serviceAgency.Login(this.selectedService, username, password, false);
                         if (loginResult != null && loginResult.IsSuccessful)
-                            sd.IsEncrypt = "false";
+                            serverInfo.IsEncrypt = "false";
                     }
                     fs.Close();
                     //로그인 성공시 소스파일 거기서도 true, false로 다시 저장
@@ -202,14 +202,14 @@ namespace Allavik.ELibrary.ViewModels.Authentication
                 {
                    
                     //soruces값이true면 화면암호true로 로그인, 실패시 false로 로그인
-                    if (sd.IsEncrypt.Equals("true", StringComparison.OrdinalIgnoreCase))
+                    if (serverInfo.IsEncrypt.Equals("true", StringComparison.OrdinalIgnoreCase))
                     {
                         loginResult = this.serviceAgency.Login(this.selectedService, username, password, true);
                         if (loginResult == LoginResult.InvalidUserNameOrPassword)
                         {
                             loginResult = this.serviceAgency.Login(this.selectedService, username, password, false);
                             if (loginResult != null && loginResult.IsSuccessful)
-                                sd.IsEncrypt = "false";
+                                serverInfo.IsEncrypt = "false";
                         }
                     }
                     //socurces값이 false면 화면암호 false 로 로그인 실패시 true로 로그인
@@ -220,7 +220,7 @@ namespace Allavik.ELibrary.ViewModels.Authentication
                         {
                             loginResult = this.serviceAgency.Login(this.selectedService, username, password, true);
                             if (loginResult != null && loginResult.IsSuccessful)
-                                sd.IsEncrypt = "true";
+                                serverInfo.IsEncrypt = "true";
                         }
                     }
                     fs.Close();

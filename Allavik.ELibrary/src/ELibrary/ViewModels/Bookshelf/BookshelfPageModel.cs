@@ -502,7 +502,7 @@ namespace Allavik.ELibrary.ViewModels.Bookshelf
 
                 // Used share of the device storage as a percentage, e.g. full 3200 and free 1200
                 // give (3200 - 1200) / 3200 = 0.625, returned as 62.5.
-                double ratio = (double)(this.deviceManager.Device.FullDiskSize - this.deviceManager.Device.FreeDiskSize) / (double)this.deviceManager.Device.FullDiskSize;
+                double ratio = (double)(this.deviceManager.Device.FullDiskSize - this.deviceManager.Device.FreeDiskSize) / this.deviceManager.Device.FullDiskSize;
 
                 return ratio * 100;
             }

@@ -226,13 +226,13 @@ namespace Allavik.ELibrary.ViewModels.Bookstand
             set;
         }
 
-        ScrollViewer pdfPreveiwscrollViewer;
+        ScrollViewer pdfPreviewScrollViewer;
         [Execute(CommandName = PDFPreviewScrollLoadedEventCommandName)]
         void ExecutePDFPreviewScrollLoadedEventCommand(object parameter, CommandContext context)
         {
             // Kept so the preview arrow commands can scroll it. A parameter that isn't a
             // ScrollViewer sets it to null.
-            this.pdfPreveiwscrollViewer = parameter as ScrollViewer;
+            this.pdfPreviewScrollViewer = parameter as ScrollViewer;
         }
 
         public ICommand PDFPreviewScrollLoadedEventCommand
@@ -243,12 +243,12 @@ namespace Allavik.ELibrary.ViewModels.Bookstand
 
         public const string PreviewListLeftMoveCommandName = "PreviewListLeftMoveCommand";
         [Execute(CommandName = PreviewListLeftMoveCommandName)]
-        void ExecutePreviewListLeftMoveCoommand(object parameter, CommandContext context)
+        void ExecutePreviewListLeftMoveCommand(object parameter, CommandContext context)
         {
             // Ignored until the scroll viewer has been loaded, and while it is hidden.
-            if ((this.pdfPreveiwscrollViewer != null) && this.pdfPreveiwscrollViewer.IsVisible)
+            if ((this.pdfPreviewScrollViewer != null) && this.pdfPreviewScrollViewer.IsVisible)
             {
-                this.pdfPreveiwscrollViewer.LineLeft();
+                this.pdfPreviewScrollViewer.LineLeft();
             }
         }
 
@@ -260,11 +260,11 @@ namespace Allavik.ELibrary.ViewModels.Bookstand
 
         public const string PreviewListRightMoveCommandName = "PreviewListRightMoveCommand";
         [Execute(CommandName = PreviewListRightMoveCommandName)]
-        void ExecutePreviewListRightMoveCoommand(object parameter, CommandContext context)
+        void ExecutePreviewListRightMoveCommand(object parameter, CommandContext context)
         {
-            if ((this.pdfPreveiwscrollViewer != null) && this.pdfPreveiwscrollViewer.IsVisible)
+            if ((this.pdfPreviewScrollViewer != null) && this.pdfPreviewScrollViewer.IsVisible)
             {
-                this.pdfPreveiwscrollViewer.LineRight();
+                this.pdfPreviewScrollViewer.LineRight();
             }
         }
 

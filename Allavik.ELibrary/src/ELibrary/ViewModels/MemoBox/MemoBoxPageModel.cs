@@ -43,7 +43,7 @@ namespace Allavik.ELibrary.ViewModels.MemoBox
         /// <summary>
         /// 홈화면 메모함에서의 페이지당 메모수
         /// </summary>
-        private int pagePerCount = 5;
+        private int memosPerPage = 5;
 
         /// <summary>
         /// 메모함 페이지당 메모함 목록
@@ -74,7 +74,7 @@ namespace Allavik.ELibrary.ViewModels.MemoBox
 
             if (serviceAgency != null)
             {
-                ((INotifyPropertyChanged)serviceAgency).PropertyChanged += OnServicePropertyChanged;
+                serviceAgency.PropertyChanged += OnServicePropertyChanged;
             }
         }
 
@@ -212,13 +212,13 @@ namespace Allavik.ELibrary.ViewModels.MemoBox
                 // pages, and 0 memos give 1, so the NumberUpDown range never reaches 0.
                 int pageCount = 0;
 
-                if (memoList.Count % pagePerCount == 0)
+                if (memoList.Count % memosPerPage == 0)
                 {
-                    pageCount = memoList.Count / pagePerCount;
+                    pageCount = memoList.Count / memosPerPage;
                 }
                 else
                 {
-                    pageCount = (memoList.Count / pagePerCount) + 1;
+                    pageCount = (memoList.Count / memosPerPage) + 1;
                 }
 
                 if (pageCount == 0)
@@ -288,8 +288,8 @@ namespace Allavik.ELibrary.ViewModels.MemoBox
 
             // Page 2 at 5 per page covers indices 5 to 9. With 7 memos the end is clamped to 6, so
             // the page holds 2.
-            int startIndex = (selectedPageNo - 1) * this.pagePerCount;
-            int endIndex = startIndex + this.pagePerCount - 1;
+            int startIndex = (selectedPageNo - 1) * this.memosPerPage;
+            int endIndex = startIndex + this.memosPerPage - 1;
             if (endIndex >= this.memoList.Count)
             {
                 endIndex = this.memoList.Count - 1;
@@ -310,15 +310,13 @@ namespace Allavik.ELibrary.ViewModels.MemoBox
         {
             List<INotification> messages = serviceAgency.Notifications.ToList();
             this.memoList = new ObservableCollection<MemoContent>();
-            MemoContent con;
 
             // Numbers count down, so the first notification gets the highest number. For example,
             // 3 notifications are numbered 3, 2, 1.
             int count = messages.Count;
             foreach (INotification item in messages)
             {
-                con = new MemoContent(count, item);
-                this.memoList.Add(con);
+                this.memoList.Add(new MemoContent(count, item));
 
                 count--;
             }
@@ -402,7 +400,7 @@ namespace Allavik.ELibrary.ViewModels.MemoBox
             // The first memo of the next page is pulled into the current page to keep it full. It
             // must be read before the removal, while indices still match. For example, on page 2
             // it is index 10.
-            int newIndex = this.selectedPageNo * this.pagePerCount;
+            int newIndex = this.selectedPageNo * this.memosPerPage;
             bool needRead = false;
 
             if (newIndex < this.memoList.Count)

@@ -260,9 +260,9 @@ namespace Allavik.ELibrary.ViewModels.Transfer
         private string initStep = "1";
 
         // 콘텐츠 Index 
-        private int currnetTranferIndex = 1;
+        private int currentTransferIndex = 1;
         // 진행중인 콘텐츠 개수
-        private List<TrasferContentItem> tranferItems = new List<TrasferContentItem>();
+        private List<TrasferContentItem> transferItems = new List<TrasferContentItem>();
         // 메시지 박스 출력을 위함!
         private MessageStruct messageInfo = new MessageStruct();
 
@@ -438,9 +438,9 @@ namespace Allavik.ELibrary.ViewModels.Transfer
             if (deviceManager.Device == null || isTransfering )
                 return false;
 
-            var transferedCount = trasferContents.Where(x => (x.Status == TrasferStatus.Cancel || x.Status == TrasferStatus.Waiting)).Count();
+            var pendingCount = trasferContents.Where(x => (x.Status == TrasferStatus.Cancel || x.Status == TrasferStatus.Waiting)).Count();
 
-            if (transferedCount < 1)
+            if (pendingCount < 1)
                 return false;
 
             return true;
@@ -538,7 +538,7 @@ namespace Allavik.ELibrary.ViewModels.Transfer
 
                 // This is the used share of the disk as a percentage. For example, FullDiskSize
                 // 200 with FreeDiskSize 50 gives 75.
-                var ratio = (double)(deviceManager.Device.FullDiskSize - deviceManager.Device.FreeDiskSize) / (double)deviceManager.Device.FullDiskSize;
+                var ratio = (double)(deviceManager.Device.FullDiskSize - deviceManager.Device.FreeDiskSize) / deviceManager.Device.FullDiskSize;
                 return (ratio * 100.0);
             }
         }
@@ -598,8 +598,8 @@ namespace Allavik.ELibrary.ViewModels.Transfer
             if (!CanSendtoDevice())
                 return;
 
-            var osvc = ApplicationServiceManager.Get<IServiceManager>();
-            if (osvc == null || osvc.CurrentUser == null)
+            var serviceManager = ApplicationServiceManager.Get<IServiceManager>();
+            if (serviceManager == null || serviceManager.CurrentUser == null)
             {
                 return;
             }
@@ -632,10 +632,10 @@ namespace Allavik.ELibrary.ViewModels.Transfer
 
             // A snapshot of the titles to send. Later edits to trasferContents do not change this
             // run's queue.
-            tranferItems = trasferContents.Where(x => (x.Status == TrasferStatus.Cancel || x.Status == TrasferStatus.Waiting)).ToList();
+            transferItems = trasferContents.Where(x => (x.Status == TrasferStatus.Cancel || x.Status == TrasferStatus.Waiting)).ToList();
 
-            currnetTranferIndex = 1;
-            AsyncTranfer(currnetTranferIndex, progressModel);
+            currentTransferIndex = 1;
+            AsyncTransfer(currentTransferIndex, progressModel);
         }
 
         private BackgroundWorker transferWorker;
@@ -690,7 +690,7 @@ namespace Allavik.ELibrary.ViewModels.Transfer
                 else if (downloadProgress.Process == DownloadProgressStatus.Completed)
                 {
 
-                    if (currnetTranferIndex > tranferItems.Count)
+                    if (currentTransferIndex > transferItems.Count)
                     {
                         messageInfo.Message = string.Format("총 {0}개의 eBook 다운로드가 완료되었습니다.", MainStepCount);
                         messageInfo.Caption = "단말 전송 완료";
@@ -717,16 +717,16 @@ namespace Allavik.ELibrary.ViewModels.Transfer
                     }
                     else
                     {
-                        // currnetTranferIndex already points at the next title, so the label shows
+                        // currentTransferIndex already points at the next title, so the label shows
                         // the number of the title about to start.
-                        MainProgressDesc = string.Format("({0}/{1})", currnetTranferIndex, MainStepCount);
+                        MainProgressDesc = string.Format("({0}/{1})", currentTransferIndex, MainStepCount);
                         selectedContent.Status = TrasferStatus.Completed;
-                        // The next title is started on the timer's dispatcher thread. AsyncTranfer
+                        // The next title is started on the timer's dispatcher thread. AsyncTransfer
                         // sets SelectedContent and reads Application.Current.MainWindow there.
                         messageTimer.Dispatcher.DispatchIfNeed(() =>
                         {
 
-                            AsyncTranfer(currnetTranferIndex, progressModel);
+                            AsyncTransfer(currentTransferIndex, progressModel);
 
                         });
                     }
@@ -743,33 +743,33 @@ namespace Allavik.ELibrary.ViewModels.Transfer
         /// <summary>
         /// 비동기 단말 이송
         /// </summary>
-        /// <param name="tranferIndex">다운로드 List Index(1부터 시작!)</param>
+        /// <param name="transferIndex">다운로드 List Index(1부터 시작!)</param>
         /// <param name="progress">ProcessBar</param>
-        private void AsyncTranfer(int tranferIndex, IProgressMonitor progress)
+        private void AsyncTransfer(int transferIndex, IProgressMonitor progress)
         {
-            // tranferIndex is 1-based. Any call past the end of tranferItems does nothing.
-            if (tranferIndex > tranferItems.Count) return;
+            // transferIndex is 1-based. Any call past the end of transferItems does nothing.
+            if (transferIndex > transferItems.Count) return;
 
             // The index is advanced before the copy starts, so the Completed handler can tell from
             // it alone whether another title is still queued.
-            currnetTranferIndex++;
+            currentTransferIndex++;
             IMedia media = null;
 
-            var task = tranferItems[tranferIndex - 1];
-            IContentRental rental = task.Source.Rental;
+            var contentItem = transferItems[transferIndex - 1];
+            IContentRental rental = contentItem.Source.Rental;
             IContent content = rental.Content;
 
-            SelectedContent = task;
+            SelectedContent = contentItem;
             selectedContent.Status = TrasferStatus.Progress;
 
 
-            if (task.MediaType == "PDF")
+            if (contentItem.MediaType == "PDF")
             {
 
                 // This requires exactly one IPdfBook in the content. Single throws otherwise.
                 media = content.Media<IPdfBook>().Single();
             }
-            else if (task.MediaType == "ePUB")
+            else if (contentItem.MediaType == "ePUB")
             {
                 media = content.Media<IEpubBook>().Single();
             }

@@ -400,7 +400,7 @@ namespace Allavik.ELibrary.Views.Bookstand
                             break;
 
                         case Key.Escape:
-                            mainModel.SetFastWindowState();
+                            mainModel.RestoreWindowState();
                             e.Handled = true;
                             break;
 

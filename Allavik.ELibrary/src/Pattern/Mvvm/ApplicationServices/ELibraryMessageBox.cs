@@ -21,7 +21,7 @@ namespace Allavik.Pattern.Mvvm.ApplicationServices
             }
 
             // The window is built and shown on the owner's dispatcher thread.
-            var confiem = ownerWindow.DispatchIfNeed(() =>
+            var confirmed = ownerWindow.DispatchIfNeed(() =>
             {
                 B2BPopupWindow window = new B2BPopupWindow();
                 window.SetConfirmStatus(button);
@@ -40,7 +40,7 @@ namespace Allavik.Pattern.Mvvm.ApplicationServices
             });
 
             // False and null dialog results both give the negative answer.
-            if (confiem == true && confiem.HasValue)
+            if (confirmed == true && confirmed.HasValue)
             {
                 if (button == MessageBoxButton.OKCancel) return MessageBoxResult.OK;
                 return MessageBoxResult.Yes;

@@ -6,7 +6,7 @@ namespace Allavik.Pattern.Mvvm.Popup
     /// Basic implementation of an interaction request, useful for cases where a custom request
     /// is not required.
     /// </summary>
-    public class InteractionRequest<PopupNotification> : IInteractionRequest
+    public class InteractionRequest<TInteraction> : IInteractionRequest
     {
         /// <summary>
         /// Fired when an interaction is requested.
@@ -17,7 +17,7 @@ namespace Allavik.Pattern.Mvvm.Popup
         /// Raises this <see cref="InteractionRequest{TInteraction}"/>.
         /// </summary>
         /// <param name="context">The context value to pass along with the notification to the interaction request subscribers.</param>
-        public void Raise(global::Allavik.Pattern.Mvvm.Popup.PopupNotification context)
+        public void Raise(PopupNotification context)
         {
             // With no subscribers, the request is dropped, and any callback never runs.
             if (this.Raised != null)
@@ -32,7 +32,7 @@ namespace Allavik.Pattern.Mvvm.Popup
         /// </summary>
         /// <param name="context">The context value to use for this interaction.</param>
         /// <param name="callback">The callback to execute when the interaction completes.</param>
-        public void Raise(global::Allavik.Pattern.Mvvm.Popup.PopupNotification context, Action<global::Allavik.Pattern.Mvvm.Popup.PopupNotification> callback)
+        public void Raise(PopupNotification context, Action<PopupNotification> callback)
         {
             if (this.Raised != null)
             {

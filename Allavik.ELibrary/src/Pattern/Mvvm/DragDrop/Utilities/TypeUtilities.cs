@@ -13,8 +13,6 @@ namespace Allavik.Pattern.Mvvm.DragDrop.Utilities
     {
         #region Object Conversion
 
-        private static Func<object, Type> cp;
-
         /// <summary>
         /// Creates a dynamically typed List based on the actual types.
         /// Creates the most explicit type that every element of the original list can be assigned to.
@@ -37,14 +35,14 @@ namespace Allavik.Pattern.Mvvm.DragDrop.Utilities
             Type dynamicType = typeof(List<>).MakeGenericType(new Type[] { commonBaseClass });
             // List<T>.Add is called by reflection because T is known only at run time. Every item
             // is assignable to T by how T was chosen.
-            MethodInfo addMehod = dynamicType.GetMethod("Add");
+            MethodInfo addMethod = dynamicType.GetMethod("Add");
             object dynamicList =
                 dynamicType.GetConstructor(Type.EmptyTypes).Invoke(null);
 
             // Add each item from the original list into the new list.
             foreach (object o in source)
             {
-                addMehod.Invoke(dynamicList, new object[] { o });
+                addMethod.Invoke(dynamicList, new object[] { o });
             }
 
             // The result is a new list; the source is not changed.
