@@ -99,17 +99,17 @@ namespace Allavik {
 		/// </summary>
 		/// <typeparam name="TSource">The source type.</typeparam>
 		/// <typeparam name="TValue">The value type.</typeparam>
-		/// <param name="s">The IEnumerable to test.</param>
+		/// <param name="source">The IEnumerable to test.</param>
 		/// <param name="valueSelector">The value selector.</param>
 		/// <param name="equalityComparer">The comparer to use to compare values.</param>
 		/// <returns>true if the collection is null or empty has same elements; otherwise, false.</returns>
 		public static bool AllSame<TSource, TValue>(
-			this IEnumerable<TSource> s,
+			this IEnumerable<TSource> source,
 			Func<TSource, TValue> valueSelector,
 			IEqualityComparer<TValue> equalityComparer) {
 
-			if (s == null) {
-				throw Error.ArgumentNull("s");
+			if (source == null) {
+				throw Error.ArgumentNull("source");
 			}
 			if (valueSelector == null) {
 				throw Error.ArgumentNull("valueSelector");
@@ -120,7 +120,7 @@ namespace Allavik {
 			}
 			bool first = true;
 			TValue last = default(TValue);
-			foreach (var item in s) {
+			foreach (var item in source) {
 				var current = valueSelector(item);
 				// The first value only seeds the comparison; an empty or one-element sequence
 				// returns true.
@@ -144,36 +144,35 @@ namespace Allavik {
 		/// </summary>
 		/// <typeparam name="TSource">The source type.</typeparam>
 		/// <typeparam name="TValue">The value type.</typeparam>
-		/// <param name="s">The IEnumerable to test.</param>
+		/// <param name="source">The IEnumerable to test.</param>
 		/// <param name="valueSelector">The value selector.</param>
 		/// <returns>true if the collection is null or empty has same elements; otherwise, false.</returns>
 		public static bool AllSame<TSource, TValue>(
-			this IEnumerable<TSource> s,
+			this IEnumerable<TSource> source,
 			Func<TSource, TValue> valueSelector) {
 
-			// The cast picks the comparer overload instead of recursing into this one.
-			return AllSame(s, valueSelector, (IEqualityComparer<TValue>)null);
+			return AllSame(source, valueSelector, null);
 		}
 
 		/// <summary>
 		/// Returns a value indicating whether the elements in the collection are equal.
 		/// </summary>
 		/// <typeparam name="T">The element type.</typeparam>
-		/// <param name="s">The IEnumerable to test.</param>
+		/// <param name="source">The IEnumerable to test.</param>
 		/// <param name="equalityComparer">The comparer to use to compare values.</param>
 		/// <returns>true if the collection is null or empty has same elements; otherwise, false.</returns>
-		public static bool AllSame<T>(this IEnumerable<T> s, IEqualityComparer<T> equalityComparer) {
-			return AllSame(s, e => e, equalityComparer);
+		public static bool AllSame<T>(this IEnumerable<T> source, IEqualityComparer<T> equalityComparer) {
+			return AllSame(source, e => e, equalityComparer);
 		}
 
 		/// <summary>
 		/// Returns a value indicating whether the elements in the collection are equal.
 		/// </summary>
 		/// <typeparam name="T">The element type.</typeparam>
-		/// <param name="s">The IEnumerable to test.</param>
+		/// <param name="source">The IEnumerable to test.</param>
 		/// <returns>true if the collection is null or empty has same elements; otherwise, false.</returns>
-		public static bool AllSame<T>(this IEnumerable<T> s) {
-			return AllSame(s, (IEqualityComparer<T>)null);
+		public static bool AllSame<T>(this IEnumerable<T> source) {
+			return AllSame(source, (IEqualityComparer<T>)null);
 		}
 
 		/// <summary>
@@ -281,7 +280,7 @@ namespace Allavik {
 			// On the owning thread the action runs inline; Invoke from that thread could deadlock
 			// behind queued work.
 			if (dispatcherObject.CheckAccess()) {
-				((Action)action)();
+				action();
 			}
 			else {
 				dispatcherObject.Dispatcher.Invoke(action);

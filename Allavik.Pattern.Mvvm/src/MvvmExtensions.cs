@@ -21,7 +21,7 @@ namespace Allavik
         /// <param name="busyIndicator">Busy indicator object.</param>
         /// <returns>Object representing request. If this is disposed, the request will be removed, 
         /// so that busy indicator disappears.</returns>
-        /// <seealso cref="IBusyIndicatorExtensions.Request(IBusyIndicator, string)"/>
+        /// <seealso cref="IBusyIndicator.Request(object)"/>
         public static IDisposable Request(this IBusyIndicator busyIndicator)
         {
             if (busyIndicator == null)

@@ -212,7 +212,7 @@ namespace Allavik.ELibrary.ViewModels
 			return (bool)method.Invoke(this, null);
         }
 		
-        [Execute(CommandName = OpenMediaCommandName, AsyncMode = AsyncMode.Asynchronous)]
+        [Execute(CommandName = OpenMediaCommandName, AsyncMode = AsyncMode.Async)]
         private void ExecuteOpenMedia(object parameter, CommandContext context) {
             if (ViewModel.IsInDesignMode) {
 				return;

@@ -181,7 +181,7 @@ namespace Allavik.ELibrary.ViewModels {
 			return IsInDesignMode || CurrentUser != null;
 		}
 
-		[Execute ( CommandName = MainWindowModel.LogoutCommandName, AsyncMode = AsyncMode.UI )]
+		[Execute ( CommandName = MainWindowModel.LogoutCommandName, AsyncMode = AsyncMode.Sync )]
 		void ExecuteLogout ( object parameter, CommandContext context ) {
 			if ( IsInDesignMode ) {
 				return;
@@ -256,7 +256,7 @@ namespace Allavik.ELibrary.ViewModels {
 			return true;
 		}
 
-		[Execute ( CommandName = MainWindowModel.ApplyTopmostWindowCommandName, AsyncMode = AsyncMode.UI )]
+		[Execute ( CommandName = MainWindowModel.ApplyTopmostWindowCommandName, AsyncMode = AsyncMode.Sync )]
 		void ExecuteApplyTopmostWindow ( object parameter, CommandContext context ) {
 			// A parameter that is not a bool leaves the topmost setting unchanged.
 			var isChecked = parameter as bool?;

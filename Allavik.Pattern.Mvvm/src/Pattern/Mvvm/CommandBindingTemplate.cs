@@ -178,8 +178,8 @@ namespace Allavik.Pattern.Mvvm
         #region 내부 클래스 - CanExecuteSource
         class CanExecuteSource
         {
-            const string prefix1 = "CanExecute";
-            const string prefix2 = "Can";
+            const string canExecutePrefix = "CanExecute";
+            const string canPrefix = "Can";
 
             public static IEnumerable<CanExecuteSource> Query(IEnumerable<MethodInfo> methods)
             {
@@ -215,7 +215,7 @@ namespace Allavik.Pattern.Mvvm
                 // "Save" this way; the reverse order would give "ExecuteSave". A method named just
                 // "CanExecute" leaves nothing after the first prefix, so the second applies and it
                 // maps to the command "Execute".
-                foreach (string prefix in new[] { prefix1, prefix2 })
+                foreach (string prefix in new[] { canExecutePrefix, canPrefix })
                 {
                     if (methodName.StartsWith(prefix) == true)
                     {
@@ -238,7 +238,7 @@ namespace Allavik.Pattern.Mvvm
 
                 // Same prefix order as AttributesOf, so a method found by convention gets the name
                 // that convention implies.
-                foreach (string prefix in new[] { prefix1, prefix2 })
+                foreach (string prefix in new[] { canExecutePrefix, canPrefix })
                 {
                     if (methodName.StartsWith(prefix) == true)
                     {

@@ -218,8 +218,7 @@ namespace Allavik.Pattern.Mvvm {
                 if (this.isModelINotifyPropertyChanged) {
                     // The cast cannot fail because the flag was set from the same object in the
                     // constructor and the model is never replaced.
-                    var modelINotifyPropertyChanged = (System.ComponentModel.INotifyPropertyChanged)this.model;
-                    modelINotifyPropertyChanged.PropertyChanged -= OnModelPropertyChanged;
+                    ((System.ComponentModel.INotifyPropertyChanged)this.model).PropertyChanged -= OnModelPropertyChanged;
                 }
             }
         }

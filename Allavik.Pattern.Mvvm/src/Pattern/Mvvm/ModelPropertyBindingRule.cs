@@ -7,7 +7,7 @@ namespace Allavik.Pattern.Mvvm {
 	/// <remarks>
 	/// <para>
 	/// A <see cref="ModelPropertyBindingRule"/> is used to control how the properties of a model object should be bound.
-	/// It can be binded multiple rules using <see cref="ModelPropertyBindingRuleCollection"/>.
+	/// It can be binded multiple rules using <see cref="ModelPropertyBindingRuleSet"/>.
 	/// </para>
 	/// </remarks>
 	public abstract class ModelPropertyBindingRule  {

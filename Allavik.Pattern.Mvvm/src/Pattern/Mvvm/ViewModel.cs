@@ -160,27 +160,27 @@ namespace Allavik.Pattern.Mvvm
             IEnumerable<MethodInfo> methodCollection;
             if (!methodCollectionSet.TryGetValue(viewModelType, out methodCollection))
             {
-                var tmpMethodCollection = new List<MethodInfo>();
+                var declaredMethods = new List<MethodInfo>();
                 var bindingFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
                 for (var t = viewModelType; t != null; t = t.BaseType)
                 {
-                    tmpMethodCollection.AddRange(t.GetMethods(bindingFlags));
+                    declaredMethods.AddRange(t.GetMethods(bindingFlags));
                     bindingFlags = BindingFlags.Instance | BindingFlags.NonPublic;
                 }
 
-                var overridenMethodCollection = new List<MethodInfo>();
-                foreach (var method in tmpMethodCollection)
+                var baseDefinitions = new List<MethodInfo>();
+                foreach (var method in declaredMethods)
                 {
                     // A virtual method is taken once, as its base definition, because a public one
                     // is fetched only as seen from the view model type.
                     var definition = method.IsVirtual ? method.GetBaseDefinition() : method;
-                    if (!overridenMethodCollection.Contains(definition))
+                    if (!baseDefinitions.Contains(definition))
                     {
-                        overridenMethodCollection.Add(definition);
+                        baseDefinitions.Add(definition);
                     }
                 }
 
-                methodCollection = overridenMethodCollection.AsReadOnly();
+                methodCollection = baseDefinitions.AsReadOnly();
                 methodCollectionSet[viewModelType] = methodCollection;
             }
             return methodCollection;
@@ -249,14 +249,13 @@ namespace Allavik.Pattern.Mvvm
             if (e.FromDirty)
             {
                 var properties = GetProperties();
-                var q = from p in properties.Generic()
-                        select new { p, depOn = p.Attr<PropertyDependsOnAttribute>() } into a
-                        where a.depOn != null
-                        from name in a.depOn.DependsOn
-                        where name != a.p.Name
-                        select new Path { From = name, To = a.p.Name };
-                var map = q.Distinct().ToLookup(p => p.From, p => p.To);
-                propertyDependencyMapProperty.Value = map;
+                var dependencies = from p in properties.Generic()
+                        select new { p, dependsOn = p.Attr<PropertyDependsOnAttribute>() } into dependent
+                        where dependent.dependsOn != null
+                        from name in dependent.dependsOn.DependsOn
+                        where name != dependent.p.Name
+                        select new Path { From = name, To = dependent.p.Name };
+                propertyDependencyMapProperty.Value = dependencies.Distinct().ToLookup(p => p.From, p => p.To);
             }
         }
 
@@ -525,18 +524,18 @@ namespace Allavik.Pattern.Mvvm
             {
                 propertyChangedInternal(this, e);
             }
-            var de = e as DependentPropertyChangedEventArgs;
-            if ((de == null) || !de.ReverseRoute.Contains(e.PropertyName))
+            var dependentEvent = e as DependentPropertyChangedEventArgs;
+            if ((dependentEvent == null) || !dependentEvent.ReverseRoute.Contains(e.PropertyName))
             {
                 foreach (var depName in this.PropertyDependencyMap[e.PropertyName])
                 {
-                    if (de == null)
+                    if (dependentEvent == null)
                     {
                         this.OnPropertyChanged(new DependentPropertyChangedEventArgs(depName));
                     }
                     else
                     {
-                        this.OnPropertyChanged(new DependentPropertyChangedEventArgs(de, depName));
+                        this.OnPropertyChanged(new DependentPropertyChangedEventArgs(dependentEvent, depName));
                     }
                 }
             }
@@ -552,17 +551,17 @@ namespace Allavik.Pattern.Mvvm
             }
         }
 
-        internal void OnViewModelPropertyChanged(ViewModelProperty modelProperty)
+        internal void OnViewModelPropertyChanged(ViewModelProperty property)
         {
-            if (modelProperty == null)
+            if (property == null)
             {
-                throw Error.ArgumentNull("modelProperty");
+                throw Error.ArgumentNull("property");
             }
-            if (modelProperty.ViewModel != this)
+            if (property.ViewModel != this)
             {
                 throw Error.InvalidProgram();
             }
-            OnPropertyChanged(new ViewModelPropertyChangedEventArgs(modelProperty));
+            OnPropertyChanged(new ViewModelPropertyChangedEventArgs(property));
         }
         #endregion INotifyPropertyChanged
 

@@ -148,7 +148,7 @@ namespace Allavik.ELibrary.ViewModels.Authentication
                 !string.IsNullOrWhiteSpace(password);
         }
 
-        [Execute(CommandName = LoginCommandName, AsyncMode = AsyncMode.ParallelReporting)]
+        [Execute(CommandName = LoginCommandName, AsyncMode = AsyncMode.AsyncApplicationBusy)]
         void ExecuteLogin(dynamic parameter)
         {
             if (parameter == null)

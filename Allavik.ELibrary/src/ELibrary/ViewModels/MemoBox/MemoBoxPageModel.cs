@@ -253,7 +253,7 @@ namespace Allavik.ELibrary.ViewModels.MemoBox
         /// <summary>
         /// 메모함 닫기 요청
         /// </summary>
-        [Execute(CommandName = MemoBoxCloseCommandName, AsyncMode = AsyncMode.FireAndForget)]
+        [Execute(CommandName = MemoBoxCloseCommandName, AsyncMode = AsyncMode.Sync)]
         private void ExecuteMemoBoxClose()
         {
         }
@@ -378,7 +378,7 @@ namespace Allavik.ELibrary.ViewModels.MemoBox
         /// <summary>
         /// 선택한 메모 삭제.
         /// </summary>
-        [Execute(CommandName = DeleteMemoCommandName, AsyncMode = AsyncMode.FireAndForget)]
+        [Execute(CommandName = DeleteMemoCommandName, AsyncMode = AsyncMode.Sync)]
         private void ExecuteDeleteMemo()
         {
             // Deletion needs a selection and a Yes to the confirmation; any other answer leaves

@@ -384,7 +384,7 @@ namespace Allavik.ELibrary.ViewModels.Transfer
             return (!isTransfering);
         }
 
-        [Execute(CommandName = DeleteContentCommandName, AsyncMode = AsyncMode.Current)]
+        [Execute(CommandName = DeleteContentCommandName, AsyncMode = AsyncMode.Sync)]
         private void ExecuteDeleteContent()
         {
             if (selectedContent == null) return;

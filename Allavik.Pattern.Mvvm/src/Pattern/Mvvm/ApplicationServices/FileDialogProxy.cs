@@ -14,11 +14,10 @@ namespace Allavik.Pattern.Mvvm.ApplicationServices {
 		/// belongs to that UI thread.
 		/// </summary>
 		protected FileDialogProxy(ViewModel owner) {
-			var dialog = owner == null
+			this.dialog = owner == null
 				? new T()
 				: owner.DispatchIfNeed(() => new T());
 			this.owner = owner;
-			this.dialog = dialog;
 		}
 
 		public bool? Show() {
@@ -26,9 +25,9 @@ namespace Allavik.Pattern.Mvvm.ApplicationServices {
 			var dialog = this.dialog;
 			// With an owner window the dialog is modal to it; otherwise it is shown without an
 			// owner.
-			Window owerWindow = owner == null ? null : ViewModel.FindWindow(owner) as Window;
-			if (owerWindow != null) {
-				return owner.DispatchIfNeed<bool?>(() => dialog.ShowDialog(owerWindow));
+			Window ownerWindow = owner == null ? null : ViewModel.FindWindow(owner) as Window;
+			if (ownerWindow != null) {
+				return owner.DispatchIfNeed<bool?>(() => dialog.ShowDialog(ownerWindow));
 			}
 			else {
 				// Without an owner the dialog is shown on the calling thread, where it was built.
@@ -45,70 +44,70 @@ namespace Allavik.Pattern.Mvvm.ApplicationServices {
 		/// ones the dialog uses.
 		/// </summary>
 		public bool AddExtension {
-			get { var dialog = Dialog; return dialog.AddExtension; }
-			set { var dialog = Dialog; dialog.AddExtension = value; }
+			get { return Dialog.AddExtension; }
+			set { Dialog.AddExtension = value; }
 		}
 
 		public bool CheckFileExists {
-			get { var dialog = Dialog; return dialog.CheckFileExists; }
-			set { var dialog = Dialog; dialog.CheckFileExists = value; }
+			get { return Dialog.CheckFileExists; }
+			set { Dialog.CheckFileExists = value; }
 		}
 
 		public bool CheckPathExists {
-			get { var dialog = Dialog; return dialog.CheckPathExists; }
-			set { var dialog = Dialog; dialog.CheckPathExists = value; }
+			get { return Dialog.CheckPathExists; }
+			set { Dialog.CheckPathExists = value; }
 		}
 
 		public string DefaultExt {
-			get { var dialog = Dialog; return dialog.DefaultExt; }
-			set { var dialog = Dialog; dialog.DefaultExt = value; }
+			get { return Dialog.DefaultExt; }
+			set { Dialog.DefaultExt = value; }
 		}
 
 		public bool DereferenceLinks {
-			get { var dialog = Dialog; return dialog.DereferenceLinks; }
-			set { var dialog = Dialog; dialog.DereferenceLinks = value; }
+			get { return Dialog.DereferenceLinks; }
+			set { Dialog.DereferenceLinks = value; }
 		}
 
 		public string FileName {
-			get { var dialog = Dialog; return dialog.FileName; }
-			set { var dialog = Dialog; dialog.FileName = value; }
+			get { return Dialog.FileName; }
+			set { Dialog.FileName = value; }
 		}
 
 		public IEnumerable<string> FileNames {
-			get { var dialog = Dialog; return dialog.FileNames; }
+			get { return Dialog.FileNames; }
 		}
 
 		public string Filter {
-			get { var dialog = Dialog; return dialog.Filter; }
-			set { var dialog = Dialog; dialog.Filter = value; }
+			get { return Dialog.Filter; }
+			set { Dialog.Filter = value; }
 		}
 
 		public int FilterIndex {
-			get { var dialog = Dialog; return dialog.FilterIndex; }
-			set { var dialog = Dialog; dialog.FilterIndex = value; }
+			get { return Dialog.FilterIndex; }
+			set { Dialog.FilterIndex = value; }
 		}
 
 		public string InitialDirectory {
-			get { var dialog = Dialog; return dialog.InitialDirectory; }
-			set { var dialog = Dialog; dialog.InitialDirectory = value; }
+			get { return Dialog.InitialDirectory; }
+			set { Dialog.InitialDirectory = value; }
 		}
 
 		public string SafeFileName {
-			get { var dialog = Dialog; return dialog.SafeFileName; }
+			get { return Dialog.SafeFileName; }
 		}
 
 		public IEnumerable<string> SafeFileNames {
-			get { var dialog = Dialog; return dialog.SafeFileNames; }
+			get { return Dialog.SafeFileNames; }
 		}
 
 		public string Title {
-			get { var dialog = Dialog; return dialog.Title; }
-			set { var dialog = Dialog; dialog.Title = value; }
+			get { return Dialog.Title; }
+			set { Dialog.Title = value; }
 		}
 
 		public bool ValidateNames {
-			get { var dialog = Dialog; return dialog.ValidateNames; }
-			set { var dialog = Dialog; dialog.ValidateNames = value; }
+			get { return Dialog.ValidateNames; }
+			set { Dialog.ValidateNames = value; }
 		}
 	}
 }

@@ -62,7 +62,7 @@ namespace Allavik.Pattern.Mvvm.ApplicationServices {
 		}
 
 		/// <summary>
-		/// 대화 상자에 있는 옵션들을 지정합니다(예: "Text files(*.txt)|*.txt|All files(*.*)|*.*"). 자세한 내용은 <see cref="Platform.OpenFileDialog.Filter"/> 속성을 참조하세요.
+		/// 대화 상자에 있는 옵션들을 지정합니다(예: "Text files(*.txt)|*.txt|All files(*.*)|*.*"). 자세한 내용은 <see cref="Microsoft.Win32.FileDialog.Filter"/> 속성을 참조하세요.
 		/// </summary>
 		string Filter {
 			// The filter uses "label|pattern" pairs joined by "|", so it must have an even number

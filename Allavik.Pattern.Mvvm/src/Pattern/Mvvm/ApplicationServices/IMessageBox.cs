@@ -29,7 +29,7 @@ namespace Allavik.Pattern.Mvvm.ApplicationServices {
 		/// <returns>
 		/// <see cref="MessageBoxResult"/>
 		/// <para>
-		/// 반환 형식(<см cref="MessageBoxResult"/>)은 사용자가 클릭한 메시지 상자의 단추를 나타냅니다.
+		/// 반환 형식(<see cref="MessageBoxResult"/>)은 사용자가 클릭한 메시지 상자의 단추를 나타냅니다.
 		/// </para>
 		/// </returns>
 		MessageBoxResult Show(ViewModel owner, string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, MessageBoxResult defaultResult);

@@ -29,7 +29,7 @@ namespace Allavik.Pattern.Mvvm.ApplicationServices {
 		/// <returns>
 		/// <see cref="MessageBoxResult"/>
 		/// <para>
-		/// 반환 형식(<см cref="MessageBoxResult"/>)은 사용자가 클릭한 메시지 상자의 단추를 나타냅니다.
+		/// 반환 형식(<see cref="MessageBoxResult"/>)은 사용자가 클릭한 메시지 상자의 단추를 나타냅니다.
 		/// </para>
 		/// </returns>
 		public static MessageBoxResult Show(this IMessageBox messageBox, string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, MessageBoxResult defaultResult) {
@@ -72,9 +72,7 @@ namespace Allavik.Pattern.Mvvm.ApplicationServices {
 		/// 대화 상자의 제목 표시줄에 표시할 텍스트입니다.
 		/// </param>
 		public static void ShowError(this IMessageBox messageBox, string message, string caption) {
-			// The cast picks the overload that takes a ViewModel instead of calling this method
-			// again.
-			ShowError(messageBox, (ViewModel)null, message, caption);
+			ShowError(messageBox, null, message, caption);
 		}
 	}
 }

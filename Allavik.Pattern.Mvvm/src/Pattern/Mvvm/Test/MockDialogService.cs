@@ -30,11 +30,11 @@ namespace Allavik.Pattern.Mvvm.Test {
 		private MockDialogService(SaveFileDialogHook[] saveScenario)
 			: base() {
 			if (saveScenario == null) {
-				throw Error.ArgumentNull("openScenario");
+				throw Error.ArgumentNull("saveScenario");
 			}
 			foreach (SaveFileDialogHook hook in saveScenario) {
 				if (hook == null) {
-					throw Error.ArgumentElementNull("openScenario");
+					throw Error.ArgumentElementNull("saveScenario");
 				}
 			}
 			// Hooks are consumed first in, first out, one per shown save dialog.

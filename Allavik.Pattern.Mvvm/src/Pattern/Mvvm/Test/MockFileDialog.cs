@@ -74,14 +74,14 @@ namespace Allavik.Pattern.Mvvm.Test
                 // FileNames must not be null; the result keeps its length and order, with blank
                 // entries mapped to empty strings.
                 var fileNames = this.FileNames;
-                var array = new string[fileNames.Length];
+                var safeFileNames = new string[fileNames.Length];
                 for (int i = 0; i < fileNames.Length; i++)
                 {
                     var fileName = fileNames[i];
-                    array[i] = string.IsNullOrWhiteSpace(fileName) ? string.Empty : Path.GetFileName(fileName);
+                    safeFileNames[i] = string.IsNullOrWhiteSpace(fileName) ? string.Empty : Path.GetFileName(fileName);
                 }
 
-                return array;
+                return safeFileNames;
             }
         }
 

@@ -87,10 +87,10 @@ namespace Allavik.Pattern.Mvvm.Test {
 			dialog.Title = Title;
 			dialog.ValidateNames = ValidateNames;
 
-			bool? result;
+			bool? result = dialog.Show();
 			// The chosen name is copied back only when the result is true; a cancel or null keeps
 			// the earlier FileName.
-			if(((result = dialog.Show()) ?? false)) {
+			if (result ?? false) {
 				this.FileName = dialog.FileName;
 			}
 
