@@ -79,7 +79,7 @@ namespace Allavik.ELibrary
         /// 미디어 내용을 바이트 배열로 가져옵니다. <see cref="Uri"/>로 주어진 원본이면 <c>null</c>입니다.
         /// </summary>
         /// <returns>미디어 내용을 나타내는 바이트 배열입니다.</returns>
-        public byte[] Expend()
+        public byte[] GetContentBytes()
         {
             return this.contentBytes;
         }

@@ -157,8 +157,8 @@ namespace Allavik.Tests
 
             var files = reader.GetFileLists().Values.Select(Path.GetFileName).ToArray();
             Assert.Equal(new[] { "ch1.xhtml", "ch2.xhtml" }, files);
-            Assert.Equal(new[] { "Part 1", "Section 1.1", "Part 2" }, reader.GetIndexLIsts().Keys.ToArray());
-            Assert.Equal(new[] { "feellink0000", "feellink0001", "feellink0002" }, reader.GetIndexLIsts().Values.ToArray());
+            Assert.Equal(new[] { "Part 1", "Section 1.1", "Part 2" }, reader.GetIndexLists().Keys.ToArray());
+            Assert.Equal(new[] { "feellink0000", "feellink0001", "feellink0002" }, reader.GetIndexLists().Values.ToArray());
             Assert.Equal(new[] { 1, 2, 1 }, reader.GetIndexDepth().Values.ToArray());
             Assert.Equal("feellink0000", reader.GetIndexNames()["ch1.xhtml"]);
             // A link in the text gets the name its target element will carry.

@@ -92,8 +92,8 @@ namespace Allavik.Tests
             var info = new AudioTagInfo(path);
 
             Assert.True(info.HasTagInfo);
-            Assert.True(info.Lyrics.HasSynchonisedLyrics);
-            Assert.Equal("하나\n둘", info.Lyrics.UnsynchonisedLyrics);
+            Assert.True(info.Lyrics.HasSynchronisedLyrics);
+            Assert.Equal("하나\n둘", info.Lyrics.UnsynchronisedLyrics);
             info.Lyrics.Update(999);
             Assert.Null(info.Lyrics.CurrentSyllable);
             info.Lyrics.Update(1000);
@@ -110,9 +110,9 @@ namespace Allavik.Tests
             var info = new AudioTagInfo(path);
 
             Assert.True(info.HasTagInfo);
-            Assert.True(info.Lyrics.HasUnsynchonisedLyrics);
-            Assert.False(info.Lyrics.HasSynchonisedLyrics);
-            Assert.Equal("가사 한 줄", info.Lyrics.UnsynchonisedLyrics);
+            Assert.True(info.Lyrics.HasUnsynchronisedLyrics);
+            Assert.False(info.Lyrics.HasSynchronisedLyrics);
+            Assert.Equal("가사 한 줄", info.Lyrics.UnsynchronisedLyrics);
         }
 
         [Fact]
@@ -123,8 +123,8 @@ namespace Allavik.Tests
             var info = new AudioTagInfo(path);
 
             Assert.True(info.HasTagInfo);
-            Assert.False(info.Lyrics.HasSynchonisedLyrics);
-            Assert.False(info.Lyrics.HasUnsynchonisedLyrics);
+            Assert.False(info.Lyrics.HasSynchronisedLyrics);
+            Assert.False(info.Lyrics.HasUnsynchronisedLyrics);
         }
 
         [Fact]

@@ -59,17 +59,17 @@ namespace Allavik.ELibrary.Device
                     // matched reader.
                     if (strDiskValue.Contains(deviceInfo.serialNumber))
                     {
-                        RegistryKey key1 = valKey.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\" + strDiskValue);
-                        if (key1 == null)
+                        RegistryKey deviceKey = valKey.OpenSubKey(@"SYSTEM\CurrentControlSet\Enum\" + strDiskValue);
+                        if (deviceKey == null)
                         {
                             break;
                         }
 
-                        object objValue = key1.GetValue("ParentIdPrefix");
+                        object objValue = deviceKey.GetValue("ParentIdPrefix");
 
                         // The model name is FriendlyName with the vendor prefix and the " USB
                         // Device" suffix removed.
-                        deviceInfo.deviceName = key1.GetValue("FriendlyName").ToString().Replace("YUKYUNG ", "").Replace(" USB Device", "");
+                        deviceInfo.deviceName = deviceKey.GetValue("FriendlyName").ToString().Replace("YUKYUNG ", "").Replace(" USB Device", "");
 
                         if (objValue != null)
                         {
@@ -81,7 +81,7 @@ namespace Allavik.ELibrary.Device
                             // for in MountedDevices.
                             strParentIdPrefix = deviceInfo.serialNumber;
                         }
-                        key1.Close();
+                        deviceKey.Close();
 
                         RegistryKey regKey = valKey.OpenSubKey(@"SYSTEM\MountedDevices");
                         if (regKey == null)

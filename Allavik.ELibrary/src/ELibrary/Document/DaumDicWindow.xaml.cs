@@ -17,10 +17,10 @@ namespace Allavik.ELibrary.Document
         /// <summary>
         /// The base constructor runs first, so the browser control exists before navigating.
         /// </summary>
-        public DaumDicWindow(string serchKey)
+        public DaumDicWindow(string searchKey)
             : this()
         {
-            Navigate(serchKey);
+            Navigate(searchKey);
         }
 
         public void Navigate(string searchkey)
@@ -36,8 +36,7 @@ namespace Allavik.ELibrary.Document
             byte[] encBytes = utf8.GetBytes(targetString);
             // UrlEncode on the bytes percent-escapes each UTF-8 byte and turns spaces into '+', so
             // non-ASCII words reach the query string intact.
-            string encString = HttpUtility.UrlEncode(encBytes);
-            return encString;
+            return HttpUtility.UrlEncode(encBytes);
         }
     }
 }

@@ -65,7 +65,7 @@ namespace Allavik.ELibrary.WindowsMedia
 			var plain = tag.GetFrames<UnsynchronisedLyricsFrame>()
 				.Select(frame => frame.Text)
 				.FirstOrDefault(text => !string.IsNullOrEmpty(text));
-			this.UnsynchonisedLyrics = plain ?? string.Empty;
+			this.UnsynchronisedLyrics = plain ?? string.Empty;
 
 			var synchronised = tag.GetFrames<SynchronisedLyricsFrame>()
 				.FirstOrDefault(frame => frame.Format == TimestampFormat.AbsoluteMilliseconds && frame.Text.Length > 0);
@@ -77,17 +77,17 @@ namespace Allavik.ELibrary.WindowsMedia
 					.ToArray();
 		}
 
-		public bool HasSynchonisedLyrics
+		public bool HasSynchronisedLyrics
 		{
 			get { return this.syllables.Length > 0; }
 		}
 
-		public bool HasUnsynchonisedLyrics
+		public bool HasUnsynchronisedLyrics
 		{
-			get { return this.UnsynchonisedLyrics.Length > 0; }
+			get { return this.UnsynchronisedLyrics.Length > 0; }
 		}
 
-		public string UnsynchonisedLyrics { get; private set; }
+		public string UnsynchronisedLyrics { get; private set; }
 
 		/// <summary>
 		/// The syllable shown at the last Update: the last one whose time is not after that position,

@@ -85,11 +85,10 @@ namespace Allavik.ELibrary.WindowsMedia
 				this.SetValue(CurrentPositionProperty,
                     TimeSpan.FromSeconds(this.innerPlayer.Ctlcontrols.currentPosition));
 				
-                #region Modify
                 // Lyrics move only when the loaded tag holds synchronized lyrics. When the tags
                 // hold plain lyrics or none at all, NextLyric keeps the message set in
                 // SetAudioTag.
-                if (_TagInfo != null && _TagInfo.HasTagInfo && _TagInfo.Lyrics.HasSynchonisedLyrics)
+                if (_TagInfo != null && _TagInfo.HasTagInfo && _TagInfo.Lyrics.HasSynchronisedLyrics)
 				{
                    // The lyric lookup takes whole milliseconds, so 83.4 seconds is passed as
                    // 83400.
@@ -98,7 +97,6 @@ namespace Allavik.ELibrary.WindowsMedia
                        this.NextLyric = _TagInfo.Lyrics.CurrentSyllable.SyllableText;
                  
 				}
-                #endregion
 			}
 		}
 
@@ -311,8 +309,8 @@ namespace Allavik.ELibrary.WindowsMedia
 			PropertyName.Of(() => default(MediaPlayer).Volume),
 			typeof(int),
 			typeof(MediaPlayer),
-			new PropertyMetadata((int)50, OnVolumnChanged),
-			IsValidVolumn);
+			new PropertyMetadata(50, OnVolumeChanged),
+			IsValidVolume);
 
 		public int Volume
 		{
@@ -320,12 +318,12 @@ namespace Allavik.ELibrary.WindowsMedia
 			set { SetValue(VolumeProperty, value); }
 		}
 
-		private static void OnVolumnChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+		private static void OnVolumeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			((MediaPlayer)d).OnVolumnChanged((int)e.OldValue, (int)e.NewValue);
+			((MediaPlayer)d).OnVolumeChanged((int)e.OldValue, (int)e.NewValue);
 		}
 
-		protected virtual void OnVolumnChanged(int oldValue, int newValue)
+		protected virtual void OnVolumeChanged(int oldValue, int newValue)
 		{
 			if (IsInDesignMode)
 			{
@@ -348,15 +346,15 @@ namespace Allavik.ELibrary.WindowsMedia
 		/// Only int values from 0 to MaximumVolume, ends included, pass. Negative numbers and any
 		/// other type are rejected.
 		/// </summary>
-		private static bool IsValidVolumn(object value)
+		private static bool IsValidVolume(object value)
 		{
 			if(!(value is int))
 			{
 				return false;
 			}
-			var x = (int)value;
+			var volume = (int)value;
 
-			return x >= 0.0 && x <= MediaPlayer.MaximumVolume;
+			return volume >= MediaPlayer.MinimumVolume && volume <= MediaPlayer.MaximumVolume;
 		}
 		private static readonly DependencyPropertyKey CurrentItemPropertyKey	=
 			DependencyProperty.RegisterReadOnly(
@@ -573,18 +571,18 @@ namespace Allavik.ELibrary.WindowsMedia
             UnSynchronisedLyrics = string.Empty;
             if (_TagInfo.Lyrics != null)
             {
-                UnSynchronisedLyrics = _TagInfo.Lyrics.UnsynchonisedLyrics;
-                if (!_TagInfo.Lyrics.HasUnsynchonisedLyrics)
+                UnSynchronisedLyrics = _TagInfo.Lyrics.UnsynchronisedLyrics;
+                if (!_TagInfo.Lyrics.HasUnsynchronisedLyrics)
                 {
                     NextLyric = "가사 정보가 없습니다.";
                     UnSynchronisedLyrics = "가사 정보가 없습니다.";
                 }
                 // When there are plain lyrics but no timing, NextLyric holds a message and the
                 // plain text is still shown.
-                if (_TagInfo.Lyrics.HasUnsynchonisedLyrics && !_TagInfo.Lyrics.HasSynchonisedLyrics)
+                if (_TagInfo.Lyrics.HasUnsynchronisedLyrics && !_TagInfo.Lyrics.HasSynchronisedLyrics)
                 {
                     NextLyric = "가사 싱크 정보가 없습니다.";
-                    UnSynchronisedLyrics = _TagInfo.Lyrics.UnsynchonisedLyrics;
+                    UnSynchronisedLyrics = _TagInfo.Lyrics.UnsynchronisedLyrics;
                 }
             }
             else

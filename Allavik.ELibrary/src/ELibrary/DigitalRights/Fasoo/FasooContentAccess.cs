@@ -23,7 +23,7 @@ namespace Allavik.ELibrary.DigitalRights.Fasoo {
         /// </summary>
         /// <param name="handle">The native resource handle.</param>
         /// <param name="bytes">The buffer of content bytes.</param>
-        /// <exception cref="ArgumentZeroException">IntPtr.Zero == handle</exception>
+        /// <exception cref="ArgumentException">IntPtr.Zero == handle</exception>
         /// <exception cref="ArgumentNullException">bytes == null</exception>
         public FasooContentAccess(IntPtr handle, Byte[] bytes) {
             // Zero is kept for the handle-less constructor; Dispose treats Zero as nothing to

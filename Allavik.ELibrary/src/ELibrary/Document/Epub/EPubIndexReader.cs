@@ -31,9 +31,9 @@ namespace Allavik.ELibrary.Document.Epub
             Path.Combine(tmppath);
 
             var container = string.Empty;
-            var taruccontainer = string.Empty;
+            var opfPath = string.Empty;
 
-            var isunzip = DeccompressStream(epubstream, tmppath);
+            var isunzip = DecompressStream(epubstream, tmppath);
 
             if (isunzip)
             {
@@ -53,15 +53,15 @@ namespace Allavik.ELibrary.Document.Epub
                     containerdoc.Load(fsdic[container]);
 
                 foreach (XmlNode node in containerdoc.GetElementsByTagName("rootfile"))
-                    taruccontainer = node.Attributes["full-path"].Value.ToString();
+                    opfPath = node.Attributes["full-path"].Value;
 
                 containerdoc = null;
 
                 tmppath = container.Replace("/META-INF/container.xml","");
 
-                taruccontainer = Path.Combine(tmppath, taruccontainer).Replace("\\", "/");
+                opfPath = Path.Combine(tmppath, opfPath).Replace("\\", "/");
 
-                if (fsdic.ContainsKey(taruccontainer))
+                if (fsdic.ContainsKey(opfPath))
                 {
                     var opfdoc = new XmlDocument();
                     opfdoc.XmlResolver = null;
@@ -69,7 +69,7 @@ namespace Allavik.ELibrary.Document.Epub
                     var idrefstring = "";
                     var hrefitemstring = "";
 
-                    opfdoc.Load(fsdic[taruccontainer]);
+                    opfdoc.Load(fsdic[opfPath]);
 
                     if (opfdoc.GetElementsByTagName("itemref").Count > 0)
                     {
@@ -105,7 +105,7 @@ namespace Allavik.ELibrary.Document.Epub
                         {
                             if (inelement.Attributes["media-type"].Value == "application/xhtml+xml")
                             {
-                                indexpath = Path.GetDirectoryName(taruccontainer);
+                                indexpath = Path.GetDirectoryName(opfPath);
                                 var fullpath = Path.GetFullPath(Path.Combine(indexpath, inelement.Attributes["href"].Value));
                                 fullpath = System.Web.HttpUtility.UrlDecode(fullpath.Replace("\\", "/"));
 
@@ -126,7 +126,7 @@ namespace Allavik.ELibrary.Document.Epub
                             else if (inelement.Attributes["media-type"].Value == "application/x-dtbncx+xml" || inelement.Attributes["href"].Value == "toc.ncx")
                             {
                                 var index = 0;
-                                var indexpath = Path.Combine(Path.GetDirectoryName(taruccontainer), inelement.Attributes["href"].Value).Replace("\\", "/");
+                                var indexpath = Path.Combine(Path.GetDirectoryName(opfPath), inelement.Attributes["href"].Value).Replace("\\", "/");
 
                                 var indexdoc = new XmlDocument();
                                 indexdoc.XmlResolver = null;
@@ -260,7 +260,7 @@ namespace Allavik.ELibrary.Document.Epub
             return filedic;
         }
 
-        public Dictionary<string, string> GetIndexLIsts()
+        public Dictionary<string, string> GetIndexLists()
         {
             return dicindex;
         }
@@ -303,7 +303,7 @@ namespace Allavik.ELibrary.Document.Epub
             return success;
         }
 
-        bool DeccompressStream(Stream inzipstream, string targetDir)
+        bool DecompressStream(Stream inzipstream, string targetDir)
         {
             fsdic.Clear();
 
@@ -318,17 +318,17 @@ namespace Allavik.ELibrary.Document.Epub
                     {
                         if (entry.IsFile)
                         {
-                            var indexpath = Path.GetFullPath(Path.Combine(targetDir, entry.Name)).Replace("\\", "/");
+                            var entryPath = Path.GetFullPath(Path.Combine(targetDir, entry.Name)).Replace("\\", "/");
 
-                            byte[] IndexSize;
+                            byte[] entryBytes;
 
                             using (var entrydata = new MemoryStream())
                             {
                                 StreamUtils.Copy(zipstream, entrydata, GetBuffer());
-                                IndexSize = entrydata.ToArray();
+                                entryBytes = entrydata.ToArray();
                             }
 
-                            fsdic.Add(indexpath, new MemoryStream(IndexSize));
+                            fsdic.Add(entryPath, new MemoryStream(entryBytes));
 
                             System.Windows.Forms.Application.DoEvents();
                         }

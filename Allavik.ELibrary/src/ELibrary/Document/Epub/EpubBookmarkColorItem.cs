@@ -71,7 +71,7 @@ namespace Allavik.ELibrary.Document.Epub
 		#region Methods
 
 		/// <summary>
-		/// <see cref="ColorPickerModel.Color"/>을(를) 변경했을 때 발생합니다.
+		/// <see cref="ColorItemModel.Color"/>을(를) 변경했을 때 발생합니다.
 		/// </summary>
 		/// <param name="e"></param>
 		protected override void OnApplyColor(EventArgs e)

@@ -16,8 +16,8 @@ namespace Allavik.ELibrary.Document.Epub
 		public const string ToggleBookMarkCommandName = "ToggleBookMark";
 		public const string AddBookMarkCommandName = "AddBookMark";
 		public const string RemoveBookMarkCommandName = "RemoveBookMark";
-		public const string FinePreviousCommandName = "FinePrevious";
-		public const string FineNextCommandName = "FineNext";
+		public const string FindPreviousCommandName = "FindPrevious";
+		public const string FindNextCommandName = "FindNext";
 		public const string MoveToCommandName = "MoveTo";
 		public const string IncreasePageCommandName = "IncreasePage";
 		public const string DecreasePageCommandName = "DecreasePage";
@@ -111,7 +111,7 @@ namespace Allavik.ELibrary.Document.Epub
 		[Execute(CommandName = ToggleBookMarkCommandName)]
 		private void ExecuteToggleBookMark(object parameter, CommandContext context)
 		{
-            List<CustomBookMark> currentBookmarkColorList;
+            List<CustomBookMark> currentPageBookmarks;
             IMessageBox messagebox;
             
             // When the current page already shows a bookmark, toggling deletes every bookmark
@@ -119,17 +119,17 @@ namespace Allavik.ELibrary.Document.Epub
             // document's initial color.
             if (document.EpubBookmarkManager.BookMarkVisible)
             {
-                currentBookmarkColorList = CustomAnnotation.GetBookmarksInCurrentPage(document).ToList();
+                currentPageBookmarks = CustomAnnotation.GetBookmarksInCurrentPage(document).ToList();
 
-                if (currentBookmarkColorList == null)
+                if (currentPageBookmarks == null)
                     throw new ArgumentNullException("currentBookmarkColorItem");
 
                 // BookMarkVisible claimed a bookmark on this page, so an empty list here means the
                 // manager and the bookmark list disagree; the method throws instead of silently
                 // doing nothing.
-                if(currentBookmarkColorList.Count() > 0)
+                if(currentPageBookmarks.Count() > 0)
                 {
-                    foreach(CustomBookMark bookmark in currentBookmarkColorList)
+                    foreach(CustomBookMark bookmark in currentPageBookmarks)
                     {
                         EpubSDK.DeleteBookMark(bookmark);
                     }
@@ -280,7 +280,7 @@ namespace Allavik.ELibrary.Document.Epub
 
 
 
-		#region FinePrevious
+		#region FindPrevious
 
 		/// <summary>
 		/// 해당 커맨드의 실행가능성을 판단합니다.
@@ -289,8 +289,8 @@ namespace Allavik.ELibrary.Document.Epub
 		/// <param name="context">조회 컨텍스트입니다.</param>
 		/// <returns>명령이 현재 상태에서 호출될 수 있으면 true이고, 그렇지 않으면 false입니다.</returns>
 
-		[CanExecute(CommandName = FinePreviousCommandName)]
-		private bool CanFinePrevious(object parameter, CommandQueryContext context)
+		[CanExecute(CommandName = FindPreviousCommandName)]
+		private bool CanFindPrevious(object parameter, CommandQueryContext context)
 		{
 			return true;
 		}
@@ -301,22 +301,22 @@ namespace Allavik.ELibrary.Document.Epub
 		/// <param name="parameter">명령 매개 변수입니다.</param>
 		/// <param name="context">명령 컨텍스트입니다.</param>
 
-		[Execute(CommandName = FinePreviousCommandName)]
-		private void ExecuteFinePrevious(object parameter, CommandContext context)
+		[Execute(CommandName = FindPreviousCommandName)]
+		private void ExecuteFindPrevious(object parameter, CommandContext context)
 		{
 			EpubSDK.FindPrev((dynamic)parameter);
 		}
 
 		/// <summary>
-		/// Implementation of FinePrevious command property
+		/// Implementation of FindPrevious command property
 		/// </summary>
-		public ICommand FinePrevious { get; set; }
+		public ICommand FindPrevious { get; set; }
 
 		#endregion
 
 
 
-		#region FineNext
+		#region FindNext
 
 		/// <summary>
 		/// 해당 커맨드의 실행가능성을 판단합니다.
@@ -325,8 +325,8 @@ namespace Allavik.ELibrary.Document.Epub
 		/// <param name="context">조회 컨텍스트입니다.</param>
 		/// <returns>명령이 현재 상태에서 호출될 수 있으면 true이고, 그렇지 않으면 false입니다.</returns>
 
-		[CanExecute(CommandName = FineNextCommandName)]
-		private bool CanFineNext(object parameter, CommandQueryContext context)
+		[CanExecute(CommandName = FindNextCommandName)]
+		private bool CanFindNext(object parameter, CommandQueryContext context)
 		{
 			// A null, empty or whitespace-only search text disables forward search. Backward
 			// search has no such check and always reports that it can run.
@@ -342,16 +342,16 @@ namespace Allavik.ELibrary.Document.Epub
 		/// <param name="parameter">명령 매개 변수입니다.</param>
 		/// <param name="context">명령 컨텍스트입니다.</param>
 
-		[Execute(CommandName = FineNextCommandName)]
-		private void ExecuteFineNext(object parameter, CommandContext context)
+		[Execute(CommandName = FindNextCommandName)]
+		private void ExecuteFindNext(object parameter, CommandContext context)
 		{
 			EpubSDK.FindNext((dynamic)parameter);
 		}
 
         /// <summary>
-        /// Implementation of FineNext command property
+        /// Implementation of FindNext command property
         /// </summary>
-        public ICommand FineNext { get; set; }
+        public ICommand FindNext { get; set; }
 
 		#endregion
 

@@ -51,7 +51,7 @@ namespace Allavik.ELibrary.Document.Epub
             FlowDocument.SizeChanged += OnReaderSizeChanged;
 
             stopWatch.Restart();
-            var result = EpubSDK.Open(new MemoryStream(source.Expend()), FlowDocument.ActualWidth, FlowDocument.ActualHeight, false, ((dynamic)source).BookmarkFileName);
+            var result = EpubSDK.Open(new MemoryStream(source.GetContentBytes()), FlowDocument.ActualWidth, FlowDocument.ActualHeight, false, ((dynamic)source).BookmarkFileName);
             if (result != RenderResult.RenderOK)
             {
                 // Nothing of the failed book is kept: events, reader state and the rights access go.

@@ -20,7 +20,7 @@ namespace Allavik.ELibrary.Document.Epub
 		/// </summary>
 		internal static IEnumerable<EpubDocumentContentItem> GetContentItems(EpubDocument document, IEnumerable<CustomIndex> indexes)
 		{
-			var temp = new List<EpubDocumentContentItem>();
+			var roots = new List<EpubDocumentContentItem>();
 			var before = default(EpubDocumentContentItem);
 
 			foreach (var index in indexes)
@@ -37,7 +37,7 @@ namespace Allavik.ELibrary.Document.Epub
 
 				if (antecedent == null)
 				{
-					temp.Add(before);
+					roots.Add(before);
 				}
 				else
 				{
@@ -45,7 +45,7 @@ namespace Allavik.ELibrary.Document.Epub
 				}
 			}
 
-			return temp.AsReadOnly();
+			return roots.AsReadOnly();
 		}
 
 		private EpubDocumentContentItem(EpubDocument document, int pageNumber, string header)

@@ -109,7 +109,7 @@ namespace Allavik.ELibrary.Document.Epub
 
         static int m_TotalPage = 0;
         static int CurrentPage = 1;
-        static bool AllFontRepalce = false;
+        static bool AllFontReplace = false;
         
 
         public static string Localtemppath
@@ -157,7 +157,7 @@ namespace Allavik.ELibrary.Document.Epub
         /// <summary>
         /// 검색어 변경 여부 확인용
         /// </summary>
-        static string checkKeywork = null;
+        static string lastKeyword = null;
 
         /// <summary>
         /// 최초에 한번만 전자책을 초기화 작업 수행합니다.
@@ -260,9 +260,9 @@ namespace Allavik.ELibrary.Document.Epub
 
             // The stream is disposed once Open returns, so everything read from the file must be
             // copied out during Open.
-            using (System.IO.FileStream obj = new FileStream(inputfile, FileMode.Open, FileAccess.Read))
+            using (System.IO.FileStream stream = new FileStream(inputfile, FileMode.Open, FileAccess.Read))
             {
-                result = Open(obj, Width, Height, replaceFont, docid);
+                result = Open(stream, Width, Height, replaceFont, docid);
             }
 
             return result;
@@ -296,7 +296,7 @@ namespace Allavik.ELibrary.Document.Epub
             // popen is false until Hooks_OperationCompleted finishes the first pagination of this
             // book.
             popen = false;
-            AllFontRepalce = replaceFont;
+            AllFontReplace = replaceFont;
 
             # region Annotation 처리를 위한 초기화
 
@@ -382,7 +382,7 @@ namespace Allavik.ELibrary.Document.Epub
                 Dictionary<string, string> dicIndexNames = indexReader.GetIndexNames();
 
                 System.Console.WriteLine("GetIndexLists: {0}", EpubDocument.StopWatch.Elapsed);
-                dicindex = indexReader.GetIndexLIsts();
+                dicindex = indexReader.GetIndexLists();
 
                 // 인덱스의 depth추출
                 System.Console.WriteLine("GetIndexDepth : {0}", EpubDocument.StopWatch.Elapsed);
@@ -421,14 +421,10 @@ namespace Allavik.ELibrary.Document.Epub
 
                 try
                 {
-                    System.Windows.Markup.ParserContext pagram = new System.Windows.Markup.ParserContext();
-
                     System.Console.WriteLine("Flowdocument Parse : {0}", EpubDocument.StopWatch.Elapsed);
                     // The separate XAML fragments are wrapped in one FlowDocument root so they
                     // parse as a single document.
-                    FlowDocument _FlowDocument = System.Windows.Markup.XamlReader.Parse(sb.ToString().Trim()) as FlowDocument;
-                    
-                    flowreader.Document = _FlowDocument;
+                    flowreader.Document = System.Windows.Markup.XamlReader.Parse(sb.ToString().Trim()) as FlowDocument;
 
                     // The column width is set to the full reader width so each page shows a single
                     // column.
@@ -661,15 +657,15 @@ namespace Allavik.ELibrary.Document.Epub
         public static bool AddHighlight()
         {
             //Underline과 겹치는 구간이 있으면 return false를 통해 Underline과 Annotation 중첩을 방지
-            bool btrigger = CheckVaildRange();
+            bool isValidRange = CheckValidRange();
 
-            if (btrigger == true)
+            if (isValidRange == true)
             {
                 if ((flowreader != null) &&
                     AnnotationService.CreateHighlightCommand.CanExecute(null, flowreader) == true)
                     AnnotationService.CreateHighlightCommand.Execute(null, flowreader);
             }
-            return btrigger;
+            return isValidRange;
         }
 
         /// <summary>
@@ -678,15 +674,15 @@ namespace Allavik.ELibrary.Document.Epub
         public static bool AddMemo()
         {
             //Highlight와 겹치는 구간이 있으면 return false를 통해 Underline과 Annotation 중첩을 방지
-            bool btrigger = CheckVaildRange();
+            bool isValidRange = CheckValidRange();
 
-            if (btrigger == true)
+            if (isValidRange == true)
             {
                 if ((flowreader != null) &&
                     AnnotationService.CreateTextStickyNoteCommand.CanExecute(null, flowreader) == true)
                     AnnotationService.CreateTextStickyNoteCommand.Execute(null, flowreader);
             }
-            return btrigger;
+            return isValidRange;
         }
 
         /// <summary>
@@ -731,8 +727,8 @@ namespace Allavik.ELibrary.Document.Epub
                 customAnnoInfo.AnnoType == CustomAnnoType.Memo)
             {
                 // 하이라이트 해당 부분의 id를 구해서 삭제
-                Annotation obj = CustomAnnotation.store.GetAnnotation(Guid.Parse(strguid));
-                if (obj != null)
+                Annotation annotation = CustomAnnotation.store.GetAnnotation(Guid.Parse(strguid));
+                if (annotation != null)
                 {
                     CustomAnnotation.store.DeleteAnnotation(Guid.Parse(strguid));
                     CustomAnnotation.listannos.Remove(customAnnoInfo);
@@ -814,8 +810,8 @@ namespace Allavik.ELibrary.Document.Epub
                 customAnnoInfo.AnnoType == CustomAnnoType.Memo)
             {
                 // 하이라이트 해당 부분의 id를 구해서 삭제
-                Annotation obj = CustomAnnotation.store.GetAnnotation(Guid.Parse(strguid));
-                if (obj != null)
+                Annotation annotation = CustomAnnotation.store.GetAnnotation(Guid.Parse(strguid));
+                if (annotation != null)
                 {
                     CustomAnnotation.store.DeleteAnnotation(Guid.Parse(strguid));
                     OnRefreshEvent();
@@ -835,7 +831,7 @@ namespace Allavik.ELibrary.Document.Epub
                     trange.Load(customAnnoInfo.OriginalContent, DataFormats.XamlPackage);
                 }
 
-                if (AllFontRepalce)
+                if (AllFontReplace)
                 {
                     trange.ApplyPropertyValue(TextElement.FontFamilyProperty, cufontFamily);
                 }
@@ -894,9 +890,9 @@ namespace Allavik.ELibrary.Document.Epub
         {
             // A new keyword discards the previous search position, so the search starts again from
             // the current page.
-            if (checkKeywork != keyword)
+            if (lastKeyword != keyword)
             {
-                checkKeywork = keyword;
+                lastKeyword = keyword;
                 tpTextSearch = null;
             }
 
@@ -1054,9 +1050,9 @@ namespace Allavik.ELibrary.Document.Epub
         /// </summary>
         public static bool AddUnderLine()
         {
-            bool btrigger = CheckVaildRange();
+            bool isValidRange = CheckValidRange();
             
-            if (btrigger == true)
+            if (isValidRange == true)
             {
                 // 선택된 오브젝트가 없으면 무시
                 if (!flowreader.Selection.IsEmpty)
@@ -1147,7 +1143,7 @@ namespace Allavik.ELibrary.Document.Epub
                     }
                 }
             }
-            return btrigger;
+            return isValidRange;
         }
 		/// <summary>
         /// 검색된 포인터를 초기화 합니다.
@@ -1282,28 +1278,28 @@ namespace Allavik.ELibrary.Document.Epub
                 // XML 내부 값을 수정한다.
                 foreach (AnnotationResource item in anno.Cargos)
                 {
-                    foreach (XmlElement sobj in item.Contents)
+                    foreach (XmlElement element in item.Contents)
                     {
                         // Expanded 속성이 true이면 open된 상태의 문자판이다.
-                        if (sobj.HasAttribute("ZOrder"))
+                        if (element.HasAttribute("ZOrder"))
                         {
                             // The IsExpanded attribute is set on whichever MetaData element
                             // carries a ZOrder attribute. If none is found it is created in the
                             // annotations base namespace, and only the first match is changed.
-                            if (sobj.Name == "anb:MetaData" || sobj.Name == "MetaData")
+                            if (element.Name == "anb:MetaData" || element.Name == "MetaData")
                             {
-                                foreach (XmlAttribute item11 in sobj.Attributes)
+                                foreach (XmlAttribute attribute in element.Attributes)
                                 {
-                                    if (item11.Name == "anb:IsExpanded" || item11.Name == "IsExpanded")
+                                    if (attribute.Name == "anb:IsExpanded" || attribute.Name == "IsExpanded")
                                     {
                                         if (bOpen == true)
                                         {
-                                            item11.Value = "True";
+                                            attribute.Value = "True";
                                             bisSet = true;
                                         }
                                         else
                                         {
-                                            item11.Value = "False";
+                                            attribute.Value = "False";
                                             bisSet = true;
                                         }
                                     }
@@ -1315,14 +1311,14 @@ namespace Allavik.ELibrary.Document.Epub
                                 // 찾은 속성이 없으면 새로 만들어 준다.
                                 if (bOpen == true)
                                 {
-                                    sobj.SetAttribute("IsExpanded", 
+                                    element.SetAttribute("IsExpanded", 
                                         "http://schemas.microsoft.com/windows/annotations/2003/11/base", 
                                         "True");
                                     break;
                                 }
                                 else
                                 {
-                                    sobj.SetAttribute("IsExpanded",
+                                    element.SetAttribute("IsExpanded",
                                         "http://schemas.microsoft.com/windows/annotations/2003/11/base",
                                         "False");
                                     break;
@@ -1357,17 +1353,17 @@ namespace Allavik.ELibrary.Document.Epub
                 try
                 {
                     // 반복 이미지 로드 오버헤드를 줄이기위해 캐시
-                    BitmapImage image1 = new BitmapImage();
-                    image1.BeginInit();
-                    image1.CreateOptions |= BitmapCreateOptions.IgnoreColorProfile;
+                    BitmapImage image = new BitmapImage();
+                    image.BeginInit();
+                    image.CreateOptions |= BitmapCreateOptions.IgnoreColorProfile;
                     // The StreamSource is the shared MemoryStream from DicFileSystem. Its position
                     // is not reset here.
-                    image1.StreamSource = DicFileSystem[key];
-                    image1.EndInit();
+                    image.StreamSource = DicFileSystem[key];
+                    image.EndInit();
 
-                    DicImageCache.Add(key, image1);
+                    DicImageCache.Add(key, image);
 
-                    return image1;
+                    return image;
                 }
                 catch
                 {
@@ -1516,7 +1512,7 @@ namespace Allavik.ELibrary.Document.Epub
         /// <summary>
         /// 하이라이팅 끼리의 범위값 체크 여부
         /// </summary>
-        private static bool CheckVaildRange()
+        private static bool CheckValidRange()
         {
             if (flowreader.Selection.IsEmpty)
                 return false;
@@ -1539,7 +1535,7 @@ namespace Allavik.ELibrary.Document.Epub
             // Rejects any selection that partly overlaps an existing annotation or matches one
             // exactly. Touching ranges are allowed. For example, a selection from 10 to 20 is
             // refused against 15 to 25, but allowed against 20 to 30.
-            CustomAnnoInfo obj = CustomAnnotation.listannos.Find(tinfo =>
+            CustomAnnoInfo overlapping = CustomAnnotation.listannos.Find(tinfo =>
             {
                 if (tinfo.TextStartPosition < startpos && startpos < tinfo.TextEndPosition)
                     return true;
@@ -1559,7 +1555,7 @@ namespace Allavik.ELibrary.Document.Epub
                 return false;
             });
 
-            if (obj != null)
+            if (overlapping != null)
             {
                 return false;
             }
@@ -1765,7 +1761,7 @@ namespace Allavik.ELibrary.Document.Epub
                     cuinfo.Currentpage = paginator.GetPageNumber(flowreader.Document.ContentStart.GetPositionAtOffset(cuinfo.TextStartPosition)) + 1;
                     // Gives the page as a fraction of the total. For example, page 30 of 120 gives
                     // 0.25.
-                    cuinfo.PercentPage = ((double)cuinfo.Currentpage / (double)flowreader.PageCount);
+                    cuinfo.PercentPage = (double)cuinfo.Currentpage / flowreader.PageCount;
 
                     CustomAnnoInfo clistItem = CustomAnnotation.listannos.Find(tinfo =>
                     {
@@ -1806,9 +1802,7 @@ namespace Allavik.ELibrary.Document.Epub
             // zone conversion.
             DateTime Base = new DateTime(1970, 1, 1, 0, 0, 0, 0);
             // Fractions of a second are dropped. For example, 1.9 seconds after the base gives 1.
-            double Ticks = Math.Floor((dt - Base).TotalSeconds);
-
-            return Ticks;
+            return Math.Floor((dt - Base).TotalSeconds);
         }
 
         private static DateTime TimeStampToDateTime(double timestamp)

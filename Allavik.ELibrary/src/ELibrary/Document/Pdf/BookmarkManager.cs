@@ -31,7 +31,7 @@ namespace Allavik.ELibrary.Document.Pdf
         private SortedDictionary<int, BookmarkItem> items;
 
         /// <summary>
-        /// PdfBooksManager 형식의 새 인스턴스를 생성합니다.
+        /// BookmarkManager 형식의 새 인스턴스를 생성합니다.
         /// </summary>
         /// <param name="document">PDF 문서입니다.</param>
         public BookmarkManager(PdfDocument document)
@@ -45,7 +45,7 @@ namespace Allavik.ELibrary.Document.Pdf
         }
 
         /// <summary>
-        /// PdfBooksManager 형식에서 사용하는 Disposdispose 메서드를 호출하지 못한 관리되지 않는 관리되는 자원을 확보합니다.
+        /// BookmarkManager 형식에서 사용하는 Dispose 메서드를 호출하지 못한 관리되지 않는 관리되는 자원을 확보합니다.
         /// </summary>
         ~BookmarkManager()
         {
@@ -78,7 +78,7 @@ namespace Allavik.ELibrary.Document.Pdf
         }
 
         /// <summary>
-        /// PdfBooksManager 형식에서 사용하는 관리되지 않는 리소스를 확보합니다.
+        /// BookmarkManager 형식에서 사용하는 관리되지 않는 리소스를 확보합니다.
         /// </summary>
         /// <param name="disposing">
         /// 소멸자 호출 시 true를 전달하면 자체에 정의되어 있는 개체까지 제거됩니다.
@@ -89,7 +89,7 @@ namespace Allavik.ELibrary.Document.Pdf
         }
 
         /// <summary>
-        /// PdfBooksManager에서 사용하는 관리되지 않는 리소스를 확보합니다.
+        /// BookmarkManager에서 사용하는 관리되지 않는 리소스를 확보합니다.
         /// </summary>
         public void Dispose()
         {
@@ -448,14 +448,14 @@ namespace Allavik.ELibrary.Document.Pdf
                 {
                     // A missing or malformed value makes the parse throw, and rows handled earlier
                     // in the loop have already been added.
-                    var pageNummber = int.Parse(item.Field<string>("PageNumber"));
+                    var pageNumber = int.Parse(item.Field<string>("PageNumber"));
                     // The date is stored as Ticks, and new DateTime(long) gives
                     // DateTimeKind.Unspecified, so the original Kind is not kept.
-                    var bookmark = new DateTime(long.Parse(item.Field<string>("Bookmarked")));
+                    var bookmarked = new DateTime(long.Parse(item.Field<string>("Bookmarked")));
                     var colorValue = int.Parse(item.Field<string>("ColorValue"));
 
                     // Each restored row is written into the PDF and raises its own Reset.
-                    AddBookmark(pageNummber, bookmark, colorValue);
+                    AddBookmark(pageNumber, bookmarked, colorValue);
                 }
             }
             return dt;
@@ -470,20 +470,20 @@ namespace Allavik.ELibrary.Document.Pdf
             DataTable dtbl = new DataTable();
             dtbl.TableName = "Bookmark";
 
-            var contentIdCloumn = new DataColumn("ContentId");
-            var pageNumberCloumn = new DataColumn("PageNumber");
-            var bookMarkeddCloumn = new DataColumn("Bookmarked");
-            var colorCloumn = new DataColumn("ColorValue");
+            var contentIdColumn = new DataColumn("ContentId");
+            var pageNumberColumn = new DataColumn("PageNumber");
+            var bookmarkedColumn = new DataColumn("Bookmarked");
+            var colorColumn = new DataColumn("ColorValue");
 
-            contentIdCloumn.DataType = System.Type.GetType("System.String");
-            pageNumberCloumn.DataType = System.Type.GetType("System.String");
-            bookMarkeddCloumn.DataType = System.Type.GetType("System.String");
-            colorCloumn.DataType = System.Type.GetType("System.String");
+            contentIdColumn.DataType = System.Type.GetType("System.String");
+            pageNumberColumn.DataType = System.Type.GetType("System.String");
+            bookmarkedColumn.DataType = System.Type.GetType("System.String");
+            colorColumn.DataType = System.Type.GetType("System.String");
 
-            dtbl.Columns.Add(contentIdCloumn);
-            dtbl.Columns.Add(pageNumberCloumn);
-            dtbl.Columns.Add(bookMarkeddCloumn);
-            dtbl.Columns.Add(colorCloumn);
+            dtbl.Columns.Add(contentIdColumn);
+            dtbl.Columns.Add(pageNumberColumn);
+            dtbl.Columns.Add(bookmarkedColumn);
+            dtbl.Columns.Add(colorColumn);
             return dtbl;
         }
 

@@ -104,7 +104,7 @@ namespace Allavik.ELibrary.Document.Pdf
 
             // The whole document is passed to the native viewer as one in-memory buffer with its
             // length.
-            var source = this.viewer.DocumentSource.Expend();
+            var source = this.viewer.DocumentSource.GetContentBytes();
             EZPDFBookS20.EZPDF_OpenMemW(this.viewer.Handle, source, source.Length, null, 0);
             commands = new PdfDocumentCommandSet(this);
 
@@ -389,7 +389,7 @@ namespace Allavik.ELibrary.Document.Pdf
 
         #endregion
 
-        #region IVirtualizingSource<PdfDocumentPagePreviewViewModel> Members
+        #region IVirtualizingSource<PdfDocumentPagePreview> Members
 
         int IVirtualizingSource<PdfDocumentPagePreview>.QueryCount()
         {

@@ -26,7 +26,7 @@ namespace Allavik.ELibrary.Document.Pdf
 			if (document == null)
 				throw Error.ArgumentNull("document");
 
-			var temp = new List<PdfDocumentContentItem>();
+			var roots = new List<PdfDocumentContentItem>();
 			var first = true;
 			var before = default(PdfDocumentContentItem);
 
@@ -55,7 +55,7 @@ namespace Allavik.ELibrary.Document.Pdf
 
 				if (antecedent == null)
 				{
-					temp.Add(before);
+					roots.Add(before);
 				}
 				else
 				{
@@ -65,7 +65,7 @@ namespace Allavik.ELibrary.Document.Pdf
 				first = false;
 			}
 
-			return temp.AsReadOnly();
+			return roots.AsReadOnly();
 		}
 
 		/// <summary>

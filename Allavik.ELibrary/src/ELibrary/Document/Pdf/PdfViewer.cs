@@ -313,7 +313,7 @@ namespace Allavik.ELibrary.Document.Pdf
         }
         #region SetReaderProperty
 
-        private void SetReaderProperty(string propertyName, string propertyValue, bool apply = true) // 21
+        private void SetReaderProperty(string propertyName, string propertyValue, bool apply = true)
         {
             // ApplyProperty runs only when the set call reports success. Pass apply as false to
             // set several properties and then apply them once.
@@ -339,7 +339,7 @@ namespace Allavik.ELibrary.Document.Pdf
 
         public static readonly DependencyProperty IsFrozenProperty = 
             DependencyProperty.Register(PropertyName.Of(() => ((PdfViewer)null).IsFrozen), typeof(bool), typeof(PdfViewer),
-                new PropertyMetadata((bool)(false), new PropertyChangedCallback(OnIsFrozenChanged)));
+                new PropertyMetadata(false, new PropertyChangedCallback(OnIsFrozenChanged)));
 
         private static void OnIsFrozenChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -355,8 +355,8 @@ namespace Allavik.ELibrary.Document.Pdf
 
             if (newValue)
             {
-                var intPtr = EZPDFBookS20.EZPDF_GetMemBitmap(this.handle);
-                using (var bmp = (intPtr == IntPtr.Zero) ? null : Drawing.Image.FromHbitmap(intPtr))
+                var bitmapHandle = EZPDFBookS20.EZPDF_GetMemBitmap(this.handle);
+                using (var bmp = (bitmapHandle == IntPtr.Zero) ? null : Drawing.Image.FromHbitmap(bitmapHandle))
                 {
                     this.frozenImage.Source = (bmp == null) ? null : bmp.CreateBitmapSource();
                     // Hidden, not Collapsed, keeps the host's layout size, so the panel does not
@@ -387,7 +387,7 @@ namespace Allavik.ELibrary.Document.Pdf
 
         public static readonly DependencyProperty DocumentSourceProperty = 
             DependencyProperty.Register(PropertyName.Of(() => ((PdfViewer)null).DocumentSource), typeof(MediaSource), typeof(PdfViewer),
-                new PropertyMetadata((MediaSource)(null), new PropertyChangedCallback(OnDocumentSourceChanged)));
+                new PropertyMetadata(null, new PropertyChangedCallback(OnDocumentSourceChanged)));
 
         private static void OnDocumentSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -405,7 +405,7 @@ namespace Allavik.ELibrary.Document.Pdf
             var oldDocument = this.Document;           
             // Document is cleared before the old one is saved and disposed, so nothing bound to
             // Document ever sees a disposed instance.
-            this.SetValue(DocumentPropertyKey, (PdfDocument)(null));
+            this.SetValue(DocumentPropertyKey, null);
 
             if (oldDocument != null)
             {
@@ -438,7 +438,7 @@ namespace Allavik.ELibrary.Document.Pdf
 
         private static readonly DependencyPropertyKey DocumentPropertyKey = 
             DependencyProperty.RegisterReadOnly(PropertyName.Of(() => ((PdfViewer)null).Document), typeof(PdfDocument), typeof(PdfViewer),
-                new PropertyMetadata((PdfDocument)(null), new PropertyChangedCallback(OnDocumentChanged)));
+                new PropertyMetadata(null, new PropertyChangedCallback(OnDocumentChanged)));
 
          public static readonly DependencyProperty DocumentProperty = DocumentPropertyKey.DependencyProperty;
 
@@ -486,13 +486,13 @@ namespace Allavik.ELibrary.Document.Pdf
                 // Other PagingMode values post no command but still reset the zoom.
                 case PagingMode.Single:
                     {
-                        EZPDFBookS20.EZPDF_PostMenuCommand(this.handle, 32803);
+                        EZPDFBookS20.EZPDF_PostMenuCommand(this.handle, EZPDFBookS20.ID_VIEW_SINGLEPAGE);
                         break;
                     }
 
                 case PagingMode.Double:
                     {
-                        EZPDFBookS20.EZPDF_PostMenuCommand(this.handle, 32804);
+                        EZPDFBookS20.EZPDF_PostMenuCommand(this.handle, EZPDFBookS20.ID_VIEW_DOUBLEPAGE);
                         break;
                     }
             }
@@ -516,11 +516,11 @@ namespace Allavik.ELibrary.Document.Pdf
             set
             {
                 int tempfactor;
-                string pageinput = value.ToString();
+                string zoomText = value.ToString();
 
                 // TryParse Infomation
                 // http://msdn.microsoft.com/ko-kr/library/system.s.trypase.aspx
-                bool conversion = int.TryParse(pageinput, out tempfactor);
+                bool conversion = int.TryParse(zoomText, out tempfactor);
 
                 if(conversion)
                 {
@@ -641,39 +641,39 @@ namespace Allavik.ELibrary.Document.Pdf
 
         #region PdfViewerCommandSet
 
-        public void SetFitWidth()  // 21
+        public void SetFitWidth()
         {
             // This uses the send variant and reads the zoom straight after it, unlike the posted
             // layout commands, whose zoom is read on a timer tick.
-            EZPDFBookS20.EZPDF_SendMenuCommand(this.handle, 32823);
+            EZPDFBookS20.EZPDF_SendMenuCommand(this.handle, EZPDFBookS20.ID_MENU_FIT_WIDTH);
             this.ZoomFactor = EZPDFBookS20.EZPDF_GetZoom(this.handle);
         }
 
-        public void SetFitHeight() // 21
+        public void SetFitHeight()
         {
-            EZPDFBookS20.EZPDF_SendMenuCommand(this.handle, 32851);
+            EZPDFBookS20.EZPDF_SendMenuCommand(this.handle, EZPDFBookS20.ID_MENU_FIT_HEIGHT);
 
             this.ZoomFactor = EZPDFBookS20.EZPDF_GetZoom(this.handle);
         }
         
         public void SetRotationCW()
         {
-            EZPDFBookS20.EZPDF_PostMenuCommand(this.handle, 32814);
+            EZPDFBookS20.EZPDF_PostMenuCommand(this.handle, EZPDFBookS20.ID_VIEW_ROTATE_CW);
         }
 
         public void SetRotationCCW()
         {
-            EZPDFBookS20.EZPDF_PostMenuCommand(this.handle, 32815);
+            EZPDFBookS20.EZPDF_PostMenuCommand(this.handle, EZPDFBookS20.ID_VIEW_ROTATE_CCW);
         }
 
-        public void SetZoomIn() // 21
+        public void SetZoomIn()
         {
             EZPDFBookS20.EZPDF_GetFittingZoom(this.handle, 1, 1);
             EZPDFBookS20.EZPDF_ZoomIn(this.handle);
             this.ZoomFactor = EZPDFBookS20.EZPDF_GetZoom(this.handle);
         }
 
-        public void SetZoomOut() // 21
+        public void SetZoomOut()
         {
             EZPDFBookS20.EZPDF_ZoomOut(this.handle);
             this.ZoomFactor = EZPDFBookS20.EZPDF_GetZoom(this.handle);
@@ -682,23 +682,23 @@ namespace Allavik.ELibrary.Document.Pdf
         public void SetHandMode()
         {
             // HandTool Is Default Mode Of DocumentControl
-            EZPDFBookS20.EZPDF_PostMenuCommand(this.handle, 32842);
+            EZPDFBookS20.EZPDF_PostMenuCommand(this.handle, EZPDFBookS20.ID_HAND_TOOL);
         }
 
         public void SetTextSelectMode()
         {
             // 텍스트 선택 기능 
-            EZPDFBookS20.EZPDF_PostMenuCommand(this.handle, 32840);
+            EZPDFBookS20.EZPDF_PostMenuCommand(this.handle, EZPDFBookS20.ID_TEXTSELECT_TOOL);
         }
 
         public void Print()
         {
-            EZPDFBookS20.EZPDF_SendMenuCommand(this.handle, 57607);
+            EZPDFBookS20.EZPDF_SendMenuCommand(this.handle, EZPDFBookS20.ID_VIEW_PRINT);
         }
 
         public void FullScreen()
         {
-            EZPDFBookS20.EZPDF_SendMenuCommand(this.handle, 32800);
+            EZPDFBookS20.EZPDF_SendMenuCommand(this.handle, EZPDFBookS20.ID_VIEW_FULLSCREEN);
         }
 
         public void ResetZoom()

@@ -414,7 +414,7 @@ namespace Allavik.ELibrary.Views.Bookstand
                                     // Focus moves to the zero-size focusable TextBlock, out of the
                                     // search box, before the next match is shown.
                                     tempTextBlock.Focus();
-                                    epubViewer.EpubDocument.EpubCommandSet.Execute(EpubCommandSet.FineNextCommandName, text);
+                                    epubViewer.EpubDocument.EpubCommandSet.Execute(EpubCommandSet.FindNextCommandName, text);
                                 }
                                 e.Handled = true;
                             }

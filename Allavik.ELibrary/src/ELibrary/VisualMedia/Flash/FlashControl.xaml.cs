@@ -18,7 +18,7 @@ namespace Allavik.ELibrary.VisualMedia.Flash
 		/// <summary>
 		/// Frames per second used to convert between frames and time; 24 frames map to 2 seconds.
 		/// </summary>
-		private const double SecondPerFrames = 12;
+		private const double FramesPerSecond = 12;
 		public const double MinimumVolume = 0;
 		public const double MaximumVolume = 10;
 		private IEnumerable<IDisposable> resources;
@@ -56,7 +56,7 @@ namespace Allavik.ELibrary.VisualMedia.Flash
 		public static readonly DependencyProperty VolumeProperty = DependencyProperty.Register(
 			PropertyName.Of(() => default(FlashControl).Volume),
 			typeof(int), typeof(FlashControl), new PropertyMetadata(defaultValue: 5,
-				propertyChangedCallback: OnVolumeChanged), IsValidVolumn);
+				propertyChangedCallback: OnVolumeChanged), IsValidVolume);
 
 		#endregion
 
@@ -297,7 +297,7 @@ namespace Allavik.ELibrary.VisualMedia.Flash
 			if (this.innerPlayer.OcxState != null)
 				this.SetWaveVolume(Convert.ToDouble(e.NewValue));
 		}
-		private static bool IsValidVolumn(object value)
+		private static bool IsValidVolume(object value)
 		{
 			if (!(value is Int32)) return false;
 			int intValue = (int)value;
@@ -308,19 +308,19 @@ namespace Allavik.ELibrary.VisualMedia.Flash
 		#endregion
 		public TimeSpan FramestoTimeSpan(int frames)
 		{
-			var d = Convert.ToDouble(frames);
-			d = d / SecondPerFrames;
-			return TimeSpan.FromSeconds(d);
+			var seconds = Convert.ToDouble(frames);
+			seconds = seconds / FramesPerSecond;
+			return TimeSpan.FromSeconds(seconds);
 		}
 		public int SecondstoFrames(double seconds)
 		{
 			// Rounds to the nearest frame, so 1.04 s gives frame 12 and 1.05 s gives frame 13.
-			return Convert.ToInt32((seconds * SecondPerFrames));
+			return Convert.ToInt32((seconds * FramesPerSecond));
 		}
 
 		private void LoadFlash(MediaSource flashVisualMediaSource)
 		{
-			byte[] buffer = flashVisualMediaSource.Expend();
+			byte[] buffer = flashVisualMediaSource.GetContentBytes();
 			using (var stream = new MemoryStream())
 			{
 				using (var bw = new BinaryWriter(stream))
